@@ -10,6 +10,7 @@ using System.Runtime.CompilerServices;
 using Infrastructure;
 using Microsoft.Win32;
 using System.IO;
+using Constants = Infrastructure.Constants;
 
 namespace VersaCountXPProductConfigurator
 {

@@ -40,6 +40,12 @@ namespace Infrastructure.Services
             ErrorType = 1,
             InformationType = 2,
             None = -1,
+            Error = ErrorType,
+            ERROR = ErrorType,
+            ErrorMessage = ErrorType,
+            Fatal = ErrorType,
+            Critical = ErrorType,
+            Warning = WarningType,
         }
 
 

@@ -134,4 +134,15 @@ namespace Infrastructure.Services
             return true;
         }
     }
+
+    /// <summary>
+    /// Constants passed to the user32 calls in <see cref="NativeMethods"/>.
+    /// </summary>
+    public static class NativeConstants
+    {
+        /// <summary>
+        /// Index of the window style for GetWindowLong and SetWindowLong.
+        /// </summary>
+        public const int GWL_STYLE = -16;
+    }
 }
