@@ -6,12 +6,10 @@ using System.Reflection;
 using Infrastructure.Services;
 using Microsoft.Practices.Composite.Modularity;
 using Microsoft.Practices.Composite.Regions;
-using Microsoft.Practices.Unity;
-using Infrastructure.Controls.RibbonCounter;
+using Unity;
 using CybeLio.Controller;
 using CybeLio.Services;
 using CybeLio.Views;
-using Microsoft.Practices.Composite.Presentation.Commands;
 using Microsoft.Practices.Composite.Events;
 using System.Globalization;
 using Infrastructure;
@@ -60,6 +58,9 @@ namespace CybeLio
             container.RegisterType<IFunctionService, FunctionService>();
             container.RegisterType<IConfigurationService, ConfigurationService>();
             container.RegisterType<IProgrammingController, ProgrammingController>();
+            // One base presenter, and so one base view, for the module's life: the controller
+            // resolves it again to enable the menus of the view shown in MainRegion.
+            container.RegisterSingleton<BasePresenter>();
 
             // Views
             container.RegisterType<IAbout, About>();

@@ -2,7 +2,7 @@
 using System.Collections.Generic;
 using System.Windows;
 using Microsoft.Practices.Composite.Regions;
-using Microsoft.Practices.Unity;
+using Unity;
 using CybeLio.Services;
 using CybeLio.Views;
 using Infrastructure.Services;

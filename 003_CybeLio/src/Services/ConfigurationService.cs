@@ -9,7 +9,6 @@ using System.Threading;
 using System.Xml.Linq;
 using System.Windows.Forms;
 
-using Infrastructure.Framework;
 using Infrastructure.Services;
 using Infrastructure.Constants;
 using Infrastructure.Converters;
@@ -249,7 +248,7 @@ namespace CybeLio.Services
                     System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.GetField,
                     null, eventRunner, null);
                 ManualResetEvent.InvokeMember("Set", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public
-                    | System.Reflection.BindingFlags.InvokeMethod, null, waitCommEventWaitHandle, new object[] { null });
+                    | System.Reflection.BindingFlags.InvokeMethod, null, waitCommEventWaitHandle, new object[] { });
 
                 object eventLoopEndedSignal = EventLoopRunner.InvokeMember("eventLoopEndedSignal",
                     System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.GetField,
@@ -258,14 +257,14 @@ namespace CybeLio.Services
                 // held while it waits; the caller has already returned from
                 // CloseSerialPortWorkaround.
                 ManualResetEvent.InvokeMember("WaitOne", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public
-                     | System.Reflection.BindingFlags.InvokeMethod, null, eventLoopEndedSignal, new object[] { null });
+                     | System.Reflection.BindingFlags.InvokeMethod, null, eventLoopEndedSignal, new object[] { });
 
                 // Both events are closed only after the wait above, once the loop has stopped
                 // using them.
                 ManualResetEvent.InvokeMember("Close", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public
-                    | System.Reflection.BindingFlags.InvokeMethod, null, eventLoopEndedSignal, new object[] { null });
+                    | System.Reflection.BindingFlags.InvokeMethod, null, eventLoopEndedSignal, new object[] { });
                 ManualResetEvent.InvokeMember("Close", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public
-                    | System.Reflection.BindingFlags.InvokeMethod, null, waitCommEventWaitHandle, new object[] { null });
+                    | System.Reflection.BindingFlags.InvokeMethod, null, waitCommEventWaitHandle, new object[] { });
             }
             catch
             {
@@ -513,7 +512,7 @@ namespace CybeLio.Services
             try
             {
 
-                if (communication[0] == MelvadexConstants.CommunicationMode.SerialPort.ToString())
+                if (communication[0] == MelvadexConstants.CommunicationMode.RS232.ToString())
                 {
                     var element = XmlHandler.LoadXmlData("Data\\MasterData.xml");
                     var communicationMode = from serialModeInformation in element.Descendants("SerialPort")

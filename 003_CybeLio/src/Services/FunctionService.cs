@@ -4,7 +4,6 @@ using System.Linq;
 using System.Xml.Linq;
 using Infrastructure.Constants;
 using Infrastructure.Services;
-using CybeLio.Services.Interfaces;
 using System.Reflection;
 
 /// <summary>

@@ -1,4 +1,3 @@
-using CybeLio.Model;
 using CybeLio.Services;
 
 namespace CybeLio.Views

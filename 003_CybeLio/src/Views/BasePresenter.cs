@@ -7,15 +7,13 @@ using System.ComponentModel;
 using System.Reflection;
 using Infrastructure.Services;
 using Infrastructure.Constants;
+using EventNames = Infrastructure.Constants.EventNames;
 using CybeLio.Services;
-using CybeLio.Model;
 using Microsoft.Practices.Composite.Modularity;
-using Microsoft.Practices.Unity;
+using Unity;
 using Microsoft.Practices.Composite.Events;
 using Microsoft.Practices.Composite.Wpf.Events;
 using CybeLio.Controller;
-using CybeLio.Infrastructure;
-using Infrastructure.Entities;
 namespace CybeLio.Views
 {
     /// <summary>

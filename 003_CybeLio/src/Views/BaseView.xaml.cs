@@ -6,8 +6,7 @@ using System.Globalization;
 using Microsoft.Windows.Controls.Ribbon;
 using Microsoft.Practices.Composite.Events;
 using System.IO;
-using Microsoft.Practices.Unity;
-using CybeLio.Prism;
+using Unity;
 using System.Reflection;
 using Infrastructure.Services;
 using Infrastructure.Constants;
@@ -182,15 +181,15 @@ namespace CybeLio.Views
                 // The choice is read from MelvadexConstants.CurrentCounter. Convert.ToInt32 turns
                 // each enum member into its underlying number for the comparison. A value that
                 // matches no member leaves all five buttons without a border.
-                if (MelvadexConstants.CurrentCounter == Convert.ToInt32(MelvadexConstants.Counter.Pulse, CultureInfo.InvariantCulture))
+                if (MelvadexConstants.CurrentCounter == Convert.ToInt32(MelvadexConstants.Counter.PulseCounter, CultureInfo.InvariantCulture))
                     PulseTabButton.BorderThickness = new Thickness(2);
                 else if (MelvadexConstants.CurrentCounter == Convert.ToInt32(MelvadexConstants.Counter.Timer, CultureInfo.InvariantCulture))
                     TimerTabButton.BorderThickness = new Thickness(2);
-                else if (MelvadexConstants.CurrentCounter == Convert.ToInt32(MelvadexConstants.Counter.Tacho, CultureInfo.InvariantCulture))
+                else if (MelvadexConstants.CurrentCounter == Convert.ToInt32(MelvadexConstants.Counter.Tachometer, CultureInfo.InvariantCulture))
                     TachoTabButton.BorderThickness = new Thickness(2);
-                else if (MelvadexConstants.CurrentCounter == Convert.ToInt32(MelvadexConstants.Counter.Shift, CultureInfo.InvariantCulture))
+                else if (MelvadexConstants.CurrentCounter == Convert.ToInt32(MelvadexConstants.Counter.ShiftCounter, CultureInfo.InvariantCulture))
                     ShiftTabButton.BorderThickness = new Thickness(2);
-                else if (MelvadexConstants.CurrentCounter == Convert.ToInt32(MelvadexConstants.Counter.Batch, CultureInfo.InvariantCulture))
+                else if (MelvadexConstants.CurrentCounter == Convert.ToInt32(MelvadexConstants.Counter.BatchCounter, CultureInfo.InvariantCulture))
                     BatchTabButton.BorderThickness = new Thickness(2);
             }
             catch (MelvadexException melvadexUnhandled)
@@ -1241,7 +1240,7 @@ namespace CybeLio.Views
             {
                 // Passes the enum member's underlying number, the same form HighlightCounter
                 // compares against CurrentCounter.
-                LoadCounter(Convert.ToInt32(MelvadexConstants.Counter.Pulse, CultureInfo.InvariantCulture));
+                LoadCounter(Convert.ToInt32(MelvadexConstants.Counter.PulseCounter, CultureInfo.InvariantCulture));
                 Logging.EndMethod(this, MethodInfo.GetCurrentMethod().Name);
             }
             catch (MelvadexException melvadexUnhandled)
@@ -1262,7 +1261,7 @@ namespace CybeLio.Views
             Logging.StartMethod(this, MethodInfo.GetCurrentMethod().Name);
             try
             {
-                LoadCounter(Convert.ToInt32(MelvadexConstants.Counter.Shift, CultureInfo.InvariantCulture));
+                LoadCounter(Convert.ToInt32(MelvadexConstants.Counter.ShiftCounter, CultureInfo.InvariantCulture));
                 Logging.EndMethod(this, MethodInfo.GetCurrentMethod().Name);
             }
             catch (MelvadexException melvadexUnhandled)
@@ -1283,7 +1282,7 @@ namespace CybeLio.Views
             Logging.StartMethod(this, MethodInfo.GetCurrentMethod().Name);
             try
             {
-                LoadCounter(Convert.ToInt32(MelvadexConstants.Counter.Batch, CultureInfo.InvariantCulture));
+                LoadCounter(Convert.ToInt32(MelvadexConstants.Counter.BatchCounter, CultureInfo.InvariantCulture));
                 Logging.EndMethod(this, MethodInfo.GetCurrentMethod().Name);
             }
             catch (MelvadexException melvadexUnhandled)
@@ -1305,7 +1304,7 @@ namespace CybeLio.Views
             Logging.StartMethod(this, MethodInfo.GetCurrentMethod().Name);
             try
             {
-                LoadCounter(Convert.ToInt32(MelvadexConstants.Counter.Tacho, CultureInfo.InvariantCulture));
+                LoadCounter(Convert.ToInt32(MelvadexConstants.Counter.Tachometer, CultureInfo.InvariantCulture));
                 Logging.EndMethod(this, MethodInfo.GetCurrentMethod().Name);
             }
             catch (MelvadexException melvadexUnhandled)

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Reflection;
 using Infrastructure.Services;
 using Microsoft.Practices.Composite.Events;
-using Microsoft.Practices.Unity;
+using Unity;
 using Microsoft.Practices.Composite.Wpf.Events;
 using Infrastructure.Constants.EventNames;
 

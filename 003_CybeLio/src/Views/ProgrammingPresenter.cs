@@ -11,6 +11,7 @@ namespace CybeLio.Views
     using System.Windows.Forms;
     using System.Xml.Linq;
     using Infrastructure.Constants;
+    using EventNames = Infrastructure.Constants.EventNames;
     using Infrastructure.Services;
     using Microsoft.Practices.Composite.Wpf.Events;
     using CybeLio.Controller;

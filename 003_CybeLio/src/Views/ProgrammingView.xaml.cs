@@ -759,25 +759,25 @@ namespace CybeLio.Views
             {
 
                 // Any value matching none of COUNTER_0 to COUNTER_3 gets the COUNTER_4 label.
-                if (MelvadexConstants.CurrentCounter == Convert.ToInt32(MelvadexConstants.Counter.COUNTER_0, CultureInfo.InvariantCulture))
+                if (MelvadexConstants.CurrentCounter == Convert.ToInt32(MelvadexConstants.Counter.PulseCounter, CultureInfo.InvariantCulture))
                 {
-                    lblCounterMode.Content = LocalizedStrings.GetResourceValues("IDS_Melvadex_LBL10", MelvadexConstants.Counter.COUNTER_0.ToString());
+                    lblCounterMode.Content = LocalizedStrings.GetResourceValues("IDS_Melvadex_LBL10", MelvadexConstants.Counter.PulseCounter.ToString());
                 }
-                else if (MelvadexConstants.CurrentCounter == Convert.ToInt32(MelvadexConstants.Counter.COUNTER_2, CultureInfo.InvariantCulture))
+                else if (MelvadexConstants.CurrentCounter == Convert.ToInt32(MelvadexConstants.Counter.Timer, CultureInfo.InvariantCulture))
                 {
-                    lblCounterMode.Content = LocalizedStrings.GetResourceValues("IDS_Melvadex_LBL12", MelvadexConstants.Counter.COUNTER_2.ToString());
+                    lblCounterMode.Content = LocalizedStrings.GetResourceValues("IDS_Melvadex_LBL12", MelvadexConstants.Counter.Timer.ToString());
                 }
-                else if (MelvadexConstants.CurrentCounter == Convert.ToInt32(MelvadexConstants.Counter.COUNTER_1, CultureInfo.InvariantCulture))
+                else if (MelvadexConstants.CurrentCounter == Convert.ToInt32(MelvadexConstants.Counter.Tachometer, CultureInfo.InvariantCulture))
                 {
-                    lblCounterMode.Content = LocalizedStrings.GetResourceValues("IDS_Melvadex_LBL11", MelvadexConstants.Counter.COUNTER_1.ToString());
+                    lblCounterMode.Content = LocalizedStrings.GetResourceValues("IDS_Melvadex_LBL11", MelvadexConstants.Counter.Tachometer.ToString());
                 }
-                else if (MelvadexConstants.CurrentCounter == Convert.ToInt32(MelvadexConstants.Counter.COUNTER_3, CultureInfo.InvariantCulture))
+                else if (MelvadexConstants.CurrentCounter == Convert.ToInt32(MelvadexConstants.Counter.ShiftCounter, CultureInfo.InvariantCulture))
                 {
-                    lblCounterMode.Content = LocalizedStrings.GetResourceValues("IDS_Melvadex_LBL13", MelvadexConstants.Counter.COUNTER_3.ToString());
+                    lblCounterMode.Content = LocalizedStrings.GetResourceValues("IDS_Melvadex_LBL13", MelvadexConstants.Counter.ShiftCounter.ToString());
                 }
                 else
                 {
-                    lblCounterMode.Content = LocalizedStrings.GetResourceValues("IDS_Melvadex_LBL14", MelvadexConstants.Counter.COUNTER_4.ToString());
+                    lblCounterMode.Content = LocalizedStrings.GetResourceValues("IDS_Melvadex_LBL14", MelvadexConstants.Counter.BatchCounter.ToString());
                 }
 
                 // Counterchange is raised every time the label is set, including on open, device
@@ -1243,10 +1243,10 @@ namespace CybeLio.Views
         {
             string[] taimeunitArray = timeUnit.Split(':');
             // Accepts hh:mm:ss with hours up to 99 and minutes and seconds up to 59, for example
-            // "99:59:59". Text shorter than 8 characters is rejected before parsing. Longer text
-            // with fewer than two colons or non-digit parts throws instead of returning false, and
-            // ValidatePresetPrescalerUserTimes does not catch it.
-            if (timeUnit.Length < 8 || Convert.ToInt32(taimeunitArray[0]) > 99 || Convert.ToInt32(taimeunitArray[1]) > 59 || Convert.ToInt32(taimeunitArray[2]) > 59)
+            // "99:59:59". Text shorter than 8 characters or with fewer than three parts is
+            // rejected before parsing; non-digit parts throw, and ValidatePresetPrescalerUserTimes
+            // does not catch it.
+            if (timeUnit.Length < 8 || taimeunitArray.Length < 3 || Convert.ToInt32(taimeunitArray[0]) > 99 || Convert.ToInt32(taimeunitArray[1]) > 59 || Convert.ToInt32(taimeunitArray[2]) > 59)
             {
                 return false;
             }
@@ -1633,7 +1633,7 @@ namespace CybeLio.Views
                                 }
                             }
                             // A NaN width lets the Error column size to its content.
-                            gridView.Columns[3].SetValue(FrameworkElement.WidthProperty, Double.NaN);
+                            gridView.Columns[3].SetValue(GridViewColumn.WidthProperty, Double.NaN);
                         }
                     }
                     #endregion

@@ -1,7 +1,7 @@
 using System;
 using System.Reflection;
 using Infrastructure.Services;
-using Microsoft.Practices.Unity;
+using Unity;
 using CybeLio.Controller;
 using CybeLio.Services;
 

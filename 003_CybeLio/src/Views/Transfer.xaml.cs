@@ -99,7 +99,7 @@ namespace CybeLio.Views
             // applied.
             InitializeComponent();
             //Load Skin.
-            Services.Skins.LoadSkin(this);
+            Infrastructure.Services.Skins.LoadSkin(this);
         }
 
 

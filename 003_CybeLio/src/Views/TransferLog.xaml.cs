@@ -103,20 +103,20 @@ namespace CybeLio.Views
                     txtTimeStamp.Text = DateTime.Parse(((XElement)MelvadexConstants.TransferLog.Elements("Counter").First()).Attribute("TimeStamp").Value, LocalizedStrings.CurrentLanguage).ToString();
 
                     // If log counter mode is '0' then selectedCounter is 2fps
-                    if (logCounterMode == Convert.ToInt32(MelvadexConstants.Counter.TwoFpsMaster, CultureInfo.InvariantCulture))
-                        txtCounterMode.Text = LocalizedStrings.GetResourceValues("IDS_Melvadex_LBL10", MelvadexConstants.Counter.TwoFpsMaster.ToString());
+                    if (logCounterMode == Convert.ToInt32(MelvadexConstants.Counter.PulseCounter, CultureInfo.InvariantCulture))
+                        txtCounterMode.Text = LocalizedStrings.GetResourceValues("IDS_Melvadex_LBL10", MelvadexConstants.Counter.PulseCounter.ToString());
                     // If log counter mode is '2' then selectedCounter is Slave2Fps
-                    else if (logCounterMode == Convert.ToInt32(MelvadexConstants.Counter.TwoFpsSlave, CultureInfo.InvariantCulture))
-                        txtCounterMode.Text = LocalizedStrings.GetResourceValues("IDS_Melvadex_LBL12", MelvadexConstants.Counter.TwoFpsSlave.ToString());
+                    else if (logCounterMode == Convert.ToInt32(MelvadexConstants.Counter.Timer, CultureInfo.InvariantCulture))
+                        txtCounterMode.Text = LocalizedStrings.GetResourceValues("IDS_Melvadex_LBL12", MelvadexConstants.Counter.Timer.ToString());
                     // If log counter mode is '1' then selectedCounter is Up counter or down counter
-                    else if (logCounterMode == Convert.ToInt32(MelvadexConstants.Counter.UpDownCounter, CultureInfo.InvariantCulture))
-                        txtCounterMode.Text = LocalizedStrings.GetResourceValues("IDS_Melvadex_LBL11", MelvadexConstants.Counter.UpDownCounter.ToString());
+                    else if (logCounterMode == Convert.ToInt32(MelvadexConstants.Counter.Tachometer, CultureInfo.InvariantCulture))
+                        txtCounterMode.Text = LocalizedStrings.GetResourceValues("IDS_Melvadex_LBL11", MelvadexConstants.Counter.Tachometer.ToString());
                     // If log counter mode is '3' then selectedCounter is Direction Up Down Counter
-                    else if (logCounterMode == Convert.ToInt32(MelvadexConstants.Counter.DirectionUpDownCounter, CultureInfo.InvariantCulture))
-                        txtCounterMode.Text = LocalizedStrings.GetResourceValues("IDS_Melvadex_LBL13", MelvadexConstants.Counter.DirectionUpDownCounter.ToString());
+                    else if (logCounterMode == Convert.ToInt32(MelvadexConstants.Counter.ShiftCounter, CultureInfo.InvariantCulture))
+                        txtCounterMode.Text = LocalizedStrings.GetResourceValues("IDS_Melvadex_LBL13", MelvadexConstants.Counter.ShiftCounter.ToString());
                     // If log counter mode is '4' then selectedCounter is Period, DutyCycle, Freq, Ton, Toff Preset or  Ratio measurement, Up Down counting
                     else
-                        txtCounterMode.Text = LocalizedStrings.GetResourceValues("IDS_Melvadex_LBL14", MelvadexConstants.Counter.PeriodDutyCyclePresetRatio.ToString());
+                        txtCounterMode.Text = LocalizedStrings.GetResourceValues("IDS_Melvadex_LBL14", MelvadexConstants.Counter.BatchCounter.ToString());
 
                     //For replacing back point with comma for exporting in case using German Language.
                     if (ApplicationSettings.Language == "de-DE")

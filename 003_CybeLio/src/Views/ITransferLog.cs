@@ -1,0 +1,10 @@
+namespace CybeLio.Views
+{
+    /// <summary>
+    /// The TransferLog window.
+    /// </summary>
+    public interface ITransferLog
+    {
+        void ShowView();
+    }
+}
