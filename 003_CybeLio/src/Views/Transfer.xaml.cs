@@ -237,14 +237,10 @@ namespace CybeLio.Views
         /// </summary>
         public void LoadDefaultOptions()
         {
-            // A COM port must already be selected. The first statement reads
-            // cmbCOMPorts.SelectedValue, and if it is null the exception is logged and no defaults
-            // are applied.
             Logging.StartMethod(this, MethodBase.GetCurrentMethod().Name);
             try
             {
                 //Loads the default value for communication mode,comport and baudrate.
-                string comport = cmbCOMPorts.SelectedValue.ToString();
                 // Setting the index raises cmbCommunicationMode_SelectionChanged straight away.
                 // That handler enables or disables the RS232 group and may check the device with
                 // whatever port and baud rate are selected at that moment.

@@ -193,6 +193,8 @@ namespace CybeLio.Views
                 XElement communication = View.CommunicationInformation();
                 // A null communication element becomes a MelvadexException with message key MSG29
                 // before anything is sent.
+                // A retry in the same dialog replaces the element of the earlier attempt.
+                FunctionCodePresetPrescaler.Elements("Communication").Remove();
                 if(communication != null)
                     FunctionCodePresetPrescaler.Add(communication);
                 else
@@ -227,6 +229,7 @@ namespace CybeLio.Views
             {
                 System.Windows.Forms.Cursor.Current = Cursors.WaitCursor;
                 XElement communication = View.CommunicationInformation();
+                FunctionCodePresetPrescaler.Elements("Communication").Remove();
                 if (communication != null)
                     FunctionCodePresetPrescaler.Add(communication);
                 else
