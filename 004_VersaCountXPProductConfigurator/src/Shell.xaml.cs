@@ -160,10 +160,10 @@ namespace VersaCountXPProductConfigurator
                                  // catch below, which cancels the close and shows the message.
                                  ValidatePresetAndPrescaler(this, new EventArgs());
                              }
-                             if (string.IsNullOrEmpty(MelvadexConstants.CurrentConfigurationPath))
+                             if (!MelvadexConstants.IsFileOpened)
                              {
-                                 // With no current path the user picks one; cancelling that dialog
-                                 // still lets the window close unsaved.
+                                 // As in Save, with no file opened the user picks one; cancelling
+                                 // that dialog still lets the window close unsaved.
                                  SaveAsConfiguration();
                              }
                              else

@@ -345,9 +345,10 @@ namespace CybeLio.Views
                     txtPreset3.Text = DecimalPointConverter.ConvertReadDataToDecimal(presetPrescaler.Element("Preset2").Value.ToString(), (MelvadexConstants.CurrentDecimalPoint) - 1);
                 }
 
-                // The prescaler (4 decimals) and user times (2 decimals) are read only when
-                // enabled for the mode. Otherwise the boxes keep their previous text.
-                if (MelvadexConstants.configurePrescaler)
+                // The prescaler (4 decimals) is filled when the device sent it (a timer with F20
+                // at 0 does not), and the user times (2 decimals) when enabled for the mode.
+                // Otherwise the boxes keep their previous text.
+                if (presetPrescaler.Element("Prescaler") != null)
                 { txtPrescaler.Text = DecimalPointConverter.ConvertReadDataToDecimal(presetPrescaler.Element("Prescaler").Value.ToString(), 4); }
 
                 if (MelvadexConstants.ConfigureUserTimes)
@@ -1179,6 +1180,9 @@ namespace CybeLio.Views
             // Labels are refreshed and blank fields filled with defaults first, so empty boxes are
             // validated as 0 or 1.
             InitializeDefaultValues();
+            // The rules read the decimal point and time unit of the moment, so they run again here.
+            foreach (TextBox textBox in new[] { txtPreset1, txtPreset2, txtPreset3, txtPrescaler, txtUserTime1, txtUserTime2, txtUserTime3 })
+                textBox.GetBindingExpression(TextBox.TextProperty).UpdateSource();
 
             // Outside the hour time unit, presets rely on binding validation errors. In the hour
             // unit they are checked by format with ValidateTimeUnit instead.
