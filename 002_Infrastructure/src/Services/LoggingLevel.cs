@@ -1,9 +1,8 @@
 namespace Infrastructure.Services
 {
     /// <summary>
-    /// Logging levels compared with the LoggingLevel setting: a message is written when the
-    /// setting is above the level below its own, and start/end traces need a setting above
-    /// Information.
+    /// Logging levels compared with the LoggingLevel setting: errors are written when it is above
+    /// None, warnings above Error, information above Warning, start/end traces above Information.
     /// </summary>
     public enum LoggingLevel
     {
