@@ -256,9 +256,11 @@ namespace CybeLio.Views
             Logging.StartMethod(this, MethodBase.GetCurrentMethod().Name);
             try
             {
-                // A new function code set starts with an empty serial number; through
-                // txtDSN_TextChanged this also clears DeviceSerialNo.
+                // A new function code set starts with an empty serial number, neither typed nor
+                // read from the device.
                 txtDSN.Text = string.Empty;
+                MelvadexConstants.DeviceSerialNo = string.Empty;
+                MelvadexConstants.IsReadDeviceSerialNumber = false;
                 lstFunctions.ItemsSource = functionCodeXml.Elements("Functions").Elements("Function");
                 // The state right after loading is kept as OpenedConfiguration. Building it also
                 // applies SaveConfiguration's defaults and prescaler lock to the screen.
@@ -285,6 +287,9 @@ namespace CybeLio.Views
             try
             {
                 AssignCounterModeLabel();
+                // An opened configuration starts with no serial number, as a new one does.
+                MelvadexConstants.DeviceSerialNo = string.Empty;
+                MelvadexConstants.IsReadDeviceSerialNumber = false;
                 // The keys Functions, PresetPrescaler, UserTimes and FreeTextField must all be
                 // present. A missing key throws, and the fields after it keep their previous
                 // values.
@@ -1304,6 +1309,13 @@ namespace CybeLio.Views
                                 // Each popup's selected row follows its function's reset
                                 // CurrentValue.
                                 HighlightDefaultItemInPopup();
+                                // The time unit and the prescaler lock follow the reset F1 and
+                                // F20 as when the user picks them.
+                                foreach (XElement function in functions.Where(resetFunction => resetFunction.Attribute("Code").Value == "F1" || resetFunction.Attribute("Code").Value == "F20"))
+                                {
+                                    UpdateCurrentDecimalPointAndTimeUnit(function.Attribute("CurrentValue").Value, functions, function.Attribute("Code").Value);
+                                    updateprescalertxtbox(function.Attribute("CurrentValue").Value, functions, function.Attribute("Code").Value);
+                                }
                             }
                             else
                             {
@@ -1312,8 +1324,8 @@ namespace CybeLio.Views
                             }
                         }
 
-                        // This runs after any F0 reset, so the decimal point and time unit come
-                        // from the final values. The prescaler box state is set after that.
+                        // This runs after any F0 reset, so the decimal point is read back from
+                        // the final values. The prescaler box state is set after that.
                         UpdateCurrentDecimalPointAndTimeUnit(selectedValue, functions, currentFunction);
                         updateprescalertxtbox(selectedValue, functions, currentFunction);
                         // Focus returns to the function row so that keyboard navigation continues
