@@ -88,9 +88,6 @@ namespace Microsoft.Practices.Composite.Regions
             string name = e.NewValue as string;
             if (string.IsNullOrEmpty(name))
                 return;
-            // Nothing to register into while the XAML is shown in a designer.
-            if (System.ComponentModel.DesignerProperties.GetIsInDesignMode(d))
-                return;
             ContentControl control = d as ContentControl;
             if (control == null)
                 throw new InvalidOperationException("RegionManager.RegionName '" + name +

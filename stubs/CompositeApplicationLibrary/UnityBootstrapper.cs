@@ -35,7 +35,7 @@ namespace Microsoft.Practices.Composite.UnityExtensions
         }
 
         /// <summary>
-        /// Registers the container itself, one <see cref="IEventAggregator"/> and one
+        /// Registers one <see cref="IEventAggregator"/> and one
         /// <see cref="IRegionManager"/> (both singletons; the region manager also becomes
         /// <see cref="RegionManager.Current"/>, where XAML region declarations go), and asks
         /// <see cref="GetModuleEnumerator"/> for the modules (so an enumerator whose folder is
@@ -44,8 +44,6 @@ namespace Microsoft.Practices.Composite.UnityExtensions
         /// </summary>
         protected virtual void ConfigureContainer()
         {
-            Container.RegisterInstance<IUnityContainer>(Container);
-
             EventAggregator eventAggregator = new EventAggregator();
             Container.RegisterInstance<IEventAggregator>(eventAggregator);
 
@@ -54,8 +52,6 @@ namespace Microsoft.Practices.Composite.UnityExtensions
             Container.RegisterInstance<IRegionManager>(regionManager);
 
             moduleEnumerator = GetModuleEnumerator();
-            if (moduleEnumerator != null)
-                Container.RegisterInstance<IModuleEnumerator>(moduleEnumerator);
         }
 
         /// <summary>Says where the modules come from; the default, null, means no modules.</summary>

@@ -1,12 +1,8 @@
 // Stand-in for the counter device (not the device's firmware), written from the commands the
 // configurator sends. This file opens the serial port and runs the command loop.
 using System;
-using System.IO;
 using System.IO.Ports;
-using System.Linq;
-using System.Runtime.InteropServices;
 using System.Text;
-using System.Threading;
 
 namespace CounterDevice
 {
@@ -15,7 +11,7 @@ namespace CounterDevice
     {
         private static volatile bool stopping;
 
-        /// <summary>Opens the port and answers each CR-terminated command until Ctrl+C, SIGTERM or the end of stdin.</summary>
+        /// <summary>Opens the port and answers each CR-terminated command until Ctrl+C.</summary>
         public static int Main(string[] args)
         {
             if (args.Length < 1 || args.Length > 3)
@@ -27,11 +23,6 @@ namespace CounterDevice
             DeviceData data = DeviceData.LoadEmbedded();
             int baud = args.Length > 1 ? int.Parse(args[1]) : data.BaudRate;
             string serial = args.Length > 2 ? args[2] : "123456";
-            if (serial.Length != 6 || !serial.All(char.IsDigit))
-            {
-                Console.WriteLine("Note: serial " + serial + " is not 6 digits; the program rejects it for USB files.");
-            }
-
             var protocol = new CounterProtocol(data, serial);
             using var port = new SerialPort(args[0], baud, Enum.Parse<Parity>(data.Parity), data.DataBits, Enum.Parse<StopBits>(data.StopBits))
             {
@@ -47,22 +38,6 @@ namespace CounterDevice
                 e.Cancel = true;
                 stopping = true;
             };
-            using PosixSignalRegistration terminate = PosixSignalRegistration.Create(PosixSignal.SIGTERM, context =>
-            {
-                context.Cancel = true;
-                stopping = true;
-            });
-            var stdinWatch = new Thread(() =>
-            {
-                // The end of stdin (Ctrl+D, Ctrl+Z, a closed pipe or /dev/null) also stops the stand-in.
-                while (Console.In.ReadLine() != null)
-                {
-                }
-
-                Console.WriteLine("stdin closed: stopping.");
-                stopping = true;
-            }) { IsBackground = true };
-            stdinWatch.Start();
 
             Serve(port, protocol, data.CarriageReturn);
             Console.WriteLine("Stopped.");
@@ -90,12 +65,6 @@ namespace CounterDevice
                 }
 
                 char c = (char)next;
-                if (c == '\n')
-                {
-                    // The program never sends LF; a terminal might, so it is dropped.
-                    continue;
-                }
-
                 if (c != terminator)
                 {
                     line.Append(c);

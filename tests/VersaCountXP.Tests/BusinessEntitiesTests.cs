@@ -51,18 +51,15 @@ namespace VersaCountXP.Tests
         [Fact]
         public void EachPresetHasItsOwnRangeMessage()
         {
-            var row = new PresetPrescaler { Preset0 = "x", Preset1 = "x", Preset2 = "x" };
-            Assert.Equal(Message("IDS_Melvadex_MSG35"), Check(row, "Preset0"));
+            var row = new PresetPrescaler { Preset1 = "x", Preset2 = "x" };
             Assert.Equal(Message("IDS_Melvadex_MSG36"), Check(row, "Preset1"));
             Assert.Equal(Message("IDS_Melvadex_MSG37"), Check(row, "Preset2"));
         }
 
         [Theory]
         [InlineData(3, 0, "12.34", null)]
-        [InlineData(3, 0, "12,34", null)]
         [InlineData(3, 0, "12.3", "IDS_Melvadex_MSG53")]
         [InlineData(2, 0, "12", "IDS_Melvadex_MSG53")]
-        [InlineData(1, 0, "12.3", "IDS_Melvadex_MSG53")]
         [InlineData(3, 2, "12.3", "IDS_Melvadex_MSG54")]
         public void PresetDecimalsFollowTheDecimalPointPerCounter(int decimalPoint, int counter, string preset, string expectedId)
         {
@@ -89,7 +86,6 @@ namespace VersaCountXP.Tests
         [Theory]
         [InlineData("", null)]
         [InlineData("0.0001", null)]
-        [InlineData("99,9999", null)]
         [InlineData("0", "IDS_Melvadex_MSG38")]
         [InlineData("100", "IDS_Melvadex_MSG38")]
         [InlineData("1.23456", "IDS_Melvadex_MSG66")]

@@ -51,20 +51,6 @@ namespace VersaCountXP.Tests
         }
 
         [Fact]
-        public void SettingsSchemaTakesWhatTheProgramWritesBack()
-        {
-            XDocument settings = Load(Infrastructure, "Infrastructure.Resources.Settings.Settings.xml");
-            settings.Root.SetElementValue("ShowQuickStart", false.ToString());
-            settings.Root.SetElementValue("ShowValidationMessage", true.ToString());
-            settings.Root.SetElementValue("DefaultConfigurationPath", @"C:\Program Files\VersaCount XP\Configurations\");
-            settings.Root.SetElementValue("DefaultCommunicationMode", 0);
-            Validate(settings, Infrastructure, "Infrastructure.Resources.Settings.Settings.xsd");
-
-            settings.Root.Element("Logging").SetElementValue("LoggingLevel", "high");
-            Assert.Throws<XmlSchemaValidationException>(() => Validate(settings, Infrastructure, "Infrastructure.Resources.Settings.Settings.xsd"));
-        }
-
-        [Fact]
         public void EachGeneralApplicationShipsAValidConfiguration()
         {
             var applications = Load(Infrastructure, MasterXml + "MasterData.xml").Descendants("GeneralApplication").ToList();

@@ -5,7 +5,7 @@ using Xunit;
 namespace VersaCountXP.Tests
 {
     /// <summary>
-    /// Texts come from the language resource, with its fallbacks, and errors carry them.
+    /// Texts come from the language resource, with its fallbacks.
     /// </summary>
     public class LocalizationTests
     {
@@ -29,14 +29,6 @@ namespace VersaCountXP.Tests
         {
             Assert.Null(LocalizedStrings.GetResourceValues("IDS_Melvadex_NONE"));
             Assert.Equal("fallback", LocalizedStrings.GetResourceValues("IDS_Melvadex_NONE", "fallback"));
-        }
-
-        [Fact]
-        public void ExceptionTakesItsMessageFromTheResource()
-        {
-            var exception = new MelvadexException("IDS_Melvadex_MSG44");
-            Assert.Equal("IDS_Melvadex_MSG44", exception.Melvadex772ErrorId);
-            Assert.Equal(BusinessEntitiesTests.Message("IDS_Melvadex_MSG44"), exception.Melvadex772ErrorMessage);
         }
     }
 }

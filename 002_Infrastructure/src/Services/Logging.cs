@@ -44,7 +44,6 @@ namespace Infrastructure.Services
             ERROR = ErrorType,
             ErrorMessage = ErrorType,
             Fatal = ErrorType,
-            Critical = ErrorType,
             Warning = WarningType,
         }
 

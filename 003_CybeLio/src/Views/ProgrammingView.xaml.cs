@@ -764,7 +764,8 @@ namespace CybeLio.Views
             try
             {
 
-                // Any value matching none of COUNTER_0 to COUNTER_3 gets the COUNTER_4 label.
+                // Any value matching none of the pulse counter, timer, tachometer and shift counter
+                // gets the batch counter label.
                 if (MelvadexConstants.CurrentCounter == Convert.ToInt32(MelvadexConstants.Counter.PulseCounter, CultureInfo.InvariantCulture))
                 {
                     lblCounterMode.Content = LocalizedStrings.GetResourceValues("IDS_Melvadex_LBL10", MelvadexConstants.Counter.PulseCounter.ToString());
@@ -1187,7 +1188,9 @@ namespace CybeLio.Views
             InitializeDefaultValues();
             // The rules read the decimal point and time unit of the moment, so they run again here.
             foreach (TextBox textBox in new[] { txtPreset1, txtPreset2, txtPreset3, txtPrescaler, txtUserTime1, txtUserTime2, txtUserTime3 })
+            {
                 textBox.GetBindingExpression(TextBox.TextProperty).UpdateSource();
+            }
 
             // Outside the hour time unit, presets rely on binding validation errors. In the hour
             // unit they are checked by format with ValidateTimeUnit instead.
@@ -1211,8 +1214,7 @@ namespace CybeLio.Views
             }
 
             // The prescaler and user times are always checked through binding validation errors,
-            // whatever the time unit. GetErrors only lists errors from bindings, so a box without
-            // one reports none.
+            // whatever the time unit.
             if (Validation.GetErrors(txtPrescaler).Count() != 0)
                 return false;
             else if (Validation.GetErrors(txtUserTime1).Count() != 0)

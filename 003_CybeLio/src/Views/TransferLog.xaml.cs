@@ -102,19 +102,19 @@ namespace CybeLio.Views
                     // replacement above, then shown in the thread's current culture.
                     txtTimeStamp.Text = DateTime.Parse(((XElement)MelvadexConstants.TransferLog.Elements("Counter").First()).Attribute("TimeStamp").Value, LocalizedStrings.CurrentLanguage).ToString();
 
-                    // If log counter mode is '0' then selectedCounter is 2fps
+                    // If log counter mode is '0' then selectedCounter is the pulse counter
                     if (logCounterMode == Convert.ToInt32(MelvadexConstants.Counter.PulseCounter, CultureInfo.InvariantCulture))
                         txtCounterMode.Text = LocalizedStrings.GetResourceValues("IDS_Melvadex_LBL10", MelvadexConstants.Counter.PulseCounter.ToString());
-                    // If log counter mode is '2' then selectedCounter is Slave2Fps
+                    // If log counter mode is '2' then selectedCounter is the timer
                     else if (logCounterMode == Convert.ToInt32(MelvadexConstants.Counter.Timer, CultureInfo.InvariantCulture))
                         txtCounterMode.Text = LocalizedStrings.GetResourceValues("IDS_Melvadex_LBL12", MelvadexConstants.Counter.Timer.ToString());
-                    // If log counter mode is '1' then selectedCounter is Up counter or down counter
+                    // If log counter mode is '1' then selectedCounter is the tachometer
                     else if (logCounterMode == Convert.ToInt32(MelvadexConstants.Counter.Tachometer, CultureInfo.InvariantCulture))
                         txtCounterMode.Text = LocalizedStrings.GetResourceValues("IDS_Melvadex_LBL11", MelvadexConstants.Counter.Tachometer.ToString());
-                    // If log counter mode is '3' then selectedCounter is Direction Up Down Counter
+                    // If log counter mode is '3' then selectedCounter is the shift counter
                     else if (logCounterMode == Convert.ToInt32(MelvadexConstants.Counter.ShiftCounter, CultureInfo.InvariantCulture))
                         txtCounterMode.Text = LocalizedStrings.GetResourceValues("IDS_Melvadex_LBL13", MelvadexConstants.Counter.ShiftCounter.ToString());
-                    // If log counter mode is '4' then selectedCounter is Period, DutyCycle, Freq, Ton, Toff Preset or  Ratio measurement, Up Down counting
+                    // Any other log counter mode ('4') is the batch counter
                     else
                         txtCounterMode.Text = LocalizedStrings.GetResourceValues("IDS_Melvadex_LBL14", MelvadexConstants.Counter.BatchCounter.ToString());
 
@@ -157,7 +157,7 @@ namespace CybeLio.Views
             Logging.StartMethod(this, MethodBase.GetCurrentMethod().Name);
             try
             {
-                // Each Function element becomes one row, and its Code, ValueSent and ValueInDevice
+                // Each Function element becomes one row, and its Code, CommandValue and CurrentValue
                 // attributes fill the columns. If TransferLog is null, this throws, the exception
                 // is logged, and the window is never shown.
                 lstTransferLog.ItemsSource = MelvadexConstants.TransferLog.Elements("Function");

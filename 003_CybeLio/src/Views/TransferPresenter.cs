@@ -191,10 +191,10 @@ namespace CybeLio.Views
                 // The wait cursor is reset to the default on success and in both catch blocks.
                 System.Windows.Forms.Cursor.Current = Cursors.WaitCursor;
                 XElement communication = View.CommunicationInformation();
-                // A null communication element becomes a MelvadexException with message key MSG29
-                // before anything is sent.
                 // A retry in the same dialog replaces the element of the earlier attempt.
                 FunctionCodePresetPrescaler.Elements("Communication").Remove();
+                // A null communication element becomes a MelvadexException with message key MSG29
+                // before anything is sent.
                 if(communication != null)
                     FunctionCodePresetPrescaler.Add(communication);
                 else
