@@ -9,12 +9,12 @@ namespace SevenSegmentWidget
     {
         private const string EmptyValue = "######";
         /// <summary>
-        /// These three fields are static, so they are shared by every instance. A colour set on one
-        /// display is used for digits that any display creates afterwards.
+        /// The value is static and shared; the brushes belong to each display, so a colour set on
+        /// one display is used only for the digits that display creates afterwards.
         /// </summary>
         private static string displayValue;
-        private static Brush brshSegment;
-        private static Brush brshStroke;
+        private Brush brshSegment = Brushes.Black;
+        private Brush brshStroke = Brushes.Black;
 
         public static DependencyProperty DisplayValueProperty;
         public static DependencyProperty SegmentColorProperty;
@@ -39,8 +39,6 @@ namespace SevenSegmentWidget
 
             //Set the default value for the display value as Empty if no value is set
             displayValue=EmptyValue;
-            brshSegment=Brushes.Black;
-            brshStroke=Brushes.Black;
             
             //Override the isEnableProperty and set to 7-Segment display
             IsEnabledProperty.OverrideMetadata(typeof (SevenSegmentDisplay),
@@ -122,8 +120,8 @@ namespace SevenSegmentWidget
 
             SevenSegmentCharacter ctrl;
             Array arr = GroupDecimalPoint(displayValue);
-            // The digits are rebuilt from scratch on every value change. New digits take whatever
-            // shared brushes were last set.
+            // The digits are rebuilt from scratch on every value change. New digits take the
+            // brushes last set on this display.
             display.stackpanelContainer.Children.Clear(); //clear the existing child items or segments
             for (int i = 0; i < arr.Length; i++)
             {
@@ -133,10 +131,13 @@ namespace SevenSegmentWidget
                     ctrl = new SevenSegmentCharacter
                     {
                         Character = arr.GetValue(i).ToString(),
-                        SegmentColor = brshSegment,
-                        StrokeColor = brshStroke
+                        SegmentColor = display.brshSegment,
+                        StrokeColor = display.brshStroke
                     };
-
+                    // The character is set again after Enable, so a digit made while the display
+                    // is disabled is dimmed like the others.
+                    ctrl.Enable = display.IsEnabled;
+                    ctrl.Character = arr.GetValue(i).ToString();
 
                     display.stackpanelContainer.Children.Add(ctrl); //Add the new filled segment
                 }
@@ -150,15 +151,15 @@ namespace SevenSegmentWidget
             //check for the new value
             if (e.NewValue != null)
             {
-                // A null brush is ignored, so the existing digits and the shared brush keep their
-                // previous colour.
-                brshSegment = (Brush) e.NewValue;
+                // A null brush is ignored, so the existing digits and the display's brush keep
+                // their previous colour.
+                display.brshSegment = (Brush) e.NewValue;
                 for (int i = 0; i < display.stackpanelContainer.Children.Count; i++)
                 {
                     if (display.stackpanelContainer.Children[i] != null)
                     {
                         SevenSegmentCharacter item = (SevenSegmentCharacter)display.stackpanelContainer.Children[i];
-                        item.SegmentColor = brshSegment;
+                        item.SegmentColor = display.brshSegment;
                     }
                 }
             }
@@ -171,15 +172,15 @@ namespace SevenSegmentWidget
             //check for the new value
             if (e.NewValue != null)
             {
-                // A null brush is ignored, so the existing digits and the shared brush keep their
-                // previous colour.
-                brshStroke = (Brush) e.NewValue;
+                // A null brush is ignored, so the existing digits and the display's brush keep
+                // their previous colour.
+                display.brshStroke = (Brush) e.NewValue;
                 for (int i = 0; i < display.stackpanelContainer.Children.Count; i++)
                 {
                     if (display.stackpanelContainer.Children[i] != null)
                     {
                         SevenSegmentCharacter item = (SevenSegmentCharacter)display.stackpanelContainer.Children[i];
-                        item.StrokeColor = brshStroke;
+                        item.StrokeColor = display.brshStroke;
                     }
                 }
             }
@@ -216,8 +217,11 @@ namespace SevenSegmentWidget
                 else
                 {
                     // The last character is stored without moving the counter on, because the loop
-                    // ends here.
-                    arr.SetValue(value.Substring(i, 1),counter);
+                    // ends here. A point after another character was already merged into its group.
+                    if (i == 0 || value.Substring(i, 1) != ".")
+                    {
+                        arr.SetValue(value.Substring(i, 1),counter);
+                    }
                 }
             }
             return arr;

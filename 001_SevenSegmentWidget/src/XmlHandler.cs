@@ -30,14 +30,19 @@ namespace SevenSegmentWidget
             // schema validation.
             if (!File.Exists(AppDomain.CurrentDomain.BaseDirectory + defaultCharacterSetXml))
             {
-                stream = System.Reflection.Assembly.GetExecutingAssembly().GetManifestResourceStream(defaultXmlPath);
-                characterSet = XElement.Load(XmlReader.Create(stream));
+                using (stream = System.Reflection.Assembly.GetExecutingAssembly().GetManifestResourceStream(defaultXmlPath))
+                using (XmlReader reader = XmlReader.Create(stream))
+                {
+                    characterSet = XElement.Load(reader);
+                }
                 characterSet.Save(AppDomain.CurrentDomain.BaseDirectory + defaultCharacterSetXml);
                 return characterSet;
             }
 
-            stream = System.Reflection.Assembly.GetExecutingAssembly().GetManifestResourceStream(defaultXsdPath);
-            xmlSchema = System.Xml.Schema.XmlSchema.Read(stream, InvalidXmlHandler);
+            using (stream = System.Reflection.Assembly.GetExecutingAssembly().GetManifestResourceStream(defaultXsdPath))
+            {
+                xmlSchema = System.Xml.Schema.XmlSchema.Read(stream, InvalidXmlHandler);
+            }
 
             XmlDocument characterSetenum = new XmlDocument();
             // No external resources are resolved while the local file loads.

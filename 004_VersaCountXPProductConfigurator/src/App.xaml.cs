@@ -81,13 +81,15 @@ namespace VersaCountXPProductConfigurator
             }
             catch (MelvadexException melvadexExp)
             {
-                // Startup failures are only logged; no message is shown and the process keeps
-                // running.
+                // Startup failures are logged and end the application, which the explicit
+                // shutdown mode would otherwise keep running behind the splash.
                 Logging.LogMessages(this, melvadexExp.Melvadex772ErrorMessage, Logging.MelvadexMessageType.Error);
+                Application.Current.Shutdown();
             }
             catch (Exception ex)
             {
                 Logging.LogMessages(this, ex.Message, Logging.MelvadexMessageType.Error);
+                Application.Current.Shutdown();
             }
         }
         /// <summary>

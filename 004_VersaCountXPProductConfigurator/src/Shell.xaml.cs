@@ -195,8 +195,8 @@ namespace VersaCountXPProductConfigurator
          }
         /// <summary>
         /// Asks for a .tprj target and raises the save event with the chosen path; it does nothing
-        /// if the dialog is cancelled. Exceptions are caught here, so a failed save on this path
-        /// does not stop the window closing.
+        /// if the dialog is cancelled. A MelvadexException is rethrown, so a failed save on this
+        /// path stops the window closing as on the Save path.
         /// </summary>
         void SaveAsConfiguration()
         {
@@ -215,6 +215,7 @@ namespace VersaCountXPProductConfigurator
                 catch (MelvadexException melvadexExp)
                 {
                     Logging.LogMessages(this, melvadexExp.Melvadex772ErrorMessage, Logging.MelvadexMessageType.Error);
+                    throw;
                 }
                 catch (Exception ex)
                 {

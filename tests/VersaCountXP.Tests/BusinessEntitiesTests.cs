@@ -75,7 +75,7 @@ namespace VersaCountXP.Tests
         [InlineData("12:60:00", "IDS_Melvadex_MSG55")]
         [InlineData("12:00:60", "IDS_Melvadex_MSG55")]
         [InlineData("1:2:3", "IDS_Melvadex_MSG55")]
-        [InlineData("12:34:5x", "IDS_Melvadex_MSG37")]
+        [InlineData("12:34:5x", "IDS_Melvadex_MSG55")]
         public void PresetInTheHourUnitIsATime(string preset, string expectedId)
         {
             MelvadexConstants.CurrentTimeUnit = MelvadexConstants.TimeUnitHIndex;

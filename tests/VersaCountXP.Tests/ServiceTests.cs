@@ -90,6 +90,9 @@ namespace VersaCountXP.Tests
             Assert.Equal(Values(saved.Descendants("PresetPrescaler").Single()), Values(opened["PresetPrescaler"]));
             Assert.Equal(Values(saved.Descendants("UserTimes").Single()), Values(opened["UserTimes"]));
             Assert.Equal("Line 3 oven", opened["FreeTextField"].Element("Text").Value);
+
+            // A save that cannot be written is reported to the caller.
+            Assert.ThrowsAny<IOException>(() => new FunctionService().SaveConfiguration(Path.Combine(folder, "Missing", "Oven.tprj"), saved));
         }
 
         /// <summary>The device XML ProgrammingView.TransferFunctionCodePresetPrescaler builds from the screen.</summary>
@@ -167,6 +170,60 @@ namespace VersaCountXP.Tests
             Assert.Equal("001234", DecimalPointConverter.ConvertReadDataToDecimal("PS0 001234", 0));
             Assert.Equal("01:00:00", DecimalPointConverter.ConvertReadDataToTimeUnit("PS0 010000"));
             Assert.Equal("12:34:00", DecimalPointConverter.ConvertReadDataToTimeUnit("PS1 1234"));
+        }
+
+        [Fact]
+        public void HelpInALanguageWithNoDocumentGivesTheMissingFileMessage()
+        {
+            string language = ApplicationSettings.Language;
+            ApplicationSettings.Language = "fr-FR";
+            try
+            {
+                var service = new CommonService();
+                Assert.Equal("IDS_Melvadex_MSG21", Assert.Throws<MelvadexException>(() => service.ShowGeneralInformation()).Melvadex772ErrorId);
+                Assert.Equal("IDS_Melvadex_MSG63", Assert.Throws<MelvadexException>(() => service.ShowUserManual()).Melvadex772ErrorId);
+                Assert.Equal("IDS_Melvadex_MSG63", Assert.Throws<MelvadexException>(() => service.ShowSupplementaryUserManual()).Melvadex772ErrorId);
+            }
+            finally
+            {
+                ApplicationSettings.Language = language;
+            }
+        }
+
+        [Fact]
+        public void AMasterFileThatDoesNotLoadGivesEmptyCommunicationLists()
+        {
+            string master = AppDomain.CurrentDomain.BaseDirectory + "Data\\MasterData.xml";
+            XmlHandler.LoadXmlData("Data\\MasterData.xml");
+            string shipped = File.ReadAllText(master);
+            File.WriteAllText(master, "<Devices>");
+            try
+            {
+                Assert.Empty(new CommonService().LoadCommunicationMode());
+                Assert.Empty(new CommonService().LoadBaudRates());
+            }
+            finally
+            {
+                File.WriteAllText(master, shipped);
+            }
+        }
+
+        [Fact]
+        public void AnErrorIsLoggedAtErrorLevel()
+        {
+            var memory = new log4net.Appender.MemoryAppender();
+            var root = ((log4net.Repository.Hierarchy.Hierarchy)log4net.LogManager.GetRepository(typeof(Logging).Assembly)).Root;
+            root.Repository.Configured = true;
+            root.AddAppender(memory);
+            try
+            {
+                Logging.LogMessages(this, "The COM port could not be opened.", Logging.MelvadexMessageType.Error);
+                Assert.Equal(log4net.Core.Level.Error, memory.GetEvents().Single().Level);
+            }
+            finally
+            {
+                root.RemoveAppender(memory);
+            }
         }
     }
 }

@@ -304,17 +304,24 @@ namespace Infrastructure.BusinessEntities
         /// </summary>
         private bool ValidateTimeUnit(string presetOrPrescaler)
         {
-            string[] hourMinSecMillDays = presetOrPrescaler.Split(':');
+            try
+            {
+                string[] hourMinSecMillDays = presetOrPrescaler.Split(':');
 
-            // Fewer than three parts or a part that is not a number throws here; the caller turns
-            // that into its error message.
-            if (presetOrPrescaler.Length < 8 || Convert.ToInt32(hourMinSecMillDays[0]) > 99 || Convert.ToInt32(hourMinSecMillDays[1]) > 59 || Convert.ToInt32(hourMinSecMillDays[2]) > 59)
+                // Fewer than three parts or a part that is not a number throws here, and is then
+                // not a time either.
+                if (presetOrPrescaler.Length < 8 || Convert.ToInt32(hourMinSecMillDays[0]) > 99 || Convert.ToInt32(hourMinSecMillDays[1]) > 59 || Convert.ToInt32(hourMinSecMillDays[2]) > 59)
+                {
+                    return false;
+                }
+                else
+                {
+                    return true;
+                }
+            }
+            catch
             {
                 return false;
-            }
-            else
-            {
-                return true;
             }
         }
     }

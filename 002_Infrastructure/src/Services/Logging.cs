@@ -208,9 +208,7 @@ namespace Infrastructure.Services
                 sb.Append(sender.ToString());
                 sb.Append(" Time: ");
                 sb.Append(DateTime.Now.ToString());
-                // Errors are written with Warn, so in the file they appear at log4net's warning
-                // level.
-                log.Warn(sb.ToString());
+                log.Error(sb.ToString());
             }
         }
 

@@ -20,10 +20,9 @@ namespace Infrastructure.Services
             string path = AppDomain.CurrentDomain.BaseDirectory + @"\Skins\" + style + @".xaml";
             ResourceDictionary resourceDictionary = new ResourceDictionary();
             resourceDictionary.Source = new Uri(path, UriKind.RelativeOrAbsolute);
-            // Only a direct UserControl subclass matches; anything else, including a deeper
-            // UserControl subclass, is cast to Window and throws InvalidCastException if it is not
-            // one.
-            if (sender.GetType().BaseType.FullName == "System.Windows.Controls.UserControl")
+            // Any UserControl subclass matches; anything else is cast to Window and throws
+            // InvalidCastException if it is not one.
+            if (sender is UserControl)
             {
                 UserControl _userControl = (UserControl)sender;
                 // Clearing first means changing the skin replaces the old dictionary instead of

@@ -32,9 +32,8 @@ namespace CybeLio.Services
                 IEnumerable<XElement> languageContents = xContent.Elements("Devices").Elements("Device").Elements("GeneralHelp").Elements("Document")
                                                            .Where(helpdocument => helpdocument.Attribute("Language").Value == ApplicationSettings.Language);
 
-                // If no document matches, ElementAt(0) throws ArgumentOutOfRangeException; the
-                // general handler below logs and swallows it, so the caller gets no error.
-                if (!File.Exists(AppDomain.CurrentDomain.BaseDirectory + "Help\\" + languageContents.ElementAt(0).Attribute("FileName").Value))
+                // A language with no document gives the same message key as a missing file.
+                if (languageContents.Count() == 0 || !File.Exists(AppDomain.CurrentDomain.BaseDirectory + "Help\\" + languageContents.ElementAt(0).Attribute("FileName").Value))
                     throw new MelvadexException("IDS_Melvadex_MSG21");
 
                 // Process.Start on a document path opens it with the program Windows associates
@@ -70,7 +69,7 @@ namespace CybeLio.Services
         /// <returns></returns>
         public string[] LoadCommunicationMode()
         {
-            List<string> communicationModeContents = null;
+            List<string> communicationModeContents = new List<string>();
 
             Logging.StartMethod(this, MethodInfo.GetCurrentMethod().Name);
 
@@ -110,7 +109,7 @@ namespace CybeLio.Services
         /// <returns></returns>
         public string[] LoadBaudRates()
         {
-            List<string> baudrates = null;
+            List<string> baudrates = new List<string>();
 
             Logging.StartMethod(this, MethodInfo.GetCurrentMethod().Name);
 
@@ -189,8 +188,8 @@ namespace CybeLio.Services
                                                            .Where(helpdocument => helpdocument.Attribute("Language").Value == ApplicationSettings.Language);
 
                 // Same lookup as ShowGeneralInformation but in the Usermanual folder; a language
-                // with no document is logged and swallowed.
-                if (!File.Exists(AppDomain.CurrentDomain.BaseDirectory + "Usermanual\\" + languageContents.ElementAt(0).Attribute("FileName").Value))
+                // with no document gives the same message key as a missing file.
+                if (languageContents.Count() == 0 || !File.Exists(AppDomain.CurrentDomain.BaseDirectory + "Usermanual\\" + languageContents.ElementAt(0).Attribute("FileName").Value))
                     throw new MelvadexException("IDS_Melvadex_MSG63");
 
                 System.Diagnostics.Process.Start(AppDomain.CurrentDomain.BaseDirectory + "Usermanual\\" + languageContents.ElementAt(0).Attribute("FileName").Value);
@@ -232,7 +231,7 @@ namespace CybeLio.Services
 
                 // The supplementary manual is looked up in the Usermanual folder and reuses the
                 // same message keys as ShowUserManual.
-                if (!File.Exists(AppDomain.CurrentDomain.BaseDirectory + "Usermanual\\" + languageContents.ElementAt(0).Attribute("FileName").Value))
+                if (languageContents.Count() == 0 || !File.Exists(AppDomain.CurrentDomain.BaseDirectory + "Usermanual\\" + languageContents.ElementAt(0).Attribute("FileName").Value))
                     throw new MelvadexException("IDS_Melvadex_MSG63");
 
                 System.Diagnostics.Process.Start(AppDomain.CurrentDomain.BaseDirectory + "Usermanual\\" + languageContents.ElementAt(0).Attribute("FileName").Value);
@@ -303,9 +302,14 @@ namespace CybeLio.Services
             }
             catch (Exception ex)
             {
-                // Unlike the other Show methods, no Win32 error is mapped here; exceptions other
-                // than MelvadexException are only logged.
                 Logging.LogMessages(this, ex.Message, Logging.MelvadexMessageType.Error);
+
+                Win32Exception win32Exception = ex as Win32Exception;
+                // As in ShowGeneralInformation, error 1155 from Process.Start maps to MSG34.
+                if (win32Exception != null && win32Exception.NativeErrorCode == 1155)
+                {
+                    throw new MelvadexException("IDS_Melvadex_MSG34");
+                }
             }
         }
         #endregion

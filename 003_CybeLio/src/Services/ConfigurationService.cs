@@ -1038,7 +1038,7 @@ namespace CybeLio.Services
                         //in all other case handle as double comparison
                         else
                         {
-                            if (Convert.ToDouble(addnewStep) != Convert.ToDouble(readCommandResult))
+                            if (Convert.ToDouble(addnewStep, CultureInfo.InvariantCulture) != Convert.ToDouble(readCommandResult, CultureInfo.InvariantCulture))
                             {
                                 resultValues.SetAttributeValue("Result", false);
                                 compareLogFlag = false;
@@ -1341,9 +1341,9 @@ namespace CybeLio.Services
                   totalCommands = 1;
 
                 UpdateStatusExecuted(this, new DataEventArgs<string>("IDS_Melvadex_MSG40"));
-                // A failed read is swallowed here. readCommandResult is a field, so it then still
-                // holds whatever an earlier read on this instance left, and that value is parsed
-                // below. Only when no read has ever set it does CurrentCounter stay unchanged.
+                // A failed read is swallowed here. readCommandResult is cleared first, so a failed
+                // read leaves CurrentCounter unchanged instead of parsing an earlier reply.
+                readCommandResult = null;
                 try
                 {
                     ReadFromDevice(allSettings.Element("CounterMode").Attribute("ReadCommand").Value, carriageReturn,

@@ -150,8 +150,8 @@ namespace CybeLio.Services
         #region Save Configuration File
 
         /// <summary>
-        /// Null or empty fileName does nothing. Any exception is logged and not rethrown, so the
-        /// caller gets no signal that the save failed.
+        /// Null or empty fileName does nothing. Any exception is logged and rethrown, so the
+        /// caller learns that the save failed.
         /// </summary>
         public void SaveConfiguration(string fileName, XElement selectionFunctionCodes)
         {
@@ -178,6 +178,7 @@ namespace CybeLio.Services
             catch (Exception exception)
             {
                 Logging.LogMessages(this, exception.Message, Logging.MelvadexMessageType.ERROR);
+                throw;
             }
         }
         #endregion

@@ -41,11 +41,12 @@ namespace CybeLio.Views
                 {
                     System.Drawing.Icon icon = Properties.Resources.Melvadex7Segment;
                     icon.Save(memory);
+                    icon.Dispose();
                     // Rewind after saving, because BitmapFrame.Create reads from the current
                     // position, which would otherwise be the end of the stream.
                     memory.Seek(0, System.IO.SeekOrigin.Begin);
 
-                    this.Icon = BitmapFrame.Create(memory);
+                    this.Icon = BitmapFrame.Create(memory, BitmapCreateOptions.None, BitmapCacheOption.OnLoad);
                     this.Title = LocalizedStrings.GetResourceValues("IDS_Melvadex_LBL25");
                     // Each label passes its XAML text along with the resource key, and the value
                     // from ApplicationSettings is appended after a colon.

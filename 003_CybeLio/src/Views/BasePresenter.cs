@@ -421,6 +421,8 @@ namespace CybeLio.Views
             {
                 System.Windows.Forms.Cursor.Current = System.Windows.Forms.Cursors.Default;
                 Logging.LogMessages(this, ex.Message, Logging.MelvadexMessageType.Error);
+                // Rethrown, so a caller that asked to save first does not go on as if it had.
+                throw;
             }
         }
 

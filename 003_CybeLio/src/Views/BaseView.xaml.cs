@@ -191,6 +191,8 @@ namespace CybeLio.Views
                     ShiftTabButton.BorderThickness = new Thickness(2);
                 else if (MelvadexConstants.CurrentCounter == Convert.ToInt32(MelvadexConstants.Counter.BatchCounter, CultureInfo.InvariantCulture))
                     BatchTabButton.BorderThickness = new Thickness(2);
+
+                Logging.EndMethod(this, MethodInfo.GetCurrentMethod().Name);
             }
             catch (MelvadexException melvadexUnhandled)
             {
@@ -1389,17 +1391,18 @@ namespace CybeLio.Views
                     // SaveUsbFileExecuted subscribers see a global save. SaveASIdividual_Click
                     // sets it to true on the same path.
                     MelvadexConstants.Individual = false;
-                    // SaveUSBFile returns no result. SaveUsbFileExecuted below is raised even when
-                    // the folder dialog was cancelled. In that case USBFileSavePath still holds
-                    // the folder chosen last time, or its initial value if none was chosen.
-                    SaveUSBFile();
-                    // Raised after Individual and USBFileSavePath are set, so subscribers can read
-                    // both.
-                    this.SaveUsbFileExecuted(this, new EventArgs());
-                    // SaveUSBFile sets IsFileOpened to true when a folder is chosen, and it is
-                    // reset here once the handlers return. This also drops any project file opened
-                    // earlier, so the next plain Save opens the Save As dialog.
-                    MelvadexConstants.IsFileOpened = false;
+                    // SaveUSBFile returns false when the folder dialog was cancelled, and then
+                    // nothing is saved.
+                    if (SaveUSBFile())
+                    {
+                        // Raised after Individual and USBFileSavePath are set, so subscribers can
+                        // read both.
+                        this.SaveUsbFileExecuted(this, new EventArgs());
+                        // SaveUSBFile sets IsFileOpened to true when a folder is chosen, and it is
+                        // reset here once the handlers return. This also drops any project file
+                        // opened earlier, so the next plain Save opens the Save As dialog.
+                        MelvadexConstants.IsFileOpened = false;
+                    }
                 }
                 Logging.EndMethod(this, MethodInfo.GetCurrentMethod().Name);
             }
@@ -1417,7 +1420,8 @@ namespace CybeLio.Views
         /// <summary>
         /// Event for saving USB file
         /// </summary>
-        private void SaveUSBFile()
+        /// <returns>True when a folder was chosen.</returns>
+        private bool SaveUSBFile()
         {
             // The information box appears before the folder dialog and outside the try. An
             // exception from showing it goes to the caller without being logged by this method.
@@ -1429,17 +1433,19 @@ namespace CybeLio.Views
             // Created before the try so the finally can dispose it on every path, including
             // cancel.
             System.Windows.Forms.FolderBrowserDialog ofd = new System.Windows.Forms.FolderBrowserDialog();
+            bool folderChosen = false;
 
             try
             {
                 // Only OK records a folder. Cancel leaves IsFileOpened and USBFileSavePath
-                // untouched, and the method returns normally in both cases.
+                // untouched, and the method returns false.
                 if (ofd.ShowDialog() == System.Windows.Forms.DialogResult.OK)
                 {
                     // Set together with the path. The caller clears it again once
                     // SaveUsbFileExecuted returns.
                     MelvadexConstants.IsFileOpened = true;
                     MelvadexConstants.USBFileSavePath = ofd.SelectedPath;
+                    folderChosen = true;
                 }
 
                 Logging.EndMethod(this, MethodInfo.GetCurrentMethod().Name);
@@ -1449,7 +1455,7 @@ namespace CybeLio.Views
                 Logging.LogMessages(this, melvadexUnhandled.Melvadex772ErrorMessage, Logging.MelvadexMessageType.Error);
                 // Rethrown so the click handler shows the message box and skips
                 // SaveUsbFileExecuted. Other exceptions are only logged, and the caller then
-                // raises SaveUsbFileExecuted as it would after a normal return.
+                // raises SaveUsbFileExecuted only if the folder was chosen before them.
                 throw;
             }
             catch (System.Exception unhandled)
@@ -1460,7 +1466,7 @@ namespace CybeLio.Views
             {
                 ofd.Dispose();
             }
-       
+            return folderChosen;
         }
 
         /// <summary>
@@ -1530,9 +1536,11 @@ namespace CybeLio.Views
                                 // Individual already true. A folder is picked, SaveUsbFileExecuted
                                 // is raised, and then IsFileOpened is cleared so the next plain
                                 // Save opens Save As.
-                                SaveUSBFile();
-                                this.SaveUsbFileExecuted(this, new EventArgs());
-                                MelvadexConstants.IsFileOpened = false;
+                                if (SaveUSBFile())
+                                {
+                                    this.SaveUsbFileExecuted(this, new EventArgs());
+                                    MelvadexConstants.IsFileOpened = false;
+                                }
                             }
                         }
                     }
@@ -1564,9 +1572,8 @@ namespace CybeLio.Views
                         {
                             MessageBox.Show(LocalizedStrings.GetResourceValues("IDS_Melvadex_MSG60"), LocalizedStrings.GetResourceValues("IDS_Melvadex_LBL59"), MessageBoxButton.OK, MessageBoxImage.Information);
                         }
-                        else
+                        else if (SaveUSBFile())
                         {
-                            SaveUSBFile();
                             this.SaveUsbFileExecuted(this, new EventArgs());
                             MelvadexConstants.IsFileOpened = false;
                         }

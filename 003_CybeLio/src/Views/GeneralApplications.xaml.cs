@@ -63,10 +63,11 @@ namespace CybeLio.Views
 
                 System.Drawing.Icon icon = Properties.Resources.Melvadex7Segment;
                 icon.Save(ms);
+                icon.Dispose();
                 // The stream must be rewound after Save, or BitmapFrame.Create would start reading
                 // at its end.
                 ms.Seek(0, System.IO.SeekOrigin.Begin);
-                Icon = BitmapFrame.Create(ms);
+                Icon = BitmapFrame.Create(ms, BitmapCreateOptions.None, BitmapCacheOption.OnLoad);
 
                 this.Title = LocalizedStrings.GetResourceValues("IDS_Melvadex_LBL9", this.Title);
                 txbInformation.Text =LocalizedStrings.GetResourceValues("IDS_Melvadex_LBL121", txbInformation.Text);

@@ -195,9 +195,10 @@ namespace CybeLio.Views
             {
                 System.Drawing.Icon memoryIcon = CybeLio.Properties.Resources.Melvadex7Segment;
                 memoryIcon.Save(memoryStream);
+                memoryIcon.Dispose();
                 // Rewound because Icon.Save leaves the position at the end of the stream.
                 memoryStream.Seek(0, System.IO.SeekOrigin.Begin);
-                Icon = System.Windows.Media.Imaging.BitmapFrame.Create(memoryStream);
+                Icon = System.Windows.Media.Imaging.BitmapFrame.Create(memoryStream, System.Windows.Media.Imaging.BitmapCreateOptions.None, System.Windows.Media.Imaging.BitmapCacheOption.OnLoad);
 
                 // Assign Localized Strings
                 this.Title = LocalizedStrings.GetResourceValues("IDS_Melvadex_LBL22", this.Title);

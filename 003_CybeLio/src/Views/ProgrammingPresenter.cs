@@ -452,8 +452,8 @@ namespace CybeLio.Views
                 this.FunctionService.SaveConfiguration(fileName, programmedData);
 
                 // This becomes the baseline for OnCheckConfigurationModified, so it is only
-                // updated after a successful save. A non-Melvadex error from SaveConfiguration is
-                // swallowed and leaves the old baseline.
+                // updated after a successful save. An error from SaveConfiguration is rethrown and
+                // leaves the old baseline.
                 this.View.OpenedConfiguration = programmedData;
                 Logging.EndMethod(this, MethodInfo.GetCurrentMethod().Name);
             }
@@ -465,6 +465,7 @@ namespace CybeLio.Views
             catch (Exception ex)
             {
                 Logging.LogMessages(this, ex.Message, Logging.MelvadexMessageType.Error);
+                throw;
             }
         }
 
@@ -549,14 +550,20 @@ namespace CybeLio.Views
                     // The argument is a resource key. ShowProgress passes it to ProgressWindow
                     // through ToString.
                     progressThread.Start("IDS_Melvadex_LBL143");
-                    var Viewer = new DocumentViewer();
-                    Viewer.Document = this.View.ProgrammingFixedDocument(dialog);
-                    dialog.PrintDocument(Viewer.Document.DocumentPaginator, "XPS Printing Job");
-                    if (progressThread.IsAlive)
+                    try
                     {
-                        // The progress dialog never closes by itself, so it is ended here once
-                        // printing returns.
-                        progressThread.Abort();
+                        var Viewer = new DocumentViewer();
+                        Viewer.Document = this.View.ProgrammingFixedDocument(dialog);
+                        dialog.PrintDocument(Viewer.Document.DocumentPaginator, "XPS Printing Job");
+                    }
+                    finally
+                    {
+                        if (progressThread.IsAlive)
+                        {
+                            // The progress dialog never closes by itself, so it is ended here once
+                            // printing returns or fails.
+                            progressThread.Abort();
+                        }
                     }
 
                     // The wait cursor is reset on every path, including both catch blocks.

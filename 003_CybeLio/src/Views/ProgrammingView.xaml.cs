@@ -199,7 +199,9 @@ namespace CybeLio.Views
                 // Popup localisation needs the row containers. This method runs from the list's
                 // Loaded event and from LoadLanguages, after the containers exist.
                 PopUpLocalisationandSetEventHandlers();
-                //Adding a event to the window deactivate to close the popup
+                //Adding a event to the window deactivate to close the popup, once however often
+                //this method runs
+                Application.Current.Deactivated -= new EventHandler(Current_Deactivated);
                 Application.Current.Deactivated += new EventHandler(Current_Deactivated);
 
                 // Every row needs a generated container here. If one is missing, the exception
@@ -207,6 +209,7 @@ namespace CybeLio.Views
                 for (int i = 0; i < lstFunctions.Items.Count; i++)
                 {
                     ListViewItem item = (ListViewItem)lstFunctions.ItemContainerGenerator.ContainerFromIndex(i);
+                    item.PreviewMouseLeftButtonDown -= new MouseButtonEventHandler(lstViewItem_PreviewMouseLeftButtonDown);
                     item.PreviewMouseLeftButtonDown += new MouseButtonEventHandler(lstViewItem_PreviewMouseLeftButtonDown);
                 }
 
@@ -1087,7 +1090,12 @@ namespace CybeLio.Views
                 else if (foundFrameworkElement != null)
                 {
                     foundFrameworkElement = (FrameworkElement)GetFrameworkElementByName<T>(foundFrameworkElement, name);
-
+                    // A match inside this child ends the search, so a later child does not
+                    // replace it.
+                    if (foundFrameworkElement != null)
+                    {
+                        break;
+                    }
                 }
             }
 

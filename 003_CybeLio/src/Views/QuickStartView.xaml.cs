@@ -53,10 +53,11 @@ namespace CybeLio.Views
             {
                 System.Drawing.Icon ic = CybeLio.Properties.Resources.Melvadex7Segment;
                 ic.Save(ms);
+                ic.Dispose();
                 // Save leaves the stream at its end, and BitmapFrame.Create reads from the current
                 // position, so the stream is rewound first.
                 ms.Seek(0, SeekOrigin.Begin);
-                this.Icon = BitmapFrame.Create(ms);
+                this.Icon = BitmapFrame.Create(ms, BitmapCreateOptions.None, BitmapCacheOption.OnLoad);
                 // Each lookup is passed the control's current text.
                 Application.Current.MainWindow.Title = LocalizedStrings.GetResourceValues("IDS_Melvadex_LBL26", Application.Current.MainWindow.Title);
                 Title = LocalizedStrings.GetResourceValues("IDS_Melvadex_LBL70", Title);

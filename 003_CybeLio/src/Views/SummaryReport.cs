@@ -158,15 +158,17 @@ namespace CybeLio.Views
                 {
                     Icon icon = Properties.Resources.Melvadex7Segment;
                     icon.Save(ms);
+                    icon.Dispose();
                     // Save leaves the stream at its end, and BitmapFrame.Create reads from the
                     // current position, so the stream is rewound first.
                     ms.Seek(0, SeekOrigin.Begin);
-                    Icon = BitmapFrame.Create(ms);
+                    Icon = BitmapFrame.Create(ms, BitmapCreateOptions.None, BitmapCacheOption.OnLoad);
                     Title = LocalizedStrings.GetResourceValues("IDS_Melvadex_LBL95", Title.ToString());
                     // Each name must match an x:Name in the viewer template in SummaryReport.xaml.
                     // Each button also needs a ToolTip there. If a lookup or ToolTip.ToString()
                     // fails, the catch below is reached and the remaining tooltips keep their XAML
-                    // text.
+                    // text. The template is applied here, as the window is not shown yet.
+                    docViewer.ApplyTemplate();
                     Button button = (Button)docViewer.Template.FindName("btnPrint", docViewer);
                     button.ToolTip = LocalizedStrings.GetResourceValues("IDS_Melvadex_LBL39", button.ToolTip.ToString());
                     button = (Button)docViewer.Template.FindName("btnExportXps", docViewer);
@@ -242,10 +244,17 @@ namespace CybeLio.Views
                         File.Delete(dialog.FileName);
                     }
                     XpsDocument xpsDoc = new XpsDocument(dialog.FileName.ToString(), System.IO.FileAccess.ReadWrite);
-                    XpsDocumentWriter writer = XpsDocument.CreateXpsDocumentWriter(xpsDoc);
-                    writer.Write(Document);
-                    // Closing the package writes it out; the file is not complete before this.
-                    xpsDoc.Close();
+                    try
+                    {
+                        XpsDocumentWriter writer = XpsDocument.CreateXpsDocumentWriter(xpsDoc);
+                        writer.Write(Document);
+                    }
+                    finally
+                    {
+                        // Closing the package writes it out and releases the file, also when
+                        // the write failed; the file is not complete before this.
+                        xpsDoc.Close();
+                    }
                 }
                 Logging.EndMethod(this, MethodBase.GetCurrentMethod().Name);
             }

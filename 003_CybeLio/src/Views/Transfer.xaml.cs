@@ -461,10 +461,11 @@ namespace CybeLio.Views
 
                 str = new MemoryStream();
                 bitmap.Save(str);
+                bitmap.Dispose();
                 // Save leaves the stream position at the end. Without rewinding,
                 // BitmapFrame.Create would start reading after the image data.
                 str.Seek(0, SeekOrigin.Begin);
-                Icon = BitmapFrame.Create(str);
+                Icon = BitmapFrame.Create(str, BitmapCreateOptions.None, BitmapCacheOption.OnLoad);
                 //Sets the form Title.
                 Title = LocalizedStrings.GetResourceValues("IDS_Melvadex_LBL23", Title.ToString());
                 lblBaudRates.Content = LocalizedStrings.GetResourceValues("IDS_Melvadex_LBL54", lblBaudRates.Content.ToString());

@@ -50,10 +50,11 @@ namespace CybeLio.Views
 
                 ms = new MemoryStream();
                 objIcon.Save(ms);
+                objIcon.Dispose();
                 // Save leaves the stream position at the end, so it is rewound before BitmapFrame
                 // reads the icon.
                 ms.Seek(0, SeekOrigin.Begin);
-                Icon = BitmapFrame.Create(ms);
+                Icon = BitmapFrame.Create(ms, BitmapCreateOptions.None, BitmapCacheOption.OnLoad);
                 // Owner is needed for WindowStartupLocation CenterOwner to center this window on
                 // the main window.
                 Owner = Application.Current.MainWindow;
@@ -216,17 +217,17 @@ namespace CybeLio.Views
                     else if (_caption.Text == "Prescaler")
                         _caption.Text = LocalizedStrings.GetResourceValues("IDS_Melvadex_LBL100", "Prescaler");
                     else if (_caption.Text == "Preset0")
-                        _caption.Text = LocalizedStrings.GetResourceValues("IDS_Melvadex_LBL101", "Counter Mode");
+                        _caption.Text = LocalizedStrings.GetResourceValues("IDS_Melvadex_LBL101", "Preset 1");
                     else if (_caption.Text == "Preset1")
-                        _caption.Text = LocalizedStrings.GetResourceValues("IDS_Melvadex_LBL102", "Counter Mode");
+                        _caption.Text = LocalizedStrings.GetResourceValues("IDS_Melvadex_LBL102", "Preset 2");
                     else if (_caption.Text == "Preset2")
-                        _caption.Text = LocalizedStrings.GetResourceValues("IDS_Melvadex_LBL103", "Counter Mode");
+                        _caption.Text = LocalizedStrings.GetResourceValues("IDS_Melvadex_LBL103", "Preset 3");
                     else if (_caption.Text == "UserTime1")
-                        _caption.Text = LocalizedStrings.GetResourceValues("IDS_Melvadex_LBL168", "Counter Mode");
+                        _caption.Text = LocalizedStrings.GetResourceValues("IDS_Melvadex_LBL168", "User Time 1");
                     else if (_caption.Text == "UserTime2")
-                        _caption.Text = LocalizedStrings.GetResourceValues("IDS_Melvadex_LBL169", "Counter Mode");
+                        _caption.Text = LocalizedStrings.GetResourceValues("IDS_Melvadex_LBL169", "User Time 2");
                     else if (_caption.Text == "UserTime3")
-                        _caption.Text = LocalizedStrings.GetResourceValues("IDS_Melvadex_LBL170", "Counter Mode");
+                        _caption.Text = LocalizedStrings.GetResourceValues("IDS_Melvadex_LBL170", "User Time 3");
 
                 }
                 Logging.EndMethod(this, MethodBase.GetCurrentMethod().Name);

@@ -106,7 +106,7 @@ namespace CybeLio.Views
         }
 
         /// <summary>
-        /// A MelvadexException is rethrown to the caller. Any other exception is only logged.
+        /// Every exception is logged and rethrown to the caller.
         /// </summary>
         private void EnableBaseviewMenus()
         {
@@ -125,6 +125,7 @@ namespace CybeLio.Views
             catch (System.Exception ex)
             {
                 Logging.LogMessages(this, ex.Message, Logging.MelvadexMessageType.Error);
+                throw;
             }
         }
 
@@ -255,7 +256,7 @@ namespace CybeLio.Views
         }
 
         /// <summary>
-        /// A MelvadexException is rethrown. Other exceptions are logged and not passed on.
+        /// Every exception is logged and rethrown, so a failed read is not taken for a success.
         /// </summary>
         public void ReadConfiguration(int counterId)
         {
@@ -274,6 +275,7 @@ namespace CybeLio.Views
             catch (System.Exception ex)
             {
                 Logging.LogMessages(this, ex.Message, Logging.MelvadexMessageType.Error);
+                throw;
             }
         }
 

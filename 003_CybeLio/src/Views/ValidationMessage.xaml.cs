@@ -66,10 +66,11 @@ namespace CybeLio.Views
             {
                 System.Drawing.Icon memoryIcon = CybeLio.Properties.Resources.Melvadex7Segment;
                 memoryIcon.Save(memoryStream);
+                memoryIcon.Dispose();
                 // Icon.Save leaves the stream at its end, so it is rewound for BitmapFrame.Create
                 // to read the icon from the first byte.
                 memoryStream.Seek(0, System.IO.SeekOrigin.Begin);
-                Icon = System.Windows.Media.Imaging.BitmapFrame.Create(memoryStream);
+                Icon = System.Windows.Media.Imaging.BitmapFrame.Create(memoryStream, System.Windows.Media.Imaging.BitmapCreateOptions.None, System.Windows.Media.Imaging.BitmapCacheOption.OnLoad);
 
                 // Assign Localized Strings
                 this.lblInformation.Content = LocalizedStrings.GetResourceValues("IDS_Melvadex_LBL173", this.lblInformation.Content.ToString());

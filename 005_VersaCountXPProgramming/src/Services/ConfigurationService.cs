@@ -1455,7 +1455,7 @@ namespace VersaCountXPProgramming.Services
                         {
                             // Other values are compared as numbers after commas become dots, so
                             // "5.60" and "5.6" are equal.
-                            if (Convert.ToDouble(presetSettingsValue) != Convert.ToDouble(this.readCommandResult))
+                            if (Convert.ToDouble(presetSettingsValue, CultureInfo.InvariantCulture) != Convert.ToDouble(this.readCommandResult, CultureInfo.InvariantCulture))
                             {
                                 readSettings.SetAttributeValue("Result", false);
                                 checkResult = false;
@@ -1818,10 +1818,11 @@ namespace VersaCountXPProgramming.Services
                     totalCommands = 1;
                     updateStatusExecuted(this, new DataEventArgs<string>("IDS_Melvadex_MSG40"));
                     // Read the counter mode from the device
+                    // A failed read is discarded here. The field is cleared first, so a failed
+                    // read leaves CurrentCounter unchanged instead of parsing an earlier reply.
+                    this.readCommandResult = null;
                     try
                     {
-                        // A failed read is discarded here. The field then keeps any value an
-                        // earlier read left, and that value is still parsed into CurrentCounter.
                         this.ReadFromDevice(
                             allSettings.Element("CounterMode").Attribute("ReadCommand").Value,
                             carriageReturn,

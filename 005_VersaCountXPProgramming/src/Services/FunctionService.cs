@@ -180,8 +180,10 @@ namespace VersaCountXPProgramming.Services
             }
             catch (Exception exception)
             {
-                // All failures, MelvadexException included, are logged here and not rethrown.
+                // All failures, MelvadexException included, are logged here and rethrown, so the
+                // caller learns that the save failed.
                 Logging.LogMessages(this, exception.Message, Logging.MelvadexMessageType.Error);
+                throw;
             }
         }
     }

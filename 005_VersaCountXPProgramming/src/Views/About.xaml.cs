@@ -39,10 +39,11 @@ namespace VersaCountXPProgramming.Views
                     // such as "Version".
                     var myIcon = VersaCountXPProgramming.Properties.Resources.Melvadex7Segment;
                     myIcon.Save(stream);
+                    myIcon.Dispose();
                     // Save leaves the stream position at the end, so it must be rewound before
                     // decoding or the decoder reads nothing.
                     stream.Seek(0, SeekOrigin.Begin);
-                    Icon = BitmapFrame.Create(stream);
+                    Icon = BitmapFrame.Create(stream, BitmapCreateOptions.None, BitmapCacheOption.OnLoad);
                     Title = LocalizedStrings.GetResourceValues("IDS_Melvadex_LBL25");
 
                     // Each label is the localized caption, ": " and the setting value, for example

@@ -350,7 +350,8 @@ namespace VersaCountXPProgramming.Views
 			{
 				Cursor.Current = Cursors.Default;
 				Logging.LogMessages(this, ex.Message, Logging.MelvadexMessageType.Error);
-
+				// Rethrown, so a caller that asked to save first does not go on as if it had.
+				throw;
 			}
 		}
 

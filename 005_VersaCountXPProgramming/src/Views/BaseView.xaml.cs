@@ -1338,15 +1338,16 @@ namespace VersaCountXPProgramming.Views
                     // Set before the folder dialog and the event, so the event handlers see the
                     // global mode.
                     MelvadexConstants.Individual = false;
-                    // Returns nothing about cancelling, so the event below is raised even when no
-                    // folder was picked.
-                    SaveUSBFile();
-                    // Handlers can reach MelvadexConstants.USBFileSavePath, which still holds the
-                    // previous folder if the dialog was cancelled.
-                    this.SaveUsbFileExecuted(this, new EventArgs());
-                    // Cleared so the next plain Save goes through Save As instead of writing over
-                    // a project file.
-                    MelvadexConstants.IsFileOpened = false;
+                    // Returns false when no folder was picked, and then nothing is saved.
+                    if (SaveUSBFile())
+                    {
+                        // Handlers can reach MelvadexConstants.USBFileSavePath, the folder just
+                        // picked.
+                        this.SaveUsbFileExecuted(this, new EventArgs());
+                        // Cleared so the next plain Save goes through Save As instead of writing
+                        // over a project file.
+                        MelvadexConstants.IsFileOpened = false;
+                    }
                 }
                 
                 Logging.EndMethod(this, MethodInfo.GetCurrentMethod().Name);
@@ -1367,7 +1368,8 @@ namespace VersaCountXPProgramming.Views
         /// MelvadexConstants.USBFileSavePath and sets IsFileOpened. Callers clear IsFileOpened again
         /// right after raising their save event.
         /// </summary>
-        private void SaveUSBFile()
+        /// <returns>True when a folder was chosen.</returns>
+        private bool SaveUSBFile()
         {
             Logging.StartMethod(this, MethodInfo.GetCurrentMethod().Name);
             // The notice is shown before the try, so the user always sees it, even if they cancel
@@ -1375,6 +1377,7 @@ namespace VersaCountXPProgramming.Views
             MessageBox.Show(LocalizedStrings.GetResourceValues("IDS_Melvadex_MSG68"), LocalizedStrings.GetResourceValues("IDS_Melvadex_LBL59"), MessageBoxButton.OK, MessageBoxImage.Information);
             // Created after the notice and disposed in the finally block on every path.
             System.Windows.Forms.FolderBrowserDialog dialog = new System.Windows.Forms.FolderBrowserDialog();
+            bool folderChosen = false;
             try
             {
                 // To open the folder browser dialog box
@@ -1384,6 +1387,7 @@ namespace VersaCountXPProgramming.Views
                     // they were.
                     MelvadexConstants.IsFileOpened = true;
                     MelvadexConstants.USBFileSavePath = dialog.SelectedPath;
+                    folderChosen = true;
                 }
 
                 Logging.EndMethod(this, MethodInfo.GetCurrentMethod().Name);
@@ -1401,6 +1405,7 @@ namespace VersaCountXPProgramming.Views
             {
                 dialog.Dispose();
             }
+            return folderChosen;
         }
 
         /// <summary>
@@ -1458,9 +1463,8 @@ namespace VersaCountXPProgramming.Views
                         {
                             MessageBox.Show(LocalizedStrings.GetResourceValues("IDS_Melvadex_MSG60"), LocalizedStrings.GetResourceValues("IDS_Melvadex_LBL59"), MessageBoxButton.OK, MessageBoxImage.Information);
                         }
-                        else
+                        else if (SaveUSBFile())
                         {
-                            SaveUSBFile();
                             this.SaveUsbFileExecuted(this, new EventArgs());
                             MelvadexConstants.IsFileOpened = false;
                         }
@@ -1486,9 +1490,8 @@ namespace VersaCountXPProgramming.Views
                         {
                             MessageBox.Show(LocalizedStrings.GetResourceValues("IDS_Melvadex_MSG60"), LocalizedStrings.GetResourceValues("IDS_Melvadex_LBL59"), MessageBoxButton.OK, MessageBoxImage.Information);
                         }
-                        else
+                        else if (SaveUSBFile())
                         {
-                            SaveUSBFile();
                             this.SaveUsbFileExecuted(this, new EventArgs());
                             MelvadexConstants.IsFileOpened = false;
                         }

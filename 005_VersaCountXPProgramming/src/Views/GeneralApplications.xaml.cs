@@ -72,10 +72,11 @@ namespace VersaCountXPProgramming.Views
                      //Load Localized icon
                     var varIcon1 = VersaCountXPProgramming.Properties.Resources.Melvadex7Segment;
                     varIcon1.Save(ms);
+                    varIcon1.Dispose();
                     // Save leaves the position at the end of the stream, so it is rewound before
                     // the frame is decoded from it.
                     ms.Seek(0, SeekOrigin.Begin);
-                    this.Icon = BitmapFrame.Create(ms);
+                    this.Icon = BitmapFrame.Create(ms, BitmapCreateOptions.None, BitmapCacheOption.OnLoad);
 
 					// Load Localized String
 

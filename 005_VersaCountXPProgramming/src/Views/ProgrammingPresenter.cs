@@ -345,6 +345,7 @@ namespace VersaCountXPProgramming.Views
             catch (Exception exception)
             {
                 Logging.LogMessages(this, exception.Message, Logging.MelvadexMessageType.Error);
+                throw;
             }
         }
 
@@ -422,15 +423,20 @@ namespace VersaCountXPProgramming.Views
                     progressingThread.SetApartmentState(ApartmentState.STA);
                     progressingThread.Start("IDS_Melvadex_LBL143");
 
-                    DocumentViewer viewer = new DocumentViewer();
-                    viewer.Document = this.View.ProgrammingFixedDocument(printDialog);
-                    printDialog.PrintDocument(viewer.Document.DocumentPaginator, "XPS Printing Job");
-
-                    // The progress thread may already have ended if its window was closed.
-                    // Otherwise it is aborted once printing has returned.
-                    if (progressingThread.IsAlive)
+                    try
                     {
-                        progressingThread.Abort();
+                        DocumentViewer viewer = new DocumentViewer();
+                        viewer.Document = this.View.ProgrammingFixedDocument(printDialog);
+                        printDialog.PrintDocument(viewer.Document.DocumentPaginator, "XPS Printing Job");
+                    }
+                    finally
+                    {
+                        // The progress thread may already have ended if its window was closed.
+                        // Otherwise it is aborted once printing has returned or failed.
+                        if (progressingThread.IsAlive)
+                        {
+                            progressingThread.Abort();
+                        }
                     }
 
                     System.Windows.Forms.Cursor.Current = System.Windows.Forms.Cursors.Default;

@@ -135,12 +135,15 @@ namespace VersaCountXPProgramming.Views
 
                 PopUpLocalisationandSetEventHandlers();
                 // The value popups are declared with StaysOpen=True, so they stay open when the
-                // application is deactivated; this handler closes the open one.
+                // application is deactivated; this handler closes the open one. It is attached
+                // once however often this method runs.
+                Application.Current.Deactivated -= new EventHandler(Current_Deactivated);
                 Application.Current.Deactivated += new EventHandler(Current_Deactivated);
                 for (int i = 0; i < lstFunctions.Items.Count; i++)
                 {
                     ListViewItem lvi = (ListViewItem)lstFunctions.ItemContainerGenerator.ContainerFromIndex(i);
                     // Clicking anywhere on a row opens that row's value popup.
+                    lvi.PreviewMouseLeftButtonDown -= new MouseButtonEventHandler(lstViewItem_PreviewMouseLeftButtonDown);
                     lvi.PreviewMouseLeftButtonDown += new MouseButtonEventHandler(lstViewItem_PreviewMouseLeftButtonDown);
                 }
 
@@ -295,10 +298,8 @@ namespace VersaCountXPProgramming.Views
                     txtPreset2.Text = DecimalPointConverter.ConvertReadDataToDecimal(presetprescaler.Element("Preset1").Value.ToString(), MelvadexConstants.CurrentDecimalPoint-1);
                     txtPreset3.Text = DecimalPointConverter.ConvertReadDataToDecimal(presetprescaler.Element("Preset2").Value.ToString(), MelvadexConstants.CurrentDecimalPoint-1);
                 }
-                // configurePrescaler still reflects the F20 value from before this load. It is
-                // recalculated from the new functions only by the SaveConfiguration call at the
-                // end.
-                if (MelvadexConstants.configurePrescaler==true)
+                // The prescaler is filled when the device sent it; with F20 at 0 it does not.
+                if (presetprescaler.Element("Prescaler") != null)
                 {
                     // The prescaler is always converted with 4 decimals, matching the four digits
                     // txtPrescaler_LostFocus keeps after the point.
@@ -799,9 +800,9 @@ namespace VersaCountXPProgramming.Views
                         // functionCount.
                         if (i <= reportCount)
                             i++;
-                        // The <= test takes listSize + 1 functions on later pages, e.g. 26 for a
-                        // list height of 1006.
-                        if (i > reportCount && functionCount <= listSize)
+                        // Later pages take listSize functions, e.g. 25 for a list height of
+                        // 1006.
+                        if (i > reportCount && functionCount < listSize)
                         {
                             documentElements.Add(function);
                             functionCount++;
@@ -809,7 +810,7 @@ namespace VersaCountXPProgramming.Views
                         }
                     }
                     // reportCount becomes the number of functions placed so far, e.g. 18 after a
-                    // first page of 18 and 44 after a second page of 26.
+                    // first page of 18 and 43 after a second page of 25.
                     i = reportCount + functionCount;
                 }
                 reportCount = i;
@@ -1055,6 +1056,12 @@ namespace VersaCountXPProgramming.Views
                 else if (child != null)
                 {
                     child = GetFrameworkElementByName<T>(child, name);
+                    // A match inside this child ends the search, so a later child does not
+                    // replace it.
+                    if (child != null)
+                    {
+                        break;
+                    }
                 }
             }
             return child as T;

@@ -153,7 +153,8 @@ namespace VersaCountXPProgramming.Views
             try
             {
                 Logging.StartMethod(this, MethodInfo.GetCurrentMethod().Name);
-                this.cmbCOMPorts.SelectedValue.ToString();
+                // Convert takes a missing selection as empty instead of throwing.
+                Convert.ToString(this.cmbCOMPorts.SelectedValue, CultureInfo.InvariantCulture);
                 // The mode is set first because its SelectionChanged handler enables or disables
                 // the RS232 group and starts a device check. The port set afterwards therefore
                 // sees the final group state.
@@ -331,10 +332,11 @@ namespace VersaCountXPProgramming.Views
 
                     Icon progIcon = VersaCountXPProgramming.Properties.Resources.Melvadex7Segment;
                     progIcon.Save(ms);
+                    progIcon.Dispose();
                     // The icon was written to the stream, so the stream must be rewound before
                     // BitmapFrame reads it.
                     ms.Seek(0, System.IO.SeekOrigin.Begin);
-                    this.Icon = System.Windows.Media.Imaging.BitmapFrame.Create(ms);     
+                    this.Icon = System.Windows.Media.Imaging.BitmapFrame.Create(ms, System.Windows.Media.Imaging.BitmapCreateOptions.None, System.Windows.Media.Imaging.BitmapCacheOption.OnLoad);     
 
                     this.Title = LocalizedStrings.GetResourceValues("IDS_Melvadex_LBL23", this.Title.ToString());
                     lblBaudRates.Content = LocalizedStrings.GetResourceValues("IDS_Melvadex_LBL54", lblBaudRates.Content.ToString());

@@ -52,10 +52,11 @@ namespace VersaCountXPProgramming.Views
                 System.Drawing.Icon ico = Properties.Resources.Melvadex7Segment;
                 MemIcon = new System.IO.MemoryStream();
                 ico.Save(MemIcon);
+                ico.Dispose();
                 // Save leaves the stream position at the end. The decoder reads from the current
                 // position, so the stream is rewound first.
                 MemIcon.Seek(0, System.IO.SeekOrigin.Begin);
-                this.Icon = BitmapFrame.Create(MemIcon);
+                this.Icon = BitmapFrame.Create(MemIcon, BitmapCreateOptions.None, BitmapCacheOption.OnLoad);
                 // CenterOwner in the XAML only centres the window once Owner is set, so this must
                 // run before Show.
                 this.Owner = Application.Current.MainWindow;
@@ -215,27 +216,27 @@ namespace VersaCountXPProgramming.Views
                     }
                     else if (txtHead.Text == "Preset0")
                     {
-                        txtHead.Text = Services.LocalizedStrings.GetResourceValues("IDS_Melvadex_LBL101", "Counter Mode");
+                        txtHead.Text = Services.LocalizedStrings.GetResourceValues("IDS_Melvadex_LBL101", "Preset 1");
                     }
                     else if (txtHead.Text == "Preset1")
                     {
-                        txtHead.Text = Services.LocalizedStrings.GetResourceValues("IDS_Melvadex_LBL102", "Counter Mode");
+                        txtHead.Text = Services.LocalizedStrings.GetResourceValues("IDS_Melvadex_LBL102", "Preset 2");
                     }
                     else if (txtHead.Text == "Preset2")
                     {
-                        txtHead.Text = Services.LocalizedStrings.GetResourceValues("IDS_Melvadex_LBL103", "Counter Mode");
+                        txtHead.Text = Services.LocalizedStrings.GetResourceValues("IDS_Melvadex_LBL103", "Preset 3");
                     }
                     else if (txtHead.Text == "UserTime1")
                     {
-                        txtHead.Text = Services.LocalizedStrings.GetResourceValues("IDS_Melvadex_LBL168", "Counter Mode");
+                        txtHead.Text = Services.LocalizedStrings.GetResourceValues("IDS_Melvadex_LBL168", "User Time 1");
                     }
                     else if (txtHead.Text == "UserTime2")
                     {
-                        txtHead.Text = Services.LocalizedStrings.GetResourceValues("IDS_Melvadex_LBL169", "Counter Mode");
+                        txtHead.Text = Services.LocalizedStrings.GetResourceValues("IDS_Melvadex_LBL169", "User Time 2");
                     }
                     else if (txtHead.Text == "UserTime3")
                     {
-                        txtHead.Text = Services.LocalizedStrings.GetResourceValues("IDS_Melvadex_LBL170", "Counter Mode");
+                        txtHead.Text = Services.LocalizedStrings.GetResourceValues("IDS_Melvadex_LBL170", "User Time 3");
                     }
                 }
 

@@ -85,7 +85,7 @@ namespace VersaCountXPProgramming.Views
         /// </summary>
         private void EnableBaseviewMenus()
         {
-            // A MelvadexException is rethrown, but any other exception is only logged.
+            // Every exception is logged and rethrown.
             Logging.StartMethod(this, MethodBase.GetCurrentMethod().Name);
 
             try
@@ -103,6 +103,7 @@ namespace VersaCountXPProgramming.Views
             catch (Exception Ex)
             {
                 Logging.LogMessages(this, Ex.Message, Logging.MelvadexMessageType.Error);
+                throw;
             }
         }
 
@@ -288,8 +289,8 @@ namespace VersaCountXPProgramming.Views
         /// </summary>
         public void ReadConfiguration(int counterId)
         {
-            // A MelvadexException is rethrown, but anything else is only logged. The caller above
-            // therefore sees only MelvadexException from this step.
+            // Every exception is logged and rethrown, so a failed read is not taken for a
+            // success.
             Logging.StartMethod(this, MethodBase.GetCurrentMethod().Name);
 
             try
@@ -307,6 +308,7 @@ namespace VersaCountXPProgramming.Views
             catch (Exception Ex)
             {
                 Logging.LogMessages(this, Ex.Message, Logging.MelvadexMessageType.Error);
+                throw;
             }
 
         }
