@@ -44,7 +44,7 @@ namespace SevenSegmentWidget
         //Stores opacity factor for charactor control segment.
         private double opacityfactor;
 
-        //Stores the xElementCharacltSet character set loaded in memory from Xml data.
+        //Stores the character set loaded in memory from Xml data.
         private static XElement xElementCharacterSet;
 
         #endregion
@@ -201,22 +201,22 @@ namespace SevenSegmentWidget
 
                 // Names match case-sensitively, and an element lacking a Name or Value attribute
                 // throws. The query is deferred and runs again for Count and for each ElementAt.
-                var charcterSets = from Character in xElementCharacterSet.Elements("Character")
-                                   where (Character.Attribute("Name").Value.ToString() == strinput.ToString())
-                                   select Character.Attribute("Value").Value;
+                var characterValues = from character in xElementCharacterSet.Elements("Character")
+                                      where (character.Attribute("Name").Value == strinput)
+                                      select character.Attribute("Value").Value;
 
 
                 // With duplicate names the first matching entry wins; a value whose length is not
                 // exactly 8 counts as no match.
-                if (charcterSets == null || charcterSets.Count() == 0)
+                if (characterValues == null || characterValues.Count() == 0)
                 {
                     return string.Empty;
                 }
-                else if (charcterSets.ElementAt(0).Length == 8)
+                else if (characterValues.ElementAt(0).Length == 8)
                 {
-                    return charcterSets.ElementAt(0).ToString();
+                    return characterValues.ElementAt(0);
                 }
-                else if (charcterSets.ElementAt(0).Length != 8)
+                else if (characterValues.ElementAt(0).Length != 8)
                 {
                     return string.Empty;
                 }

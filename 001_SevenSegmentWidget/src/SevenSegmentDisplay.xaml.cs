@@ -33,9 +33,9 @@ namespace SevenSegmentWidget
             // The registered default is null, so the SegmentColor getter returns null until it is
             // set, even though digits draw in black.
             SegmentColorProperty=DependencyProperty.Register("SegmentColor", typeof(Brush),
-                typeof(SevenSegmentDisplay), new PropertyMetadata(null, OnSegmentColorChanaged));
+                typeof(SevenSegmentDisplay), new PropertyMetadata(null, OnSegmentColorChanged));
             StrokeColorProperty=DependencyProperty.Register("StrokeColor", typeof(Brush),
-                typeof(SevenSegmentDisplay), new PropertyMetadata(null, OnStrokeColorChanaged));
+                typeof(SevenSegmentDisplay), new PropertyMetadata(null, OnStrokeColorChanged));
 
             //Set the default value for the display value as Empty if no value is set
             displayValue=EmptyValue;
@@ -144,8 +144,8 @@ namespace SevenSegmentWidget
             }
         }
 
-        //OnSegmentColorChanaged event will be triggered when we update the dependecy property "SegmentColor" from user control on UI or through code
-        private static void OnSegmentColorChanaged(DependencyObject d, DependencyPropertyChangedEventArgs e)
+        //OnSegmentColorChanged event will be triggered when we update the dependecy property "SegmentColor" from user control on UI or through code
+        private static void OnSegmentColorChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             var display = (SevenSegmentDisplay)d;
             //check for the new value
@@ -165,8 +165,8 @@ namespace SevenSegmentWidget
             }
         }
 
-        //OnStrokeColorChanaged event will be triggered when we update the dependecy property "StrokeColor" from user control on UI or through code
-        private static void OnStrokeColorChanaged(DependencyObject d, DependencyPropertyChangedEventArgs e)
+        //OnStrokeColorChanged event will be triggered when we update the dependecy property "StrokeColor" from user control on UI or through code
+        private static void OnStrokeColorChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             var display = (SevenSegmentDisplay)d;
             //check for the new value

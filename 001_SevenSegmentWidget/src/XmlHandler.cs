@@ -20,11 +20,9 @@ namespace SevenSegmentWidget
             XElement characterSet=null;
             Stream stream=null;
             System.Xml.Schema.XmlSchema xmlSchema=null;
-            string defaultXmlPath=null;
-            string defaultXsdPath=null;
             string defaultCharacterSetXml = "CharacterSet.xml";
-            defaultXmlPath = @"_7SegmentWidget.Resources.CharacterSet.xml";
-            defaultXsdPath = @"_7SegmentWidget.Resources.CharacterSet.xsd";
+            string defaultXmlPath = @"_7SegmentWidget.Resources.CharacterSet.xml";
+            string defaultXsdPath = @"_7SegmentWidget.Resources.CharacterSet.xsd";
 
             // A missing local file is created from the embedded copy, which is returned without
             // schema validation.
@@ -44,14 +42,14 @@ namespace SevenSegmentWidget
                 xmlSchema = System.Xml.Schema.XmlSchema.Read(stream, InvalidXmlHandler);
             }
 
-            XmlDocument characterSetenum = new XmlDocument();
+            XmlDocument characterSetDocument = new XmlDocument();
             // No external resources are resolved while the local file loads.
-            characterSetenum.XmlResolver = null;
-            characterSetenum.Schemas.Add(xmlSchema);
-            characterSetenum.Load(AppDomain.CurrentDomain.BaseDirectory + defaultCharacterSetXml);
+            characterSetDocument.XmlResolver = null;
+            characterSetDocument.Schemas.Add(xmlSchema);
+            characterSetDocument.Load(AppDomain.CurrentDomain.BaseDirectory + defaultCharacterSetXml);
             // With a handler given, validation problems, warnings included, set Error instead of
             // throwing; malformed XML still throws from Load above.
-            characterSetenum.Validate(InvalidXmlHandler);
+            characterSetDocument.Validate(InvalidXmlHandler);
 
             if (!string.IsNullOrEmpty(Error))
             {
