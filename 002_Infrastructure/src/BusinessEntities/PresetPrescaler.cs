@@ -67,7 +67,7 @@ namespace Infrastructure.BusinessEntities
                             {
                                 // A comma is taken as the decimal separator, so "1,5" and "1.5"
                                 // parse the same way.
-                                preset0String = Preset0.Replace(",", ".").ToString(CultureInfo.InvariantCulture).Trim();
+                                preset0String = Preset0.Replace(",", ".").Trim();
                                 parsedValue = double.Parse(preset0String, CultureInfo.InvariantCulture);
                             }
 
@@ -77,8 +77,8 @@ namespace Infrastructure.BusinessEntities
                             // CurrentDecimalPoint is 0 or 1.
                             if ((preset0String.Contains('.') && (((parsedValue >= (-999999) || parsedValue <= 999999) && MelvadexConstants.CurrentDecimalPoint != preset0String.Length - preset0String.IndexOf('.'))) || (!preset0String.Contains('.') && MelvadexConstants.CurrentDecimalPoint > 1)))
                             {
-                                // The decimal-point message differs when CurrentCounter is 2.
-                                if (MelvadexConstants.CurrentCounter == 2)
+                                // The decimal-point message differs for the timer, whose decimal point is F2.
+                                if (MelvadexConstants.CurrentCounter == (int)MelvadexConstants.Counter.Timer)
                                 {
                                     result = LocalizedStrings.GetResourceValues("IDS_Melvadex_MSG54");
                                 }
@@ -100,7 +100,7 @@ namespace Infrastructure.BusinessEntities
                             // counted. Example: "-123.456" has length 8, minus 2 gives 6, which
                             // passes.
                             var lengthOfPreset0 = preset0String.Length;
-                            if (lengthOfPreset0 > 6)
+                            if (lengthOfPreset0 > MelvadexConstants.PresetvalueLength)
                             {
                                 if (preset0String.Contains('-'))
                                 {
@@ -112,7 +112,7 @@ namespace Infrastructure.BusinessEntities
                                     lengthOfPreset0--;
                                 }
 
-                                if (lengthOfPreset0 > 6)
+                                if (lengthOfPreset0 > MelvadexConstants.PresetvalueLength)
                                 {
                                     result = LocalizedStrings.GetResourceValues("IDS_Melvadex_MSG65");
                                 }
@@ -144,13 +144,13 @@ namespace Infrastructure.BusinessEntities
                         {
                             if (!string.IsNullOrEmpty(Preset1))
                             {
-                                preset1String = Preset1.Replace(",", ".").ToString(CultureInfo.InvariantCulture).Trim();
+                                preset1String = Preset1.Replace(",", ".").Trim();
                                 parsedValue = double.Parse(preset1String, CultureInfo.InvariantCulture);
                             }
 
                             if ((preset1String.Contains('.') && (((parsedValue >= (-999999) || parsedValue <= 999999) && MelvadexConstants.CurrentDecimalPoint != preset1String.Length - preset1String.IndexOf('.'))) || (!preset1String.Contains('.') && MelvadexConstants.CurrentDecimalPoint > 1)))
                             {
-                                if (MelvadexConstants.CurrentCounter == 2)
+                                if (MelvadexConstants.CurrentCounter == (int)MelvadexConstants.Counter.Timer)
                                 {
                                     result = LocalizedStrings.GetResourceValues("IDS_Melvadex_MSG54");
                                 }
@@ -168,7 +168,7 @@ namespace Infrastructure.BusinessEntities
                             }
 
                             var lengthOfPreset1 = preset1String.Length;
-                            if (lengthOfPreset1 > 6)
+                            if (lengthOfPreset1 > MelvadexConstants.PresetvalueLength)
                             {
                                 if (preset1String.Contains('-'))
                                 {
@@ -179,7 +179,7 @@ namespace Infrastructure.BusinessEntities
                                     lengthOfPreset1--;
                                 }
 
-                                if (lengthOfPreset1 > 6)
+                                if (lengthOfPreset1 > MelvadexConstants.PresetvalueLength)
                                 {
                                     result = LocalizedStrings.GetResourceValues("IDS_Melvadex_MSG65");
                                 }
@@ -211,13 +211,13 @@ namespace Infrastructure.BusinessEntities
                         {
                             if (!string.IsNullOrEmpty(Preset2))
                             {
-                                preset2String = Preset2.Replace(",", ".").ToString(CultureInfo.InvariantCulture).Trim();
+                                preset2String = Preset2.Replace(",", ".").Trim();
                                 parsedValue = double.Parse(preset2String, CultureInfo.InvariantCulture);
                             }
 
                             if ((preset2String.Contains('.') && (((parsedValue >= (-999999) || parsedValue <= 999999) && MelvadexConstants.CurrentDecimalPoint != preset2String.Length - preset2String.IndexOf('.'))) || (!preset2String.Contains('.') && MelvadexConstants.CurrentDecimalPoint > 1)))
                             {
-                                if (MelvadexConstants.CurrentCounter == 2)
+                                if (MelvadexConstants.CurrentCounter == (int)MelvadexConstants.Counter.Timer)
                                 {
                                     result = LocalizedStrings.GetResourceValues("IDS_Melvadex_MSG54");
                                 }
@@ -235,7 +235,7 @@ namespace Infrastructure.BusinessEntities
                             }
 
                             var lengthOfPreset2 = preset2String.Length;
-                            if (lengthOfPreset2 > 6)
+                            if (lengthOfPreset2 > MelvadexConstants.PresetvalueLength)
                             {
                                 if (preset2String.Contains('-'))
                                 {
@@ -246,7 +246,7 @@ namespace Infrastructure.BusinessEntities
                                     lengthOfPreset2--;
                                 }
 
-                                if (lengthOfPreset2 > 6)
+                                if (lengthOfPreset2 > MelvadexConstants.PresetvalueLength)
                                 {
                                     result = LocalizedStrings.GetResourceValues("IDS_Melvadex_MSG65");
                                 }
@@ -269,7 +269,7 @@ namespace Infrastructure.BusinessEntities
                         var prescalerString = "1";
                         if (!string.IsNullOrEmpty(Prescaler))
                         {
-                            prescalerString = Prescaler.Replace(",", ".").ToString(CultureInfo.InvariantCulture).Trim();
+                            prescalerString = Prescaler.Replace(",", ".").Trim();
                             parsedValue = double.Parse(prescalerString, CultureInfo.InvariantCulture);
                         }
 

@@ -36,27 +36,27 @@ namespace Infrastructure.BusinessEntities
                 {
                     try
                     {
-                        double _currentValueIntegerPart = 0.0;
-                        string _str = "0";
+                        double parsedValue = 0.0;
+                        string userTimeString = "0";
                         // An empty or null field counts as 0, which is valid.
                         if (!string.IsNullOrEmpty(UserTime1))
                         {
                            // A comma is read as the decimal point, so "12,5" and "12.5" both parse
                            // as 12.5.
-                           _str = UserTime1.Replace(",", ".").ToString(CultureInfo.InvariantCulture).Trim();
-                           _currentValueIntegerPart = double.Parse(_str, CultureInfo.InvariantCulture);
+                           userTimeString = UserTime1.Replace(",", ".").Trim();
+                           parsedValue = double.Parse(userTimeString, CultureInfo.InvariantCulture);
                         }
                         
                         // The allowed range is 0 to 599.99 inclusive.
-                        if (_currentValueIntegerPart < 0 || _currentValueIntegerPart > 599.99)
+                        if (parsedValue < 0 || parsedValue > 599.99)
                         {
                             error = LocalizedStrings.GetResourceValues("IDS_Melvadex_MSG50");
                         }
                         // More than two decimals overrides the range message, e.g. "1.234" reports
                         // MSG67.
-                        if (_str.Contains("."))
+                        if (userTimeString.Contains("."))
                         {
-                            if (_str.Split('.')[1].Length > 2)
+                            if (userTimeString.Split('.')[1].Length > 2)
                             {
                                 error = LocalizedStrings.GetResourceValues("IDS_Melvadex_MSG67");
                             }
@@ -74,22 +74,22 @@ namespace Infrastructure.BusinessEntities
                 {
                     try
                     {
-                        double _currentValueIntegerPart = 0.0;
-                        string _str = "0";
+                        double parsedValue = 0.0;
+                        string userTimeString = "0";
                         if (!string.IsNullOrEmpty(UserTime2))
                         {
-                            _str = UserTime2.Replace(",", ".").ToString(CultureInfo.InvariantCulture).Trim();
-                            _currentValueIntegerPart = double.Parse(_str, CultureInfo.InvariantCulture);
+                            userTimeString = UserTime2.Replace(",", ".").Trim();
+                            parsedValue = double.Parse(userTimeString, CultureInfo.InvariantCulture);
                         }
 
-                        if (_currentValueIntegerPart < 0 || _currentValueIntegerPart > 599.99)
+                        if (parsedValue < 0 || parsedValue > 599.99)
 
                         {
                             error = LocalizedStrings.GetResourceValues("IDS_Melvadex_MSG51");
                         }
-                        if (_str.Contains("."))
+                        if (userTimeString.Contains("."))
                         {
-                            if (_str.Split('.')[1].Length > 2)
+                            if (userTimeString.Split('.')[1].Length > 2)
                             {
                                 error = LocalizedStrings.GetResourceValues("IDS_Melvadex_MSG67");
                             }
@@ -105,21 +105,21 @@ namespace Infrastructure.BusinessEntities
                 {
                     try
                     {
-                        double _currentValueIntegerPart = 0.0;
-                        string _str = "0";
+                        double parsedValue = 0.0;
+                        string userTimeString = "0";
                         if (!string.IsNullOrEmpty(UserTime3))
                         {
-                            _str = UserTime3.Replace(",", ".").ToString(CultureInfo.InvariantCulture).Trim();
-                            _currentValueIntegerPart = double.Parse(_str, CultureInfo.InvariantCulture);
+                            userTimeString = UserTime3.Replace(",", ".").Trim();
+                            parsedValue = double.Parse(userTimeString, CultureInfo.InvariantCulture);
                         }
 
-                        if (_currentValueIntegerPart < 0 || _currentValueIntegerPart > 599.99)
+                        if (parsedValue < 0 || parsedValue > 599.99)
                         {
                             error = LocalizedStrings.GetResourceValues("IDS_Melvadex_MSG52");
                         }
-                        if (_str.Contains("."))
+                        if (userTimeString.Contains("."))
                         {
-                            if (_str.Split('.')[1].Length > 2)
+                            if (userTimeString.Split('.')[1].Length > 2)
                             {
                                 error = LocalizedStrings.GetResourceValues("IDS_Melvadex_MSG67");
                             }

@@ -25,7 +25,7 @@ namespace Infrastructure.Converters
             XElement element = ((XElement)value).Parent.Parent;
 
             // Ids are compared as strings, so "01" and "1" do not match.
-            if (element.Attribute("DefaultValue").Value.ToString() == ((XElement)value).Attribute("Id").Value.ToString())
+            if (element.Attribute("DefaultValue").Value == ((XElement)value).Attribute("Id").Value)
             {
                 return Visibility.Visible;
             }

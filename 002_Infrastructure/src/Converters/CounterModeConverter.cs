@@ -16,13 +16,13 @@ namespace Infrastructure.Converters
                // counter modes are searched.
                XElement element = Infrastructure.Services.XmlHandler.LoadXmlData(@"Data\MasterData.xml");
 
-               var _counterMode = from counter in element.Element("Devices").Element("Device").Element("CounterModes").Elements("CounterMode")
+               var counterModes = from counter in element.Element("Devices").Element("Device").Element("CounterModes").Elements("CounterMode")
                           where counter.Attribute("Id").Value == value.ToString()
                           select counter;
 
                // ElementAt(0) throws ArgumentOutOfRangeException when no CounterMode has the given
                // Id.
-               element= _counterMode.ElementAt(0);
+               element= counterModes.ElementAt(0);
 
                // DisplayName is the resource key; when it has no translation, the Name attribute
                // is shown instead.

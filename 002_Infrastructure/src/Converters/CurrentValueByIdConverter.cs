@@ -19,14 +19,14 @@ namespace Infrastructure.Converters
             // Expects an XML fragment with a CurrentValue attribute, matched by string against
             // each Value's Id.
             var xmlType = XElement.Parse(value.ToString());
-            var CurrentValueID = xmlType.Attribute("CurrentValue").Value;
-            var xTypes = from Value in xmlType.Elements("Values").Elements("Value")
-                         where Value.Attribute("Id").Value.ToString() == CurrentValueID.ToString()
-                         select Value;
+            var currentValueId = xmlType.Attribute("CurrentValue").Value;
+            var matchingValues = from valueElement in xmlType.Elements("Values").Elements("Value")
+                                 where valueElement.Attribute("Id").Value == currentValueId
+                                 select valueElement;
 
             // Returns the SevenSegmentDisplay text of the last matching Value; Last() throws when
             // no Value matches or the attribute is missing.
-            return xTypes.Attributes("SevenSegmentDisplay").Last().Value;
+            return matchingValues.Attributes("SevenSegmentDisplay").Last().Value;
         }
 
         /// <summary>

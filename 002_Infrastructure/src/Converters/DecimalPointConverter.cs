@@ -79,7 +79,7 @@ namespace Infrastructure.Converters
                 bool isNegative = false;
                 // Read data is expected as a prefix and a number separated by a space; only the
                 // second token is used, and with no space this throws IndexOutOfRangeException.
-                value = value.Split(' ')[1].ToString();
+                value = value.Split(' ')[1];
                 if (value.StartsWith("-", StringComparison.OrdinalIgnoreCase))
                 {
                     value = value.Substring(1);
@@ -127,7 +127,7 @@ namespace Infrastructure.Converters
             {
                 StringBuilder sb = new StringBuilder();
                 // Uses the token after the first space, e.g. "X 1234" gives "1234".
-                value = value.Split(' ')[1].ToString();
+                value = value.Split(' ')[1];
                 if (value.Length != 6)
                 {
                     // Short values are padded with zeros on the right, so "1234" becomes "123400"

@@ -22,7 +22,7 @@ namespace Infrastructure.Converters
                 var concatedDescription = string.Empty;
                 foreach (var attribute in xmlType.Descendants("Parameter").Attributes("DisplayName").ToList())
                 {
-                    concatedDescription = concatedDescription + LocalizedStrings.GetResourceValues(attribute.Value.ToString()) + " | ";
+                    concatedDescription = concatedDescription + LocalizedStrings.GetResourceValues(attribute.Value) + " | ";
                 }
 
                 // Removes the final three-character " | " after the last entry.

@@ -21,20 +21,20 @@ namespace Infrastructure.Converters
             // The bound value must be an XML fragment with a CurrentValue attribute; any other
             // input throws here, because the converter does not catch.
             var xmlType = XElement.Parse(value.ToString());
-            var CurrentValueID = xmlType.Attribute("CurrentValue").Value;
+            var currentValueId = xmlType.Attribute("CurrentValue").Value;
             // Selects the Value elements whose Id equals CurrentValue; no match leaves the
             // sequence empty.
-            var xTypes = from Value in xmlType.Elements("Values").Elements("Value")
-                         where Value.Attribute("Id").Value.ToString() == CurrentValueID.ToString()
-                         select Value;
+            var matchingValues = from valueElement in xmlType.Elements("Values").Elements("Value")
+                                 where valueElement.Attribute("Id").Value == currentValueId
+                                 select valueElement;
 
             // With more than one Parameter name, every localized DisplayName is joined with " | ".
-            if (xTypes.Descendants("Parameter").Attributes("Name").Count() > 1)
+            if (matchingValues.Descendants("Parameter").Attributes("Name").Count() > 1)
             {
                 var concatedDescription = string.Empty;
-                foreach (var attribute in xTypes.Descendants("Parameter").Attributes("DisplayName").ToList())
+                foreach (var attribute in matchingValues.Descendants("Parameter").Attributes("DisplayName").ToList())
                 {
-                    concatedDescription = concatedDescription + LocalizedStrings.GetResourceValues(attribute.Value.ToString()) + " | ";
+                    concatedDescription = concatedDescription + LocalizedStrings.GetResourceValues(attribute.Value) + " | ";
                 }
 
                 // Drops the trailing " | " separator, which is three characters long. Example: "A
@@ -45,7 +45,7 @@ namespace Infrastructure.Converters
             {
                 // With one or zero parameters, only the last DisplayName is shown; Last() throws
                 // when there is none.
-                var description = xTypes.Descendants("Parameter").Attributes("DisplayName").Last().Value;
+                var description = matchingValues.Descendants("Parameter").Attributes("DisplayName").Last().Value;
                 return LocalizedStrings.GetResourceValues(description);
             }
         }

@@ -16,17 +16,17 @@ namespace Infrastructure.Converters
                // children, each Value having an Id.
                XElement element = XElement.Parse(value.ToString());
 
-               string CurrentValueID = element.Attribute("CurrentValue").Value;
+               string currentValueId = element.Attribute("CurrentValue").Value;
 
-               var AllConfigurationValues = from conifgurationValue in element.Elements("Values").Elements("Value")
-                                            where conifgurationValue.Attribute("Id").Value == CurrentValueID.ToString()
-                                            select conifgurationValue;
+               var matchingValues = from configurationValue in element.Elements("Values").Elements("Value")
+                                    where configurationValue.Attribute("Id").Value == currentValueId
+                                    select configurationValue;
 
                // Only the first Value whose Id matches is used; if none match, the original XML
                // string is returned unchanged.
-               foreach (XElement _device in AllConfigurationValues)
+               foreach (XElement matchingValue in matchingValues)
                {
-                   value = _device.Attribute("SevenSegmentDisplay").Value;
+                   value = matchingValue.Attribute("SevenSegmentDisplay").Value;
                    break;
                }
 

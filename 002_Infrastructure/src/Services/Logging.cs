@@ -25,7 +25,7 @@ namespace Infrastructure.Services
 
             // The logging level is read from settings as a number; when it equals None, no
             // appender is attached and nothing is written to a file.
-            if (short.Parse(ApplicationSettings.LoggingLevel.ToString(),CultureInfo.InvariantCulture) != (short)LoggingLevel.None)
+            if (short.Parse(ApplicationSettings.LoggingLevel,CultureInfo.InvariantCulture) != (short)LoggingLevel.None)
             {
                 ConfigureLogger();
             }
@@ -183,7 +183,7 @@ namespace Infrastructure.Services
                 log.Info(sb.ToString());
             }
 
-            if (short.Parse(ApplicationSettings.LoggingLevel.ToString(), CultureInfo.InvariantCulture) > (short)LoggingLevel.Error && (int)type == (int)MelvadexMessageType.WarningType)
+            if (short.Parse(ApplicationSettings.LoggingLevel, CultureInfo.InvariantCulture) > (short)LoggingLevel.Error && type == MelvadexMessageType.WarningType)
             {
                 ClassName(sender);
                 StringBuilder sb = new StringBuilder();
@@ -197,7 +197,7 @@ namespace Infrastructure.Services
                 log.Warn(sb.ToString());
             }
 
-            if (short.Parse(ApplicationSettings.LoggingLevel.ToString(), CultureInfo.InvariantCulture) > (short)LoggingLevel.None && type == MelvadexMessageType.ErrorType)
+            if (short.Parse(ApplicationSettings.LoggingLevel, CultureInfo.InvariantCulture) > (short)LoggingLevel.None && type == MelvadexMessageType.ErrorType)
             {
                 ClassName(sender);
                 StringBuilder sb = new StringBuilder();

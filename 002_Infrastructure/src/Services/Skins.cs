@@ -24,21 +24,21 @@ namespace Infrastructure.Services
             // InvalidCastException if it is not one.
             if (sender is UserControl)
             {
-                UserControl _userControl = (UserControl)sender;
+                UserControl userControl = (UserControl)sender;
                 // Clearing first means changing the skin replaces the old dictionary instead of
                 // stacking a second one.
-                _userControl.Resources.MergedDictionaries.Clear();
-                _userControl.Resources.MergedDictionaries.Add(resourceDictionary);
+                userControl.Resources.MergedDictionaries.Clear();
+                userControl.Resources.MergedDictionaries.Add(resourceDictionary);
                 // The skin file must define UserControlStyle, or FindResource throws.
-                _userControl.Style = (Style)_userControl.FindResource("UserControlStyle");
+                userControl.Style = (Style)userControl.FindResource("UserControlStyle");
             }
             else
             {
-                Window _window = (Window)sender;
-                _window.Resources.MergedDictionaries.Clear();
-                _window.Resources.MergedDictionaries.Add(resourceDictionary);
+                Window window = (Window)sender;
+                window.Resources.MergedDictionaries.Clear();
+                window.Resources.MergedDictionaries.Add(resourceDictionary);
                 // The skin file must define WindowStyle, or FindResource throws.
-                _window.Style = (Style)_window.FindResource("WindowStyle");
+                window.Style = (Style)window.FindResource("WindowStyle");
             }
         }
     }

@@ -23,26 +23,26 @@ namespace Infrastructure.Services
         {
             XElement xmlTree = null;
             Stream stream = null;
-            string embededXml = null;
-            string embededXsd = null;
+            string embeddedXml = null;
+            string embeddedXsd = null;
             try
             {
                 // Only these three relative paths are recognized; any other name leaves the
                 // resource names null and ends in the catch below.
                 if (xmlType == "Settings.xml")
                 {
-                    embededXml = "Infrastructure.Resources.Settings.Settings.xml";
-                    embededXsd = "Infrastructure.Resources.Settings.Settings.xsd";
+                    embeddedXml = "Infrastructure.Resources.Settings.Settings.xml";
+                    embeddedXsd = "Infrastructure.Resources.Settings.Settings.xsd";
                 }
                 else if (xmlType == "Data\\MasterData.xml")
                 {
-                    embededXml = "Infrastructure.Resources.MasterXml.MasterData.xml";
-                    embededXsd = "Infrastructure.Resources.MasterXml.MasterData.xsd";
+                    embeddedXml = "Infrastructure.Resources.MasterXml.MasterData.xml";
+                    embeddedXsd = "Infrastructure.Resources.MasterXml.MasterData.xsd";
                 }
                 else if (xmlType == "Data\\FunctionCodes.xml")
                 {
-                    embededXml = "Infrastructure.Resources.MasterXml.FunctionCodes.xml";
-                    embededXsd = "Infrastructure.Resources.MasterXml.FunctionCodes.xsd";
+                    embeddedXml = "Infrastructure.Resources.MasterXml.FunctionCodes.xml";
+                    embeddedXsd = "Infrastructure.Resources.MasterXml.FunctionCodes.xsd";
                 }
 
                 // Load the XML if file is not present in the physical path.
@@ -55,7 +55,7 @@ namespace Infrastructure.Services
                         Directory.CreateDirectory(AppDomain.CurrentDomain.BaseDirectory + "Data\\");
                     }
 
-                    stream = Assembly.GetExecutingAssembly().GetManifestResourceStream(embededXml);
+                    stream = Assembly.GetExecutingAssembly().GetManifestResourceStream(embeddedXml);
                     xmlTree = XElement.Load(XmlReader.Create(stream));
                     xmlTree.Save(AppDomain.CurrentDomain.BaseDirectory + xmlType);
                     return xmlTree;
@@ -64,7 +64,7 @@ namespace Infrastructure.Services
                 {
                     // An existing file is validated against its embedded schema, and any error
                     // goes to InvalidXmlHandler, which throws.
-                    stream = Assembly.GetExecutingAssembly().GetManifestResourceStream(embededXsd);
+                    stream = Assembly.GetExecutingAssembly().GetManifestResourceStream(embeddedXsd);
                     XmlSchema schema = XmlSchema.Read(stream, new ValidationEventHandler(InvalidXmlHandler));
                     var xmlDocument = new XmlDocument();
                     // With no resolver, the document cannot fetch external entities or DTDs while
@@ -111,8 +111,8 @@ namespace Infrastructure.Services
         {
             XElement xmlTree = null;
             Stream stream = null;
-            string embededXml = null;
-            string embededXsd = null;
+            string embeddedXml = null;
+            string embeddedXsd = null;
             try
             {
                 if (filePath.Contains(AppDomain.CurrentDomain.BaseDirectory + "Data\\ApplicationConfigurations\\") && !File.Exists(filePath))
@@ -126,16 +126,16 @@ namespace Infrastructure.Services
                     // Takes the part after the last backslash as the file name for the resource.
                     // Example: "...\\X.xml" gives "X.xml".
                     var filename = filePath.Substring(filePath.LastIndexOf("\\", StringComparison.OrdinalIgnoreCase) + 1);
-                    embededXml = "Infrastructure.Resources.MasterXml.ApplicationConfigurations." + filename;
-                    stream = Assembly.GetExecutingAssembly().GetManifestResourceStream(embededXml);
+                    embeddedXml = "Infrastructure.Resources.MasterXml.ApplicationConfigurations." + filename;
+                    stream = Assembly.GetExecutingAssembly().GetManifestResourceStream(embeddedXml);
                     xmlTree = XElement.Load(XmlReader.Create(stream));
                     xmlTree.Save(filePath);
                     return xmlTree;
                 }
 
                 // Every configuration shares one schema.
-                embededXsd = "Infrastructure.Resources.MasterXml.Configuration.xsd";
-                stream = Assembly.GetExecutingAssembly().GetManifestResourceStream(embededXsd);
+                embeddedXsd = "Infrastructure.Resources.MasterXml.Configuration.xsd";
+                stream = Assembly.GetExecutingAssembly().GetManifestResourceStream(embeddedXsd);
                 XmlSchema schema = XmlSchema.Read(stream, new ValidationEventHandler(InvalidXmlHandler));
                 var xmlDocument = new XmlDocument();
                 xmlDocument.XmlResolver = null;
