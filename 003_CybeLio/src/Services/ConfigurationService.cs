@@ -47,7 +47,7 @@ namespace CybeLio.Services
         /// </summary>
         public event EventHandler<DataEventArgs<int>> UpdateProgressExecuted = (e, i) => { };
         public event EventHandler<DataEventArgs<string>> UpdateStatusExecuted = (e, i) => { };
-        private object objLockTranferToDevice = new object();
+        private object transferToDeviceLock = new object();
 
         /// <summary>
         /// Loads a saved configuration and checks it against the master function list for its
@@ -79,9 +79,9 @@ namespace CybeLio.Services
                 var freeTextFieldElement = element.Descendants("FreeTextField").ElementAt(0);
                
                 var functionService = new FunctionService();
-                XElement specficCounterFunctions = functionService.LoadFunctionsAndValues(Convert.ToInt32(element.Element("CounterMode").Attribute("ID").Value, CultureInfo.InvariantCulture));                
+                XElement counterFunctions = functionService.LoadFunctionsAndValues(Convert.ToInt32(element.Element("CounterMode").Attribute("ID").Value, CultureInfo.InvariantCulture));                
 
-                var masterFunctions = specficCounterFunctions.Element("Functions").Elements("Function");
+                var masterFunctions = counterFunctions.Element("Functions").Elements("Function");
 
                 // XElement ignores null content, so this starts as an empty Functions element.
                 modifiedElement = new XElement("Functions", modifiedElement);
@@ -96,7 +96,7 @@ namespace CybeLio.Services
                     // file Function without a Code attribute throws NullReferenceException here
                     // rather than MSG5.
                     IEnumerable<XElement> foundFunctions =
-                        openedFunctions.Where(t => t.Attribute("Code").ToString() == openedFunction.Attribute("Code").ToString()); //FUNCTIONLOCKTICO-887                    
+                        openedFunctions.Where(t => t.Attribute("Code").ToString() == openedFunction.Attribute("Code").ToString());
                     // The file value must not exceed the largest Value Id listed for that function
                     // in the master data; only this upper bound is checked. Example: Ids 0 to 3
                     // accept 3 and reject 4. A master function with no Value entries makes Max()
@@ -125,7 +125,7 @@ namespace CybeLio.Services
                 // Set only after validation passes, so a rejected file leaves the previous counter
                 // in place.
                 MelvadexConstants.CurrentCounter = Convert.ToInt32(element.Element("CounterMode").Attribute("ID").Value, CultureInfo.InvariantCulture);
-                if (MelvadexConstants.CurrentCounter == 2)
+                if (MelvadexConstants.CurrentCounter == (int)MelvadexConstants.Counter.Timer)
                 {
                     var currentTimeUnit =
                     from value in masterFunctions
@@ -141,7 +141,7 @@ namespace CybeLio.Services
                 // Counter 2 takes the decimal point from F2 and every other counter from F13. Both
                 // are stored one-based, so CurrentValue 3 gives 4. If the code is not in the list,
                 // First() throws.
-                if (MelvadexConstants.CurrentCounter  == 2)
+                if (MelvadexConstants.CurrentCounter == (int)MelvadexConstants.Counter.Timer)
                 {
                     var decimalPointValue =
                     from value in masterFunctions
@@ -242,7 +242,7 @@ namespace CybeLio.Services
                 // lets the event loop leave its wait.
                 NativeMethods.SetCommMask(handle, 0);
 
-                NativeMethods.EscapeCommFunction(handle, 6);
+                NativeMethods.EscapeCommFunction(handle, NativeMethods.CLRDTR);
 
                 object waitCommEventWaitHandle = EventLoopRunner.InvokeMember("waitCommEventWaitHandle",
                     System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.GetField,
@@ -322,8 +322,8 @@ namespace CybeLio.Services
                 var functionService = new FunctionService();
                 // The master list is chosen by MelvadexConstants.CurrentCounter as it stands on entry.
                 // counterId is stored only after validation, so the two must already agree.
-                XElement specficCounterFunctions = functionService.LoadFunctionsAndValues(Convert.ToInt32(MelvadexConstants.CurrentCounter, CultureInfo.InvariantCulture));
-                var masterFunctions = specficCounterFunctions.Element("Functions").Elements("Function");
+                XElement counterFunctions = functionService.LoadFunctionsAndValues(MelvadexConstants.CurrentCounter);
+                var masterFunctions = counterFunctions.Element("Functions").Elements("Function");
 
                 modifiedElement = new XElement("Functions", modifiedElement);
                 if (masterFunctions.Count() != openedFunctions.Count())
@@ -332,7 +332,7 @@ namespace CybeLio.Services
                 foreach (XElement openedFunction in masterFunctions)
                 {
                     IEnumerable<XElement> foundFunctions =
-                        openedFunctions.Where(t => t.Attribute("Code").ToString() == openedFunction.Attribute("Code").ToString());  //FUNCTIONLOCKTICO-887
+                        openedFunctions.Where(t => t.Attribute("Code").ToString() == openedFunction.Attribute("Code").ToString());
 
                     if (foundFunctions.Count() != 0 && Convert.ToInt32(foundFunctions.First().Attributes("Value").First().Value, CultureInfo.InvariantCulture) <=
                         openedFunction.Descendants("Value").Attributes("Id").Select(t => Convert.ToInt32(t.Value, CultureInfo.InvariantCulture)).Max())
@@ -351,7 +351,7 @@ namespace CybeLio.Services
 
                 MelvadexConstants.CurrentCounter = counterId;
 
-                if (MelvadexConstants.CurrentCounter == 2)
+                if (MelvadexConstants.CurrentCounter == (int)MelvadexConstants.Counter.Timer)
                 {
                     var currentTimeUnit =
                     from value in masterFunctions
@@ -360,9 +360,9 @@ namespace CybeLio.Services
                     MelvadexConstants.CurrentTimeUnit = Convert.ToInt32(currentTimeUnit.Attributes("CurrentValue").First().Value, CultureInfo.InvariantCulture) + 1;
                 }
                 else
-                    MelvadexConstants.CurrentTimeUnit = 1;
+                    MelvadexConstants.CurrentTimeUnit = MelvadexConstants.DefaultTimeUnit;
 
-                if (MelvadexConstants.CurrentCounter  == 2)
+                if (MelvadexConstants.CurrentCounter == (int)MelvadexConstants.Counter.Timer)
                 {
                     var decimalPointValue =
                     from value in masterFunctions
@@ -398,7 +398,7 @@ namespace CybeLio.Services
         }
 
 
-        //FUNCTIONLOCKTICO-853 New Configuration value won't be written to cnt if it doesn't fulfill certain criteria's
+        //New Configuration value won't be written to cnt if it doesn't fulfill certain criteria's
         //method checks for the correct settings
         private void CheckFunctionDependencyRules(XElement ModifiedElement)
         {
@@ -426,23 +426,23 @@ namespace CybeLio.Services
                         var functionDependencyValues =
                             from dependent in ModifiedElement.Elements("Function")
                             join dependentFunction in dependentFunctions
-                            on dependent.Attribute("Code").Value.ToString() equals dependentFunction.ToString()
+                            on dependent.Attribute("Code").Value equals dependentFunction.ToString()
                             select new
                             {
-                                Code = dependent.Attribute("Code").Value.ToString(),
+                                Code = dependent.Attribute("Code").Value,
                                 CurrentValue = dependent.Attribute("CurrentValue").Value
                             };
 
                         foreach (var functionDependencyValue in functionDependencyValues)
                         {
                             var countDependencyRules = from rule in rules.Elements("Value")
-                                                       where rule.Attribute("Code").Value.ToString() == functionDependencyValue.Code
-                                                       && rule.Attribute("RuleID").Value.ToString() == functionDependencyValue.CurrentValue
-                                                       && rule.Attribute("Mandatory").Value.ToString() == "1"
-                                                       && rule.Attribute("ID").Value.ToString() == function.Attribute("CurrentValue").Value.ToString()
+                                                       where rule.Attribute("Code").Value == functionDependencyValue.Code
+                                                       && rule.Attribute("RuleID").Value == functionDependencyValue.CurrentValue
+                                                       && rule.Attribute("Mandatory").Value == "1"
+                                                       && rule.Attribute("ID").Value == function.Attribute("CurrentValue").Value
                                                        select new
                                                        {
-                                                           ID = rule.Attribute("ID").Value.ToString()
+                                                           ID = rule.Attribute("ID").Value
                                                        };
                             if (countDependencyRules != null && countDependencyRules.Count() != 0)
                                 throw new MelvadexException("IDS_Melvadex_MSG5");
@@ -517,24 +517,24 @@ namespace CybeLio.Services
                     var element = XmlHandler.LoadXmlData("Data\\MasterData.xml");
                     var communicationMode = from serialModeInformation in element.Descendants("SerialPort")
                                             select serialModeInformation;
-                    int enableCarriageRet = Convert.ToInt32(communicationMode.ElementAt(0).Attribute("CarriageReturn").Value, CultureInfo.InvariantCulture);   //reads carriage return from Master data
-                    // TimeOut holds NumberofRetry and is used as the number of ping attempts. A
+                    int carriageReturn = Convert.ToInt32(communicationMode.ElementAt(0).Attribute("CarriageReturn").Value, CultureInfo.InvariantCulture);   //reads carriage return from Master data
+                    // NumberofRetry is used as the number of ping attempts. A
                     // value of 3 means exactly 3 attempts, where TransferToDevice makes 4.
-                    int TimeOut = Convert.ToInt32(communicationMode.ElementAt(0).Attribute("NumberofRetry").Value, CultureInfo.InvariantCulture);
+                    int numberOfRetry = Convert.ToInt32(communicationMode.ElementAt(0).Attribute("NumberofRetry").Value, CultureInfo.InvariantCulture);
                     string stopBits = communicationMode.ElementAt(0).Attribute("StopBits").Value;
                     string parity = communicationMode.ElementAt(0).Attribute("Parity").Value;
                     int dataBits = Convert.ToInt32(communicationMode.ElementAt(0).Attribute("DataBits").Value, CultureInfo.InvariantCulture);
-                    string pingCommand = communicationMode.ElementAt(0).Attribute("Ping").Value + Convert.ToChar(enableCarriageRet);
+                    string pingCommand = communicationMode.ElementAt(0).Attribute("Ping").Value + Convert.ToChar(carriageReturn);
                     // This local shadows the writeCommandDelay field, which this method leaves
                     // unchanged.
                     int writeCommandDelay = Convert.ToInt32(communicationMode.ElementAt(0).Attribute("WriteCommandDelay").Value, CultureInfo.InvariantCulture);
                     string expectedPingReply = communicationMode.ElementAt(0).Attribute("ExpectedPingReply").Value;                    
                     OpenSerialPortConnection(communication[1], communication[2], parity, dataBits, stopBits);
                     serialPort.ReadTimeout = Convert.ToInt32(communicationMode.ElementAt(0).Attribute("ReadTimeout").Value, CultureInfo.InvariantCulture);
-                    serialPort.WriteTimeout = Convert.ToInt32(communicationMode.ElementAt(0).Attribute("WriteTimeout").Value, CultureInfo.InvariantCulture); //FUNCTIONLOCKTICO-134
+                    serialPort.WriteTimeout = Convert.ToInt32(communicationMode.ElementAt(0).Attribute("WriteTimeout").Value, CultureInfo.InvariantCulture);
                     retryCount = 0;
 
-                    for (int i = 0; i < TimeOut; i++)
+                    for (int i = 0; i < numberOfRetry; i++)
                     {
                         // Write or read failures, including read timeouts, are swallowed and count
                         // as one failed attempt.
@@ -542,8 +542,7 @@ namespace CybeLio.Services
                         {
                             serialPort.Write(pingCommand);                            
                             Thread.Sleep(writeCommandDelay);                           
-                            string actualReply = string.Empty;
-                            actualReply = serialPort.ReadTo(Convert.ToChar(enableCarriageRet).ToString());
+                            string actualReply = serialPort.ReadTo(Convert.ToChar(carriageReturn).ToString());
                             if (actualReply.Contains(expectedPingReply))
                                 return true;
                         }
@@ -609,8 +608,8 @@ namespace CybeLio.Services
                 string stopBits = communicationMode.ElementAt(0).Attribute("StopBits").Value;
                 string parity = communicationMode.ElementAt(0).Attribute("Parity").Value;
                 int dataBits = Convert.ToInt32(communicationMode.ElementAt(0).Attribute("DataBits").Value, CultureInfo.InvariantCulture);
-                int enableCarriageRet = Convert.ToInt32(communicationMode.ElementAt(0).Attribute("CarriageReturn").Value, CultureInfo.InvariantCulture);
-                int TimeOut = Convert.ToInt32(communicationMode.ElementAt(0).Attribute("NumberofRetry").Value, CultureInfo.InvariantCulture);
+                int carriageReturn = Convert.ToInt32(communicationMode.ElementAt(0).Attribute("CarriageReturn").Value, CultureInfo.InvariantCulture);
+                int numberOfRetry = Convert.ToInt32(communicationMode.ElementAt(0).Attribute("NumberofRetry").Value, CultureInfo.InvariantCulture);
                 expectedReturn = communicationMode.ElementAt(0).Attribute("ExpectedReturn").Value;                
                 int restartCommandDelay = Convert.ToInt32(communicationMode.ElementAt(0).Attribute("RestartCommandDelay").Value, CultureInfo.InvariantCulture);
                 int storeCommandDelay = Convert.ToInt32(communicationMode.ElementAt(0).Attribute("StoreCommandDelay").Value, CultureInfo.InvariantCulture);                
@@ -642,7 +641,7 @@ namespace CybeLio.Services
                     // A failed assignment is swallowed, and that timeout keeps the SerialPort
                     // default, which is infinite.
                     serialPort.ReadTimeout = Convert.ToInt32(communicationMode.ElementAt(0).Attribute("ReadTimeout").Value, CultureInfo.InvariantCulture);
-                    serialPort.WriteTimeout = Convert.ToInt32(communicationMode.ElementAt(0).Attribute("WriteTimeout").Value, CultureInfo.InvariantCulture); //FUNCTIONLOCKTICO-134
+                    serialPort.WriteTimeout = Convert.ToInt32(communicationMode.ElementAt(0).Attribute("WriteTimeout").Value, CultureInfo.InvariantCulture);
                 }
                 catch { }
                
@@ -673,13 +672,13 @@ namespace CybeLio.Services
 
                 UpdateStatusExecuted(this, new DataEventArgs<string>("IDS_Melvadex_MSG41"));                
 
-                TransferToDevice(allSettings.Element("CounterMode").Attribute("WriteCommand").Value, enableCarriageRet, TimeOut, writeCommandDelay);
-                TransferToDevice(communicationMode.ElementAt(0).Attribute("StoreEEPROM").Value, enableCarriageRet, TimeOut, storeCommandDelay);
+                TransferToDevice(allSettings.Element("CounterMode").Attribute("WriteCommand").Value, carriageReturn, numberOfRetry, writeCommandDelay);
+                TransferToDevice(communicationMode.ElementAt(0).Attribute("StoreEEPROM").Value, carriageReturn, numberOfRetry, storeCommandDelay);
                 
                 // The restart command is sent with RestartTimeout as the write timeout, and
                 // WriteTimeout is restored right after for the ordinary commands.
                 serialPort.WriteTimeout = Convert.ToInt32(communicationMode.ElementAt(0).Attribute("RestartTimeout").Value, CultureInfo.InvariantCulture);
-                TransferToDevice(communicationMode.ElementAt(0).Attribute("RestartCounter").Value, enableCarriageRet, TimeOut, restartCommandDelay);
+                TransferToDevice(communicationMode.ElementAt(0).Attribute("RestartCounter").Value, carriageReturn, numberOfRetry, restartCommandDelay);
                 try 
                 {
                     serialPort.WriteTimeout = Convert.ToInt32(communicationMode.ElementAt(0).Attribute("WriteTimeout").Value, CultureInfo.InvariantCulture);
@@ -689,11 +688,10 @@ namespace CybeLio.Services
                 }
                 foreach (XElement function in allSettings.Descendants("Functions").Elements())
                 {
-                    var function1 = function;
-                    TransferToDevice(function1.Attribute("WriteCommand").Value + " " + function1.Attribute("Value").Value, enableCarriageRet, TimeOut, writeCommandDelay);
+                    TransferToDevice(function.Attribute("WriteCommand").Value + " " + function.Attribute("Value").Value, carriageReturn, numberOfRetry, writeCommandDelay);
                 }
 
-                TransferToDevice(communicationMode.ElementAt(0).Attribute("StoreEEPROM").Value, enableCarriageRet, TimeOut, storeCommandDelay);
+                TransferToDevice(communicationMode.ElementAt(0).Attribute("StoreEEPROM").Value, carriageReturn, numberOfRetry, storeCommandDelay);
                 try 
                 {
                     serialPort.WriteTimeout = Convert.ToInt32(communicationMode.ElementAt(0).Attribute("RestartTimeout").Value, CultureInfo.InvariantCulture);
@@ -701,7 +699,7 @@ namespace CybeLio.Services
                 catch 
                 { 
                 }
-                TransferToDevice(communicationMode.ElementAt(0).Attribute("RestartCounter").Value, enableCarriageRet, TimeOut, restartCommandDelay);
+                TransferToDevice(communicationMode.ElementAt(0).Attribute("RestartCounter").Value, carriageReturn, numberOfRetry, restartCommandDelay);
                 try
                 {
                     serialPort.WriteTimeout = Convert.ToInt32(communicationMode.ElementAt(0).Attribute("WriteTimeout").Value, CultureInfo.InvariantCulture);                    
@@ -716,7 +714,7 @@ namespace CybeLio.Services
                 // On counter 2 with configurePrescaler false, only the first PresetPrescaler
                 // element is skipped, because the loop sets the flag back to true after skipping
                 // it. The element to leave out must therefore come first in document order.
-                if (MelvadexConstants.CurrentCounter == 2)
+                if (MelvadexConstants.CurrentCounter == (int)MelvadexConstants.Counter.Timer)
                 {
                     if (MelvadexConstants.configurePrescaler == false)
                     {
@@ -732,32 +730,31 @@ namespace CybeLio.Services
 
                 foreach (XElement presetValues in allSettings.Descendants("PresetPrescaler").Elements())
                 {
-                    var presetValues1 = presetValues;
                     if (checkConfigurePrescaler)
                     {
                         // An empty Value falls back to DefaultValue, always through
                         // PresetConversion, even for prescaler elements. The USB file writes
                         // DefaultValue unconverted.
-                        if (!string.IsNullOrEmpty(presetValues1.Attribute("Value").Value))
+                        if (!string.IsNullOrEmpty(presetValues.Attribute("Value").Value))
                         {
                             // With the H time unit a preset is sent as its digits without colons,
                             // so 12:30 becomes 1230. Other presets lose their decimal separator
                             // before conversion: a comma if present, otherwise every dot, so 12,5
                             // and 12.5 both reach PresetConversion as 125. Elements whose name
                             // does not contain Preset are treated as prescalers.
-                            if (MelvadexConstants.CurrentTimeUnit == MelvadexConstants.TimeUnitHIndex && presetValues1.Name.ToString().Contains("Preset"))
+                            if (MelvadexConstants.CurrentTimeUnit == MelvadexConstants.TimeUnitHIndex && presetValues.Name.ToString().Contains("Preset"))
                             {
-                                decimalValue = presetValues1.Attribute("Value").Value.Replace(":", "");
-                            } else if  (presetValues1.Name.ToString().Contains("Preset")) {
-                                decimalValue = presetValues1.Attribute("Value").Value.Contains(',') ? DecimalPointConverter.PresetConversion(presetValues1.Attribute("Value").Value.Replace(",", ""))
-                                : DecimalPointConverter.PresetConversion(presetValues1.Attribute("Value").Value.Replace(".", ""));
+                                decimalValue = presetValues.Attribute("Value").Value.Replace(":", "");
+                            } else if  (presetValues.Name.ToString().Contains("Preset")) {
+                                decimalValue = presetValues.Attribute("Value").Value.Contains(',') ? DecimalPointConverter.PresetConversion(presetValues.Attribute("Value").Value.Replace(",", ""))
+                                : DecimalPointConverter.PresetConversion(presetValues.Attribute("Value").Value.Replace(".", ""));
                             }
                             else
-                                decimalValue = DecimalPointConverter.PrescalerConversion(presetValues1.Attribute("Value").Value);
-                            TransferToDevice(presetValues1.Attribute("WriteCommand").Value + " " + decimalValue, enableCarriageRet, TimeOut, writeCommandDelay);
+                                decimalValue = DecimalPointConverter.PrescalerConversion(presetValues.Attribute("Value").Value);
+                            TransferToDevice(presetValues.Attribute("WriteCommand").Value + " " + decimalValue, carriageReturn, numberOfRetry, writeCommandDelay);
                         }
                         else
-                            TransferToDevice(presetValues1.Attribute("WriteCommand").Value + " " + DecimalPointConverter.PresetConversion(presetValues1.Attribute("DefaultValue").Value), enableCarriageRet, TimeOut, writeCommandDelay);
+                            TransferToDevice(presetValues.Attribute("WriteCommand").Value + " " + DecimalPointConverter.PresetConversion(presetValues.Attribute("DefaultValue").Value), carriageReturn, numberOfRetry, writeCommandDelay);
                     }
                     else {
                         checkConfigurePrescaler =  true; 
@@ -769,25 +766,24 @@ namespace CybeLio.Services
                 {
                     foreach (XElement presetValues in allSettings.Descendants("UserTimes").Elements())
                     {
-                        var presetValues1 = presetValues;
                         // An empty user time falls back to DefaultValue, converted the same way as
                         // a set value.
-                        if (!string.IsNullOrEmpty(presetValues1.Attribute("Value").Value))
+                        if (!string.IsNullOrEmpty(presetValues.Attribute("Value").Value))
                         {
-                            decimalValue = DecimalPointConverter.UserTimesConversion(presetValues1.Attribute("Value").Value);
-                            TransferToDevice(presetValues1.Attribute("WriteCommand").Value + " " + decimalValue, enableCarriageRet, TimeOut, writeCommandDelay);
+                            decimalValue = DecimalPointConverter.UserTimesConversion(presetValues.Attribute("Value").Value);
+                            TransferToDevice(presetValues.Attribute("WriteCommand").Value + " " + decimalValue, carriageReturn, numberOfRetry, writeCommandDelay);
                         }
                         else
-                            TransferToDevice(presetValues1.Attribute("WriteCommand").Value + " " + DecimalPointConverter.UserTimesConversion(presetValues1.Attribute("DefaultValue").Value), enableCarriageRet, TimeOut, writeCommandDelay);
+                            TransferToDevice(presetValues.Attribute("WriteCommand").Value + " " + DecimalPointConverter.UserTimesConversion(presetValues.Attribute("DefaultValue").Value), carriageReturn, numberOfRetry, writeCommandDelay);
                     }
                 }
-                TransferToDevice(communicationMode.ElementAt(0).Attribute("StoreEEPROM").Value, enableCarriageRet, TimeOut, storeCommandDelay);               
+                TransferToDevice(communicationMode.ElementAt(0).Attribute("StoreEEPROM").Value, carriageReturn, numberOfRetry, storeCommandDelay);               
 
                 UpdateStatusExecuted(this, new DataEventArgs<string>("IDS_Melvadex_MSG40"));
                 // CheckDeviceValues fills MelvadexConstants.TransferLog before returning, so the
                 // comparison log exists even when MSG39 is thrown. It also rewrites the prescaler
                 // and user-time Value attributes of allSettings into display form.
-                if (!CheckDeviceValues(allSettings, enableCarriageRet, TimeOut))
+                if (!CheckDeviceValues(allSettings, carriageReturn, numberOfRetry))
                     throw new MelvadexException("IDS_Melvadex_MSG39");
             }                        
             catch (MelvadexException exception)
@@ -887,7 +883,7 @@ namespace CybeLio.Services
                 // Convert.ToInt32 rounds to the nearest even number: 5 of 40 commands is 12.5 and
                 // is shown as 12. totalCommands must be above zero here, because 0 yields NaN or
                 // infinity and the conversion throws OverflowException.
-                UpdateProgressExecuted(this, new DataEventArgs<int>(Convert.ToInt32((float)executedCommands / totalCommands * 100, CultureInfo.InvariantCulture)));                
+                UpdateProgressExecuted(this, new DataEventArgs<int>(Convert.ToInt32(executedCommands / totalCommands * 100, CultureInfo.InvariantCulture)));                
             }
             catch (MelvadexException exception)
             {
@@ -947,16 +943,14 @@ namespace CybeLio.Services
                 resultLog.Add(resultValues);
                 foreach (XElement function in allSettings.Descendants("Functions").Elements())
                 {
-                    //FUNCTIONLOCKTICO-655: Since read commands are not available for some function, it failed to write into diagnostic log
-                   var function1 = function; 
                     readCommandResult = string.Empty;
-                    if (!string.IsNullOrEmpty(function1.Attribute("ReadCommand").Value))
+                    if (!string.IsNullOrEmpty(function.Attribute("ReadCommand").Value))
                     {
-                        ReadFromDevice(function1.Attribute("ReadCommand").Value, carriageReturn, numberOfRetry);
-                        resultValues = new XElement("Function", new XAttribute("Code", function1.Attribute("Code").Value),
-                           new XAttribute("CommandValue", function1.Attribute("Value").Value), new XAttribute("CurrentValue", readCommandResult), new XAttribute("Result", string.Empty));
+                        ReadFromDevice(function.Attribute("ReadCommand").Value, carriageReturn, numberOfRetry);
+                        resultValues = new XElement("Function", new XAttribute("Code", function.Attribute("Code").Value),
+                           new XAttribute("CommandValue", function.Attribute("Value").Value), new XAttribute("CurrentValue", readCommandResult), new XAttribute("Result", string.Empty));
 
-                        if (function1.Attribute("Value").Value != readCommandResult)
+                        if (function.Attribute("Value").Value != readCommandResult)
                         {
                             resultValues.SetAttributeValue("Result", false);
                             compareLogFlag = false;
@@ -967,8 +961,8 @@ namespace CybeLio.Services
                         // Functions without a read command are logged with the file value as
                         // CurrentValue and an empty Result, so they never count as a mismatch.
                         totalCommands--;
-                        resultValues = new XElement("Function", new XAttribute("Code", function1.Attribute("Code").Value),
-                           new XAttribute("CommandValue", function1.Attribute("Value").Value), new XAttribute("CurrentValue", function1.Attribute("Value").Value), 
+                        resultValues = new XElement("Function", new XAttribute("Code", function.Attribute("Code").Value),
+                           new XAttribute("CommandValue", function.Attribute("Value").Value), new XAttribute("CurrentValue", function.Attribute("Value").Value), 
                            new XAttribute("Result", string.Empty));
                     }
                    resultLog.Add(resultValues);
@@ -983,7 +977,7 @@ namespace CybeLio.Services
                 int decimalPointSelection = Convert.ToInt32(decimalPlaceFunction.First().Attributes("CurrentValue").First().Value, CultureInfo.InvariantCulture);
 
                 bool configurePresetTimeUnit = true;                
-                if (MelvadexConstants.CurrentCounter == 2)
+                if (MelvadexConstants.CurrentCounter == (int)MelvadexConstants.Counter.Timer)
                 {
                     if (!MelvadexConstants.configurePrescaler)
                     {
@@ -996,16 +990,15 @@ namespace CybeLio.Services
                 } 
                 foreach (XElement presetTime in allSettings.Descendants("PresetPrescaler").Elements())
                 {
-                    var presetTime1 = presetTime;
                     if (configurePresetTimeUnit)
                     {
                         readCommandResult = string.Empty;
-                        ReadPresetPrescalerFromDevice(presetTime1.Attribute("ReadCommand").Value, carriageReturn, numberOfRetry);
+                        ReadPresetPrescalerFromDevice(presetTime.Attribute("ReadCommand").Value, carriageReturn, numberOfRetry);
 
                         //Format the values
-                        if (MelvadexConstants.CurrentTimeUnit == MelvadexConstants.TimeUnitHIndex && presetTime1.Name.ToString().Contains("Preset"))
+                        if (MelvadexConstants.CurrentTimeUnit == MelvadexConstants.TimeUnitHIndex && presetTime.Name.ToString().Contains("Preset"))
                             readCommandResult = DecimalPointConverter.ConvertReadDataToTimeUnit(readCommandResult);
-                        else if (presetTime1.Name.ToString().Contains("Preset"))
+                        else if (presetTime.Name.ToString().Contains("Preset"))
                             readCommandResult = DecimalPointConverter.ConvertReadDataToDecimal(readCommandResult, decimalPointSelection);
                         else
                         {
@@ -1014,20 +1007,20 @@ namespace CybeLio.Services
                             // 1.2500. The caller's element changes in place. A converted value
                             // shorter than 4 characters makes Insert throw
                             // ArgumentOutOfRangeException.
-                            readCommandResult = DecimalPointConverter.ConvertReadDataToDecimal(readCommandResult, 4);
-                            var displayValue = presetTime1.Attribute("Value").Value.ToString();
+                            readCommandResult = DecimalPointConverter.ConvertReadDataToDecimal(readCommandResult, MelvadexConstants.DefaultPrescalerDecimalPosition);
+                            var displayValue = presetTime.Attribute("Value").Value;
                             displayValue = DecimalPointConverter.PrescalerConversion(displayValue);
-                            displayValue = displayValue.Insert((displayValue.Length - 4), ".");
-                            presetTime1.Attribute("Value").Value = displayValue;
+                            displayValue = displayValue.Insert((displayValue.Length - MelvadexConstants.DefaultPrescalerDecimalPosition), ".");
+                            presetTime.Attribute("Value").Value = displayValue;
 
                         }
-                        resultValues = new XElement("Function", new XAttribute("Code", presetTime1.Name.ToString()), new XAttribute("CommandValue", presetTime1.Attribute("Value").Value),
+                        resultValues = new XElement("Function", new XAttribute("Code", presetTime.Name.ToString()), new XAttribute("CommandValue", presetTime.Attribute("Value").Value),
                         new XAttribute("CurrentValue", readCommandResult), new XAttribute("Result", string.Empty));
 
-                        var addnewStep = presetTime1.Attribute("Value").Value.ToString().Replace(",",".");
+                        var addnewStep = presetTime.Attribute("Value").Value.Replace(",",".");
                         //if it is timeUnit, handle as string comparison
 
-                        if (MelvadexConstants.CurrentCounter == 2 && MelvadexConstants.CurrentTimeUnit == MelvadexConstants.TimeUnitHIndex)
+                        if (MelvadexConstants.CurrentCounter == (int)MelvadexConstants.Counter.Timer && MelvadexConstants.CurrentTimeUnit == MelvadexConstants.TimeUnitHIndex)
                         {
                             if (addnewStep != readCommandResult)
                             {
@@ -1057,27 +1050,26 @@ namespace CybeLio.Services
                 {
                     foreach (XElement presetTime in allSettings.Descendants("UserTimes").Elements())
                     {
-                        var presetTime1 = presetTime;
                         readCommandResult = string.Empty;
-                        ReadPresetPrescalerFromDevice(presetTime1.Attribute("ReadCommand").Value, carriageReturn, numberOfRetry);
+                        ReadPresetPrescalerFromDevice(presetTime.Attribute("ReadCommand").Value, carriageReturn, numberOfRetry);
 
                         // Both sides are brought to the same text form before comparing: two
                         // decimals inserted from the right, so 1230 becomes 12.30. The Value
                         // attribute in allSettings is overwritten with that form, and a value
                         // shorter than 2 characters makes Insert throw.
-                        readCommandResult = DecimalPointConverter.ConvertReadDataToDecimal(readCommandResult, 2);
+                        readCommandResult = DecimalPointConverter.ConvertReadDataToDecimal(readCommandResult, MelvadexConstants.DefaultUserTimesDecimalPosition);
                         readCommandResult = DecimalPointConverter.UserTimesConversion(readCommandResult);
-                        readCommandResult = readCommandResult.Insert((readCommandResult.Length - 2), ".");
+                        readCommandResult = readCommandResult.Insert((readCommandResult.Length - MelvadexConstants.DefaultUserTimesDecimalPosition), ".");
 
-                        var displayValue = presetTime1.Attribute("Value").Value.ToString();
+                        var displayValue = presetTime.Attribute("Value").Value;
                         displayValue = DecimalPointConverter.UserTimesConversion(displayValue);
-                        displayValue = displayValue.Insert((displayValue.Length - 2), ".");
-                        presetTime1.Attribute("Value").Value = displayValue;
+                        displayValue = displayValue.Insert((displayValue.Length - MelvadexConstants.DefaultUserTimesDecimalPosition), ".");
+                        presetTime.Attribute("Value").Value = displayValue;
 
-                        resultValues = new XElement("Function", new XAttribute("Code", presetTime1.Name.ToString()), new XAttribute("CommandValue", presetTime1.Attribute("Value").Value),
+                        resultValues = new XElement("Function", new XAttribute("Code", presetTime.Name.ToString()), new XAttribute("CommandValue", presetTime.Attribute("Value").Value),
                         new XAttribute("CurrentValue", readCommandResult), new XAttribute("Result", string.Empty));
 
-                        if (presetTime1.Attribute("Value").Value != readCommandResult)
+                        if (presetTime.Attribute("Value").Value != readCommandResult)
                         {
                             resultValues.SetAttributeValue("Result", false);
                             compareLogFlag = false;
@@ -1180,19 +1172,18 @@ namespace CybeLio.Services
 
                 foreach (XElement function in allSettings.Descendants("Functions").Elements())
                 {
-                    var function1 = function;
                     XElement outlogValue;
-                    if (!string.IsNullOrEmpty(function1.Attribute("ReadCommand").Value))
+                    if (!string.IsNullOrEmpty(function.Attribute("ReadCommand").Value))
                     {
-                        ReadFromDevice(function1.Attribute("ReadCommand").Value, carriageReturn, numberOfRetry);
-                        outlogValue = new XElement("Function", new XAttribute("Code", function1.Attribute("Code").Value), new XAttribute("Value", readCommandResult));
+                        ReadFromDevice(function.Attribute("ReadCommand").Value, carriageReturn, numberOfRetry);
+                        outlogValue = new XElement("Function", new XAttribute("Code", function.Attribute("Code").Value), new XAttribute("Value", readCommandResult));
                     }
                     else
                     {
                         // Functions without a read command are stored as 0 and taken off the
                         // progress total.
                         totalCommands--;
-                        outlogValue = new XElement("Function", new XAttribute("Code", function1.Attribute("Code").Value), new XAttribute("Value", "0"));
+                        outlogValue = new XElement("Function", new XAttribute("Code", function.Attribute("Code").Value), new XAttribute("Value", "0"));
                     }
                     outlog.Add(outlogValue);                    
                 }
@@ -1201,7 +1192,7 @@ namespace CybeLio.Services
                 // On counter 2, the F20 value just read decides whether the first PresetPrescaler
                 // element is read: 0 skips it, and 1 or any other value reads all. F20 must be in
                 // the list, or First() throws.
-                if (MelvadexConstants.CurrentCounter == 2)
+                if (MelvadexConstants.CurrentCounter == (int)MelvadexConstants.Counter.Timer)
                 {
                     XElement decimalPointPosition = new XElement("prescaler");
                     // Adding outlog here gives it a parent, so historyLog.Add below stores a copy
@@ -1225,12 +1216,11 @@ namespace CybeLio.Services
 
                 foreach (XElement presetValues in allSettings.Descendants("PresetPrescaler").Elements())
                 {
-                    var presetValues1 = presetValues;
                     if (configurePresetTimeUnit)
                     {
-                        ReadPresetPrescalerFromDevice(presetValues1.Attribute("ReadCommand").Value, carriageReturn,
+                        ReadPresetPrescalerFromDevice(presetValues.Attribute("ReadCommand").Value, carriageReturn,
                             numberOfRetry);
-                        XElement presetValueLog = new XElement(presetValues1.Name.ToString());
+                        XElement presetValueLog = new XElement(presetValues.Name.ToString());
                         // Values are kept as element text, not as a Value attribute.
                         presetValueLog.SetValue(readCommandResult);
                         prescalerLog.Add(presetValueLog);
@@ -1245,10 +1235,9 @@ namespace CybeLio.Services
                 {
                     foreach (XElement presetValues in allSettings.Descendants("UserTimes").Elements())
                     {
-                        var presetValues1 = presetValues;
-                        ReadPresetPrescalerFromDevice(presetValues1.Attribute("ReadCommand").Value, carriageReturn,
+                        ReadPresetPrescalerFromDevice(presetValues.Attribute("ReadCommand").Value, carriageReturn,
                             numberOfRetry);
-                        XElement userTimeValueLog = new XElement(presetValues1.Name.ToString());
+                        XElement userTimeValueLog = new XElement(presetValues.Name.ToString());
                         userTimeValueLog.SetValue(readCommandResult);
                         userTimeslog.Add(userTimeValueLog);
                     }                    
@@ -1526,7 +1515,7 @@ namespace CybeLio.Services
                 executedCommands++;
                 command = string.Empty;
                 actualReply = string.Empty;
-                UpdateProgressExecuted(this, new DataEventArgs<int>(Convert.ToInt32((float)executedCommands / totalCommands * 100, CultureInfo.InvariantCulture)));
+                UpdateProgressExecuted(this, new DataEventArgs<int>(Convert.ToInt32(executedCommands / totalCommands * 100, CultureInfo.InvariantCulture)));
                 
             }                        
             catch (MelvadexException exception)
@@ -1587,7 +1576,7 @@ namespace CybeLio.Services
                 retryCount = 0;                
                 executedCommands++;
                 command = string.Empty;
-                UpdateProgressExecuted(this, new DataEventArgs<int>(Convert.ToInt32((float)executedCommands / totalCommands * 100, CultureInfo.InvariantCulture)));
+                UpdateProgressExecuted(this, new DataEventArgs<int>(Convert.ToInt32(executedCommands / totalCommands * 100, CultureInfo.InvariantCulture)));
                
             }                        
             catch (MelvadexException exception)
@@ -1668,15 +1657,14 @@ namespace CybeLio.Services
 
                 foreach (XElement function in allSettings.Descendants("Functions").Elements())
                 {
-                    var function1 = function;
-                    WriteToFile(function1.Attribute("WriteCommand").Value + " " + function1.Attribute("Value").Value);
+                    WriteToFile(function.Attribute("WriteCommand").Value + " " + function.Attribute("Value").Value);
                 }
                 WriteToFile(communicationMode.ElementAt(0).Attribute("StoreEEPROM").Value);
                 WriteToFile(communicationMode.ElementAt(0).Attribute("RestartCounter").Value);
 
                 string decimalValue = string.Empty;
                 bool checkConfigurePrescaler = true;
-                if (MelvadexConstants.CurrentCounter == 2)
+                if (MelvadexConstants.CurrentCounter == (int)MelvadexConstants.Counter.Timer)
                 {
                     if (MelvadexConstants.configurePrescaler == false)
                     {
@@ -1690,26 +1678,25 @@ namespace CybeLio.Services
 
                 foreach (XElement presetValues in allSettings.Descendants("PresetPrescaler").Elements())
                 {
-                    var presetValues1 = presetValues;
                     if (checkConfigurePrescaler)
                     {
-                        if (!string.IsNullOrEmpty(presetValues1.Attribute("Value").Value))
+                        if (!string.IsNullOrEmpty(presetValues.Attribute("Value").Value))
                         {
-                            if (MelvadexConstants.CurrentTimeUnit == MelvadexConstants.TimeUnitHIndex && presetValues1.Name.ToString().Contains("Preset"))
+                            if (MelvadexConstants.CurrentTimeUnit == MelvadexConstants.TimeUnitHIndex && presetValues.Name.ToString().Contains("Preset"))
                             {
-                                decimalValue = presetValues1.Attribute("Value").Value.Replace(":", "");
+                                decimalValue = presetValues.Attribute("Value").Value.Replace(":", "");
                             }
-                            else if (presetValues1.Name.ToString().Contains("Preset"))
+                            else if (presetValues.Name.ToString().Contains("Preset"))
                             {
-                                decimalValue = presetValues1.Attribute("Value").Value.Contains(',') ? DecimalPointConverter.PresetConversion(presetValues1.Attribute("Value").Value.Replace(",", ""))
-                                : DecimalPointConverter.PresetConversion(presetValues1.Attribute("Value").Value.Replace(".", ""));
+                                decimalValue = presetValues.Attribute("Value").Value.Contains(',') ? DecimalPointConverter.PresetConversion(presetValues.Attribute("Value").Value.Replace(",", ""))
+                                : DecimalPointConverter.PresetConversion(presetValues.Attribute("Value").Value.Replace(".", ""));
                             }
                             else
-                                decimalValue = DecimalPointConverter.PrescalerConversion(presetValues1.Attribute("Value").Value);
-                            WriteToFile(presetValues1.Attribute("WriteCommand").Value + " " + decimalValue);
+                                decimalValue = DecimalPointConverter.PrescalerConversion(presetValues.Attribute("Value").Value);
+                            WriteToFile(presetValues.Attribute("WriteCommand").Value + " " + decimalValue);
                         }
                         else
-                            WriteToFile(presetValues1.Attribute("WriteCommand").Value + " " + presetValues1.Attribute("DefaultValue").Value);
+                            WriteToFile(presetValues.Attribute("WriteCommand").Value + " " + presetValues.Attribute("DefaultValue").Value);
                     }
                     else
                     {
@@ -1721,14 +1708,13 @@ namespace CybeLio.Services
                 {
                     foreach (XElement presetValues in allSettings.Descendants("UserTimes").Elements())
                     {
-                        var presetValues1 = presetValues;
-                        if (!string.IsNullOrEmpty(presetValues1.Attribute("Value").Value))
+                        if (!string.IsNullOrEmpty(presetValues.Attribute("Value").Value))
                         {
-                            decimalValue = DecimalPointConverter.UserTimesConversion(presetValues1.Attribute("Value").Value);
-                            WriteToFile(presetValues1.Attribute("WriteCommand").Value + " " + decimalValue);
+                            decimalValue = DecimalPointConverter.UserTimesConversion(presetValues.Attribute("Value").Value);
+                            WriteToFile(presetValues.Attribute("WriteCommand").Value + " " + decimalValue);
                         }
                         else
-                            WriteToFile(presetValues1.Attribute("WriteCommand").Value + " " + presetValues1.Attribute("DefaultValue").Value);
+                            WriteToFile(presetValues.Attribute("WriteCommand").Value + " " + presetValues.Attribute("DefaultValue").Value);
                     }
 
                 }

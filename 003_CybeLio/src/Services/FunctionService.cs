@@ -27,7 +27,7 @@ namespace CybeLio.Services
         public XElement LoadFunctionsAndValues(int counterId)
         {
             int enumLength;
-            XElement selctedFunctionCode = null;
+            XElement selectedFunctionCode = null;
             IEnumerable<XElement> functionValues;
 
             Logging.StartMethod(this, MethodBase.GetCurrentMethod().Name);
@@ -58,7 +58,7 @@ namespace CybeLio.Services
                     // Only the first match is used; later CounterMode elements with the same Id
                     // are ignored.
                     if (functionValues.Count() != 0)
-                        selctedFunctionCode = functionValues.ElementAt(0);
+                        selectedFunctionCode = functionValues.ElementAt(0);
                 }
                 Logging.EndMethod(this, MethodBase.GetCurrentMethod().Name);
             }
@@ -74,7 +74,7 @@ namespace CybeLio.Services
             {
                 Logging.LogMessages(this, exception.Message, Logging.MelvadexMessageType.ERROR);
             }
-            return selctedFunctionCode;
+            return selectedFunctionCode;
         }
 
         /// <summary>
@@ -84,7 +84,7 @@ namespace CybeLio.Services
         public XElement LoadPresetPrescaler()
         {
             Logging.StartMethod(this, MethodBase.GetCurrentMethod().Name);
-            XElement selctedFunctionCode = null;
+            XElement selectedFunctionCode = null;
             try
             {
                 XElement xmlFunctionCodes = XmlHandler.LoadXmlData(@"Data\FunctionCodes.xml");
@@ -94,7 +94,7 @@ namespace CybeLio.Services
                 if (functionValues != null)
                 {
                     if (functionValues.Count() != 0)
-                        selctedFunctionCode = functionValues.ElementAt(0);
+                        selectedFunctionCode = functionValues.ElementAt(0);
                 }
                 Logging.EndMethod(this, MethodBase.GetCurrentMethod().Name);
             }
@@ -108,7 +108,7 @@ namespace CybeLio.Services
             {
                 Logging.LogMessages(this, exception.Message, Logging.MelvadexMessageType.ERROR);
             }
-            return selctedFunctionCode;
+            return selectedFunctionCode;
         }
 
         /// <summary>
@@ -118,7 +118,7 @@ namespace CybeLio.Services
         public XElement LoadUserTimes()
         {
             Logging.StartMethod(this, MethodBase.GetCurrentMethod().Name);
-            XElement selctedFunctionCode = null;
+            XElement selectedFunctionCode = null;
             try
             {
                 XElement xmlFunctionCodes = XmlHandler.LoadXmlData(@"Data\FunctionCodes.xml");
@@ -128,7 +128,7 @@ namespace CybeLio.Services
                 if (functionValues != null)
                 {
                     if (functionValues.Count() != 0)
-                        selctedFunctionCode = functionValues.ElementAt(0);
+                        selectedFunctionCode = functionValues.ElementAt(0);
                 }
                 Logging.EndMethod(this, MethodBase.GetCurrentMethod().Name);
             }
@@ -142,7 +142,7 @@ namespace CybeLio.Services
             {
                 Logging.LogMessages(this, exception.Message, Logging.MelvadexMessageType.ERROR);
             }
-            return selctedFunctionCode;
+            return selectedFunctionCode;
         }
 
         #endregion
