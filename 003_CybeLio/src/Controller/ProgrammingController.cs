@@ -158,9 +158,9 @@ namespace CybeLio.Controller
                 Logging.LogMessages(this, melvadexEx.Melvadex772ErrorMessage, Logging.MelvadexMessageType.Error);
                 throw;
             }
-            catch (Exception y)
+            catch (Exception ex)
             {
-                Logging.LogMessages(this, y.Message, Logging.MelvadexMessageType.Error);
+                Logging.LogMessages(this, ex.Message, Logging.MelvadexMessageType.Error);
             }
         }
 
@@ -186,9 +186,9 @@ namespace CybeLio.Controller
                 Logging.LogMessages(this, melvadexEx.Melvadex772ErrorMessage, Logging.MelvadexMessageType.Error);
                 throw;
             }
-            catch (Exception y)
+            catch (Exception ex)
             {
-                Logging.LogMessages(this, y.Message, Logging.MelvadexMessageType.Error);
+                Logging.LogMessages(this, ex.Message, Logging.MelvadexMessageType.Error);
             }
         }
 
@@ -206,9 +206,9 @@ namespace CybeLio.Controller
                 Logging.LogMessages(this, melvadexEx.Melvadex772ErrorMessage, Logging.MelvadexMessageType.Error);
                 throw;
             }
-            catch (Exception y)
+            catch (Exception ex)
             {
-                Logging.LogMessages(this, y.Message, Logging.MelvadexMessageType.Error);
+                Logging.LogMessages(this, ex.Message, Logging.MelvadexMessageType.Error);
             }
         }
 

@@ -119,7 +119,7 @@ namespace CybeLio.Views
             };
             View.SaveUsbFileExecuted += delegate(object sender, EventArgs e)
             {
-                SaveUSBFilelExecuted(e);
+                SaveUsbFile(e);
             };
             View.CheckMultipleDevicesConnected += delegate(object sender, EventArgs e)
             {
@@ -187,7 +187,7 @@ namespace CybeLio.Views
         /// Only MelvadexException is caught here, so other exceptions reach the view unlogged. The
         /// status message is shown after Publish returns.
         /// </summary>
-        void SaveUSBFilelExecuted(EventArgs e)
+        void SaveUsbFile(EventArgs e)
         {
             Logging.StartMethod(this, MethodBase.GetCurrentMethod().Name);
             try

@@ -1432,19 +1432,19 @@ namespace CybeLio.Views
 
             // Created before the try so the finally can dispose it on every path, including
             // cancel.
-            System.Windows.Forms.FolderBrowserDialog ofd = new System.Windows.Forms.FolderBrowserDialog();
+            System.Windows.Forms.FolderBrowserDialog folderDialog = new System.Windows.Forms.FolderBrowserDialog();
             bool folderChosen = false;
 
             try
             {
                 // Only OK records a folder. Cancel leaves IsFileOpened and USBFileSavePath
                 // untouched, and the method returns false.
-                if (ofd.ShowDialog() == System.Windows.Forms.DialogResult.OK)
+                if (folderDialog.ShowDialog() == System.Windows.Forms.DialogResult.OK)
                 {
                     // Set together with the path. The caller clears it again once
                     // SaveUsbFileExecuted returns.
                     MelvadexConstants.IsFileOpened = true;
-                    MelvadexConstants.USBFileSavePath = ofd.SelectedPath;
+                    MelvadexConstants.USBFileSavePath = folderDialog.SelectedPath;
                     folderChosen = true;
                 }
 
@@ -1464,7 +1464,7 @@ namespace CybeLio.Views
             }
             finally
             {
-                ofd.Dispose();
+                folderDialog.Dispose();
             }
             return folderChosen;
         }
@@ -1481,7 +1481,7 @@ namespace CybeLio.Views
 
                 if (ValidatePresetPrescalerUserTimes != null) ValidatePresetPrescalerUserTimes(this, new EventArgs());
 
-                #region Code to on few devices
+                #region Serial number checks
                 // Two blocks run the same serial checks. When IsReadDeviceSerialNumber is set, the
                 // device count is checked first, and more than one device stops the save. When it
                 // is clear, the count is never queried.

@@ -129,7 +129,7 @@ namespace CybeLio.Views
                 // The slot order is what CheckDeviceStatus and ReadDeviceSerialNumber receive: [0]
                 // mode, [1] port, [2] baud rate.
                 string[] data = new string[3];
-                string deviceSerialNo = string.Empty;
+                string respondingPort = string.Empty;
 
                 int deviceConnected = 0;
                 // An empty mode or baud rate list throws IndexOutOfRangeException here. The
@@ -143,9 +143,8 @@ namespace CybeLio.Views
                     if (this.ConfigurationService.CheckDeviceStatus(data))
                     {
                         deviceConnected++;
-                        // This holds the port name of the last port that answered. It is only used
-                        // when exactly one port answered.
-                        deviceSerialNo = commPort;
+                        // The last port that answered; it is only used when exactly one port answered.
+                        respondingPort = commPort;
                     }
                 }
 
@@ -156,7 +155,7 @@ namespace CybeLio.Views
                 // example, 2 responding ports leave the previous value in place.
                 if (MelvadexConstants.IsReadDeviceSerialNumber && deviceConnected == 1)
                 {
-                    data[1] = deviceSerialNo;
+                    data[1] = respondingPort;
                     MelvadexConstants.DeviceSerialNo = this.ConfigurationService.ReadDeviceSerialNumber(data);
                 }
 
@@ -762,7 +761,7 @@ namespace CybeLio.Views
                 // CurrentValue attribute does the same, and a non-numeric CurrentValue throws
                 // FormatException. All of these are logged and rethrown.
                 IEnumerable<XElement> functions = FunctionCodes.Element("Functions").Elements("Function");
-                if (MelvadexConstants.CurrentCounter == 2)
+                if (MelvadexConstants.CurrentCounter == (int)MelvadexConstants.Counter.Timer)
                 {
                     // There is no break in this loop, so with duplicate codes the last F1 and the
                     // last F2 win. If a code is absent, the previous MelvadexConstants value stays.
@@ -770,11 +769,11 @@ namespace CybeLio.Views
                     {
                         if (function.Attribute("Code").Value == "F1")
                         {
-                            MelvadexConstants.CurrentTimeUnit = Convert.ToInt32(function.Attribute("CurrentValue").Value.ToString(System.Globalization.CultureInfo.InvariantCulture), System.Globalization.CultureInfo.InvariantCulture) + 1;
+                            MelvadexConstants.CurrentTimeUnit = Convert.ToInt32(function.Attribute("CurrentValue").Value, System.Globalization.CultureInfo.InvariantCulture) + 1;
                         }
                         else if (function.Attribute("Code").Value == "F2")
                         {
-                            MelvadexConstants.CurrentDecimalPoint = Convert.ToInt32(function.Attribute("CurrentValue").Value.ToString(System.Globalization.CultureInfo.InvariantCulture), System.Globalization.CultureInfo.InvariantCulture) + 1;
+                            MelvadexConstants.CurrentDecimalPoint = Convert.ToInt32(function.Attribute("CurrentValue").Value, System.Globalization.CultureInfo.InvariantCulture) + 1;
                         }
                     }
                 }
@@ -784,7 +783,7 @@ namespace CybeLio.Views
                     {
                         if (function.Attribute("Code").Value == "F13")
                         {
-                            MelvadexConstants.CurrentDecimalPoint = Convert.ToInt32(function.Attribute("CurrentValue").Value.ToString(System.Globalization.CultureInfo.InvariantCulture), System.Globalization.CultureInfo.InvariantCulture) + 1;
+                            MelvadexConstants.CurrentDecimalPoint = Convert.ToInt32(function.Attribute("CurrentValue").Value, System.Globalization.CultureInfo.InvariantCulture) + 1;
                             // Only the first F13 counts. If there is none, the old decimal point
                             // stays but the time unit is still reset.
                             break;
@@ -792,7 +791,7 @@ namespace CybeLio.Views
                     }
 
                     // The time unit is reset even when no F13 is found.
-                    MelvadexConstants.CurrentTimeUnit = 1;
+                    MelvadexConstants.CurrentTimeUnit = MelvadexConstants.DefaultTimeUnit;
                 }
             }
             catch (Exception ex)

@@ -29,7 +29,7 @@ namespace CybeLio.Views
     /// </summary>
     public partial class ProgrammingView : UserControl, IProgramming
     {
-        #region Member Variabes
+        #region Member Variables
 
         /// <summary>
         /// report count variable.
@@ -39,7 +39,7 @@ namespace CybeLio.Views
         /// <summary>
         ///  represent the colletion of the openend configurations.
         /// </summary>
-        private XElement db;
+        private XElement openedConfiguration;
 
         #endregion
 
@@ -52,12 +52,12 @@ namespace CybeLio.Views
         {
             get
             {
-                return db;
+                return openedConfiguration;
             }
 
             set
             {
-                db = value;
+                openedConfiguration = value;
             }
         }
 
@@ -118,19 +118,19 @@ namespace CybeLio.Views
         {
             add
             {
-                checkDevicesConneceted += value;
+                checkDevicesConnected += value;
             }
 
             remove
             {
-                checkDevicesConneceted -= value;
+                checkDevicesConnected -= value;
             }
         }
 
         /// <summary>
         /// Method to raise Check Devices is connected Event
         /// </summary>
-        private EventHandler<EventArgs> checkDevicesConneceted = (e, i) =>
+        private EventHandler<EventArgs> checkDevicesConnected = (e, i) =>
         {
         };
         #endregion
@@ -299,16 +299,16 @@ namespace CybeLio.Views
                 XElement functionCodes = configurationElement["Functions"];
                 lstFunctions.ItemsSource = functionCodes.Elements("Function").AsEnumerable();
                 XElement presetPrescaler = configurationElement["PresetPrescaler"];
-                txtPreset1.Text = presetPrescaler.Element("Preset1").Value.ToString();
-                txtPreset2.Text = presetPrescaler.Element("Preset2").Value.ToString();
-                txtPreset3.Text = presetPrescaler.Element("Preset3").Value.ToString();
-                txtPrescaler.Text = presetPrescaler.Element("Prescaler").Value.ToString();
+                txtPreset1.Text = presetPrescaler.Element("Preset1").Value;
+                txtPreset2.Text = presetPrescaler.Element("Preset2").Value;
+                txtPreset3.Text = presetPrescaler.Element("Preset3").Value;
+                txtPrescaler.Text = presetPrescaler.Element("Prescaler").Value;
                 XElement userTimes = configurationElement["UserTimes"];
-                txtUserTime1.Text = userTimes.Element("UserTimes1").Value.ToString();
-                txtUserTime2.Text = userTimes.Element("UserTimes2").Value.ToString();
-                txtUserTime3.Text = userTimes.Element("UserTimes3").Value.ToString();
+                txtUserTime1.Text = userTimes.Element("UserTimes1").Value;
+                txtUserTime2.Text = userTimes.Element("UserTimes2").Value;
+                txtUserTime3.Text = userTimes.Element("UserTimes3").Value;
                 XElement freeTextField = configurationElement["FreeTextField"];
-                txtFreetxtfield1.Text = freeTextField.Element("Text").Value.ToString();
+                txtFreetxtfield1.Text = freeTextField.Element("Text").Value;
                 // Set for files opened here; UpdateConfiguration does not set it.
                 MelvadexConstants.IsFileOpened = true;
                 OpenedConfiguration = SaveConfiguration();
@@ -342,29 +342,29 @@ namespace CybeLio.Views
                 // become decimals with CurrentDecimalPoint - 1 places.
                 if (MelvadexConstants.CurrentTimeUnit == MelvadexConstants.TimeUnitHIndex)
                 {
-                    txtPreset1.Text = DecimalPointConverter.ConvertReadDataToTimeUnit(presetPrescaler.Element("Preset0").Value.ToString());
-                    txtPreset2.Text = DecimalPointConverter.ConvertReadDataToTimeUnit(presetPrescaler.Element("Preset1").Value.ToString());
-                    txtPreset3.Text = DecimalPointConverter.ConvertReadDataToTimeUnit(presetPrescaler.Element("Preset2").Value.ToString());
+                    txtPreset1.Text = DecimalPointConverter.ConvertReadDataToTimeUnit(presetPrescaler.Element("Preset0").Value);
+                    txtPreset2.Text = DecimalPointConverter.ConvertReadDataToTimeUnit(presetPrescaler.Element("Preset1").Value);
+                    txtPreset3.Text = DecimalPointConverter.ConvertReadDataToTimeUnit(presetPrescaler.Element("Preset2").Value);
                 }
                 else
                 {
-                    txtPreset1.Text = DecimalPointConverter.ConvertReadDataToDecimal(presetPrescaler.Element("Preset0").Value.ToString(), (MelvadexConstants.CurrentDecimalPoint) - 1);
-                    txtPreset2.Text = DecimalPointConverter.ConvertReadDataToDecimal(presetPrescaler.Element("Preset1").Value.ToString(), (MelvadexConstants.CurrentDecimalPoint) - 1);
-                    txtPreset3.Text = DecimalPointConverter.ConvertReadDataToDecimal(presetPrescaler.Element("Preset2").Value.ToString(), (MelvadexConstants.CurrentDecimalPoint) - 1);
+                    txtPreset1.Text = DecimalPointConverter.ConvertReadDataToDecimal(presetPrescaler.Element("Preset0").Value, (MelvadexConstants.CurrentDecimalPoint) - 1);
+                    txtPreset2.Text = DecimalPointConverter.ConvertReadDataToDecimal(presetPrescaler.Element("Preset1").Value, (MelvadexConstants.CurrentDecimalPoint) - 1);
+                    txtPreset3.Text = DecimalPointConverter.ConvertReadDataToDecimal(presetPrescaler.Element("Preset2").Value, (MelvadexConstants.CurrentDecimalPoint) - 1);
                 }
 
                 // The prescaler (4 decimals) is filled when the device sent it (a timer with F20
                 // at 0 does not), and the user times (2 decimals) when enabled for the mode.
                 // Otherwise the boxes keep their previous text.
                 if (presetPrescaler.Element("Prescaler") != null)
-                { txtPrescaler.Text = DecimalPointConverter.ConvertReadDataToDecimal(presetPrescaler.Element("Prescaler").Value.ToString(), 4); }
+                { txtPrescaler.Text = DecimalPointConverter.ConvertReadDataToDecimal(presetPrescaler.Element("Prescaler").Value, MelvadexConstants.DefaultPrescalerDecimalPosition); }
 
                 if (MelvadexConstants.ConfigureUserTimes)
                 {
                     XElement userTimes = configurationElement["UserTimes"];
-                    txtUserTime1.Text = DecimalPointConverter.ConvertReadDataToDecimal(userTimes.Element("UserTime1").Value.ToString(), 2);
-                    txtUserTime2.Text = DecimalPointConverter.ConvertReadDataToDecimal(userTimes.Element("UserTime2").Value.ToString(), 2);
-                    txtUserTime3.Text = DecimalPointConverter.ConvertReadDataToDecimal(userTimes.Element("UserTime3").Value.ToString(), 2);
+                    txtUserTime1.Text = DecimalPointConverter.ConvertReadDataToDecimal(userTimes.Element("UserTime1").Value, MelvadexConstants.DefaultUserTimesDecimalPosition);
+                    txtUserTime2.Text = DecimalPointConverter.ConvertReadDataToDecimal(userTimes.Element("UserTime2").Value, MelvadexConstants.DefaultUserTimesDecimalPosition);
+                    txtUserTime3.Text = DecimalPointConverter.ConvertReadDataToDecimal(userTimes.Element("UserTime3").Value, MelvadexConstants.DefaultUserTimesDecimalPosition);
                 }
                 OpenedConfiguration = SaveConfiguration();
                 Logging.EndMethod(this, MethodBase.GetCurrentMethod().Name);
@@ -409,25 +409,25 @@ namespace CybeLio.Views
                 // The CounterMode node for the current counter comes from a fresh load of
                 // FunctionCodes.xml and is emptied. ElementAt(0) throws if no node has that Id;
                 // the Device element built so far, which has no CounterMode, is then returned.
-                IEnumerable<XElement> modes = from communicationMode in functionCodes.Descendants("CounterMode") where communicationMode.Attribute("Id").Value == MelvadexConstants.CurrentCounter.ToString(CultureInfo.InvariantCulture) select communicationMode;
-                modes.ElementAt(0).RemoveNodes();
-                var mode = from communicationMode in functionCodes.Descendants("PresetPrescaler") select communicationMode;
-                XElement presetPrescalertNode = mode.ElementAt(0);
+                IEnumerable<XElement> counterModes = from node in functionCodes.Descendants("CounterMode") where node.Attribute("Id").Value == MelvadexConstants.CurrentCounter.ToString(CultureInfo.InvariantCulture) select node;
+                counterModes.ElementAt(0).RemoveNodes();
+                var presetPrescalerNodes = from node in functionCodes.Descendants("PresetPrescaler") select node;
+                XElement presetPrescalerNode = presetPrescalerNodes.ElementAt(0);
                 // The device format numbers presets from 0: Preset 1 goes to Preset0, Preset 2 to
                 // Preset1 and Preset 3 to Preset2. Text is written as entered, trimmed.
-                presetPrescalertNode.Element("Preset0").Attribute("Value").Value = txtPreset1.Text.Trim();
-                presetPrescalertNode.Element("Preset1").Attribute("Value").Value = txtPreset2.Text.Trim();
-                presetPrescalertNode.Element("Preset2").Attribute("Value").Value = txtPreset3.Text.Trim();
-                presetPrescalertNode.Element("Prescaler").Attribute("Value").Value = txtPrescaler.Text.Trim();
-                var modess = from communicationMode in functionCodes.Descendants("UserTimes") select communicationMode;
-                XElement userTimeNode = modess.ElementAt(0);
+                presetPrescalerNode.Element("Preset0").Attribute("Value").Value = txtPreset1.Text.Trim();
+                presetPrescalerNode.Element("Preset1").Attribute("Value").Value = txtPreset2.Text.Trim();
+                presetPrescalerNode.Element("Preset2").Attribute("Value").Value = txtPreset3.Text.Trim();
+                presetPrescalerNode.Element("Prescaler").Attribute("Value").Value = txtPrescaler.Text.Trim();
+                var userTimesNodes = from node in functionCodes.Descendants("UserTimes") select node;
+                XElement userTimeNode = userTimesNodes.ElementAt(0);
                 userTimeNode.Element("UserTime1").Attribute("Value").Value = txtUserTime1.Text.Trim();
                 userTimeNode.Element("UserTime2").Attribute("Value").Value = txtUserTime2.Text.Trim();
                 userTimeNode.Element("UserTime3").Attribute("Value").Value = txtUserTime3.Text.Trim();
                 // Elements that already have a parent are copied when added. The later
                 // Element("CounterMode") calls therefore work on the copy inside devicesElement.
-                devicesElement.Add(modes);
-                devicesElement.Element("CounterMode").Add(presetPrescalertNode);
+                devicesElement.Add(counterModes);
+                devicesElement.Element("CounterMode").Add(presetPrescalerNode);
                 devicesElement.Element("CounterMode").Add(userTimeNode);
                 devicesElement.Element("CounterMode").Add(functionsElement);
                 Logging.EndMethod(this, MethodBase.GetCurrentMethod().Name);
@@ -496,22 +496,22 @@ namespace CybeLio.Views
                     else
                         summaryReportModel = CreateFirstVisual(false, fixedPageSize.Height - 50);
 
-                    PageContent doc_page = new PageContent();
+                    PageContent pageContent = new PageContent();
                     FixedPage fixedPage = new FixedPage();
-                    ((System.Windows.Markup.IAddChild)doc_page).AddChild(fixedPage);
-                    doc.Pages.Add(doc_page);
+                    ((System.Windows.Markup.IAddChild)pageContent).AddChild(fixedPage);
+                    doc.Pages.Add(pageContent);
                     fixedPage.Width = fixedPageSize.Width;
                     fixedPage.Height = fixedPageSize.Height;
                     // The report visual is scaled to the page width less 20 units.
-                    Viewbox size = new Viewbox();
-                    size.Width = fixedPageSize.Width - 20;
-                    size.Stretch = System.Windows.Media.Stretch.Fill;
-                    size.StretchDirection = StretchDirection.Both;
-                    size.Child = summaryReportModel;
+                    Viewbox viewbox = new Viewbox();
+                    viewbox.Width = fixedPageSize.Width - 20;
+                    viewbox.Stretch = System.Windows.Media.Stretch.Fill;
+                    viewbox.StretchDirection = StretchDirection.Both;
+                    viewbox.Child = summaryReportModel;
                     // The report is shifted by the printer's left imageable origin.
-                    FixedPage.SetLeft(size, pageOriginWidth);
+                    FixedPage.SetLeft(viewbox, pageOriginWidth);
                     fixedPage.ContentBox = new Rect(0, 0, fixedPageSize.Width, fixedPageSize.Height);
-                    fixedPage.Children.Add(size);
+                    fixedPage.Children.Add(viewbox);
                     // The page is never shown on screen, so measure and arrange are forced here to
                     // give the report a size before printing.
                     fixedPage.Measure(fixedPageSize);
@@ -545,7 +545,7 @@ namespace CybeLio.Views
                 // Counter mode 1 has no user times, so the group is disabled and
                 // ConfigureUserTimes cleared. UpdateConfiguration checks that flag before reading
                 // user times.
-                if (MelvadexConstants.CurrentCounter == 1)
+                if (MelvadexConstants.CurrentCounter == (int)MelvadexConstants.Counter.Tachometer)
                 {
                     grdusertimes.IsEnabled = false;
                     MelvadexConstants.ConfigureUserTimes = false;
@@ -577,7 +577,7 @@ namespace CybeLio.Views
                 // In counter mode 2, F20 = 0 forces the prescaler to 1 and locks the box; any
                 // other value unlocks it. If F20 is missing, First throws and the element is
                 // returned without its preset, user time and free text parts.
-                if (MelvadexConstants.CurrentCounter == 2)
+                if (MelvadexConstants.CurrentCounter == (int)MelvadexConstants.Counter.Timer)
                 {
                     XElement prescalerConfigureElement = new XElement("prescaler");
                     prescalerConfigureElement.Add(functionsElement);
@@ -677,15 +677,15 @@ namespace CybeLio.Views
             {
                 // MaxLength limits typing only; text set from code, as in UpdateConfiguration, is
                 // not cut to it.
-                txtPreset1.MaxLength = 9;
-                txtPreset2.MaxLength = 9;
-                txtPreset3.MaxLength = 9;
+                txtPreset1.MaxLength = MelvadexConstants.CurrentTimeUnitMaxLength;
+                txtPreset2.MaxLength = MelvadexConstants.CurrentTimeUnitMaxLength;
+                txtPreset3.MaxLength = MelvadexConstants.CurrentTimeUnitMaxLength;
             }
             else
             {
-                txtPreset1.MaxLength = 8;
-                txtPreset2.MaxLength = 8;
-                txtPreset3.MaxLength = 8;
+                txtPreset1.MaxLength = MelvadexConstants.PresetMaxLength;
+                txtPreset2.MaxLength = MelvadexConstants.PresetMaxLength;
+                txtPreset3.MaxLength = MelvadexConstants.PresetMaxLength;
             }
 
             txtPreset1.Text = txtPreset1.Text;
@@ -794,7 +794,7 @@ namespace CybeLio.Views
                 // update and relocalisation, not only when the mode really changes.
                 if (counterchange != null)
                 {
-                    counterchange(this, new DataEventArgs<int>((int)MelvadexConstants.CurrentCounter));
+                    counterchange(this, new DataEventArgs<int>(MelvadexConstants.CurrentCounter));
                 }
 
                 Logging.EndMethod(this, MethodBase.GetCurrentMethod().Name);
@@ -826,7 +826,7 @@ namespace CybeLio.Views
             try
             {
                 IEnumerable functions = lstFunctions.ItemsSource;
-                XElement functionCodeListView = new XElement("ReportSource");
+                XElement reportSource = new XElement("ReportSource");
                 // Each report row is taken as 40 units high. Example with the Letter fallback: the
                 // first page has 1056 - 300 = 756, giving 18 rows; later pages have 1056 - 50 =
                 // 1006, giving 25.
@@ -836,7 +836,7 @@ namespace CybeLio.Views
                 {
                     foreach (var function in functions)
                     {
-                        functionCodeListView.Add((XElement)function);
+                        reportSource.Add((XElement)function);
                         reportedLineCount++;
                         if (reportedLineCount == reportLine)
                             break;
@@ -856,7 +856,7 @@ namespace CybeLio.Views
                         }
                         else if (addedLineCount <= reportLine)
                         {
-                            functionCodeListView.Add((XElement)function);
+                            reportSource.Add((XElement)function);
                             addedLineCount++;
                             reportedLineCount++;
                         }
@@ -867,7 +867,7 @@ namespace CybeLio.Views
                 // ProgrammingFixedDocument never ends. While rows remain and reportLine is not
                 // negative, each page adds at least one row.
                 reportCount = reportedLineCount;
-                objSummaryModel.lstFunction.ItemsSource = functionCodeListView.Elements("Function");
+                objSummaryModel.lstFunction.ItemsSource = reportSource.Elements("Function");
                 objSummaryModel.lstFunction.SelectedIndex = -1;
                 // The date is formatted in the current UI language.
                 objSummaryModel.Date.Text = DateTime.Now.ToString(LocalizedStrings.CurrentLanguage);
@@ -890,8 +890,8 @@ namespace CybeLio.Views
                     var tempTxtUserTime1 = !string.IsNullOrEmpty(txtUserTime1.Text.Trim()) ? txtUserTime1.Text : "0";
                     var tempTxtUserTime2 = !string.IsNullOrEmpty(txtUserTime2.Text.Trim()) ? txtUserTime2.Text : "0";
                     var tempTxtUserTime3 = !string.IsNullOrEmpty(txtUserTime3.Text.Trim()) ? txtUserTime3.Text : "0";
-                    XElement presetPrescalar = new XElement("Counter", new XElement("Settings", new XAttribute("Preset1", tempTxtPreset1), new XAttribute("Preset2", tempTxtPreset2), new XAttribute("Preset3", tempTxtPreset3), new XAttribute("Prescaler", tempTxtPrescaler), new XAttribute("UserTime1", tempTxtUserTime1), new XAttribute("UserTime2", tempTxtUserTime2), new XAttribute("UserTime3", tempTxtUserTime3)));
-                    objSummaryModel.lstPresetPrescalar.ItemsSource = presetPrescalar.Elements("Settings");
+                    XElement presetPrescalerSettings = new XElement("Counter", new XElement("Settings", new XAttribute("Preset1", tempTxtPreset1), new XAttribute("Preset2", tempTxtPreset2), new XAttribute("Preset3", tempTxtPreset3), new XAttribute("Prescaler", tempTxtPrescaler), new XAttribute("UserTime1", tempTxtUserTime1), new XAttribute("UserTime2", tempTxtUserTime2), new XAttribute("UserTime3", tempTxtUserTime3)));
+                    objSummaryModel.lstPresetPrescalar.ItemsSource = presetPrescalerSettings.Elements("Settings");
                 }
                 else
                 {
@@ -1000,7 +1000,7 @@ namespace CybeLio.Views
                     XElement function = (XElement)item.DataContext;
                     // CurrentValue doubles as the row index in the popup's value list; Value
                     // elements must be ordered by Id from 0.
-                    functionvalues.SelectedIndex = Convert.ToInt32(function.Attribute("CurrentValue").Value.ToString(), CultureInfo.InvariantCulture);
+                    functionvalues.SelectedIndex = Convert.ToInt32(function.Attribute("CurrentValue").Value, CultureInfo.InvariantCulture);
                 }
 
                 Logging.EndMethod(this, MethodBase.GetCurrentMethod().Name);
@@ -1260,12 +1260,12 @@ namespace CybeLio.Views
         /// <returns>time unit validated</returns>
         private bool ValidateTimeUnit(string timeUnit)
         {
-            string[] taimeunitArray = timeUnit.Split(':');
+            string[] timeParts = timeUnit.Split(':');
             // Accepts hh:mm:ss with hours up to 99 and minutes and seconds up to 59, for example
             // "99:59:59". Text shorter than 8 characters or with fewer than three parts is
             // rejected before parsing; non-digit parts throw, and ValidatePresetPrescalerUserTimes
             // does not catch it.
-            if (timeUnit.Length < 8 || taimeunitArray.Length < 3 || Convert.ToInt32(taimeunitArray[0]) > 99 || Convert.ToInt32(taimeunitArray[1]) > 59 || Convert.ToInt32(taimeunitArray[2]) > 59)
+            if (timeUnit.Length < 8 || timeParts.Length < 3 || Convert.ToInt32(timeParts[0]) > 99 || Convert.ToInt32(timeParts[1]) > 59 || Convert.ToInt32(timeParts[2]) > 59)
             {
                 return false;
             }
@@ -1280,7 +1280,7 @@ namespace CybeLio.Views
         /// This method is used to Set Value to function
         /// </summary>
         /// <param name="sender">Control's Source</param>
-        private void SetValuetoFunction(object sender)
+        private void SetValueToFunction(object sender)
         {
             Logging.StartMethod(this, MethodBase.GetCurrentMethod().Name);
             try
@@ -1295,12 +1295,12 @@ namespace CybeLio.Views
                     if (listviewitem.IsEnabled == true)
                     {
                         XElement selectedFunction = (XElement)listviewitem.DataContext;
-                        string selectedValue = selectedFunction.Attribute("Id").Value.ToString();
+                        string selectedValue = selectedFunction.Attribute("Id").Value;
                         // selectedFunction is a Value element. Its parent is Values and its
                         // grandparent is the Function, which receives the new CurrentValue.
                         selectedFunction.Parent.Parent.SetAttributeValue("CurrentValue", selectedValue);
                         IEnumerable<XElement> functions = selectedFunction.Ancestors("Functions").Elements("Function");
-                        string currentFunction = selectedFunction.Parent.Parent.Attribute("Code").Value.ToString();
+                        string currentFunction = selectedFunction.Parent.Parent.Attribute("Code").Value;
                         System.Windows.Controls.Primitives.Popup popup = (System.Windows.Controls.Primitives.Popup)functionvalues.Parent;
                         // The popup is closed before any message box appears.
                         popup.IsOpen = false;
@@ -1324,7 +1324,7 @@ namespace CybeLio.Views
                                 foreach (XElement function in functions.Where(resetFunction => resetFunction.Attribute("Code").Value == "F1" || resetFunction.Attribute("Code").Value == "F20"))
                                 {
                                     UpdateCurrentDecimalPointAndTimeUnit(function.Attribute("CurrentValue").Value, functions, function.Attribute("Code").Value);
-                                    updateprescalertxtbox(function.Attribute("CurrentValue").Value, functions, function.Attribute("Code").Value);
+                                    UpdatePrescalerTextBox(function.Attribute("CurrentValue").Value, functions, function.Attribute("Code").Value);
                                 }
                             }
                             else
@@ -1337,7 +1337,7 @@ namespace CybeLio.Views
                         // This runs after any F0 reset, so the decimal point is read back from
                         // the final values. The prescaler box state is set after that.
                         UpdateCurrentDecimalPointAndTimeUnit(selectedValue, functions, currentFunction);
-                        updateprescalertxtbox(selectedValue, functions, currentFunction);
+                        UpdatePrescalerTextBox(selectedValue, functions, currentFunction);
                         // Focus returns to the function row so that keyboard navigation continues
                         // in the main list.
                         Keyboard.Focus((ListViewItem)lstFunctions.ItemContainerGenerator.ContainerFromItem(lstFunctions.SelectedItem));
@@ -1358,10 +1358,10 @@ namespace CybeLio.Views
         /// <param name="currentValue">Current Value</param>
         /// <param name="functions">Function Details</param>
         /// <param name="currentFunction">Function Code</param>
-        private void updateprescalertxtbox(string currentValue, IEnumerable<XElement> functions, string currentFunction)
+        private void UpdatePrescalerTextBox(string currentValue, IEnumerable<XElement> functions, string currentFunction)
         {
             // Outside counter mode 2 the prescaler is always editable.
-            if (MelvadexConstants.CurrentCounter == 2)
+            if (MelvadexConstants.CurrentCounter == (int)MelvadexConstants.Counter.Timer)
             {
                 if (currentFunction == "F20")
                 {
@@ -1397,7 +1397,7 @@ namespace CybeLio.Views
         {
             // && binds tighter than ||. This reads as (F2 in counter mode 2) or (F13 in any other
             // mode), because the decimal-point function depends on the counter mode.
-            if (currentFunction == "F2" && MelvadexConstants.CurrentCounter == 2 || currentFunction == "F13" && MelvadexConstants.CurrentCounter !=2)
+            if (currentFunction == "F2" && MelvadexConstants.CurrentCounter == (int)MelvadexConstants.Counter.Timer || currentFunction == "F13" && MelvadexConstants.CurrentCounter != (int)MelvadexConstants.Counter.Timer)
             {
                 // The decimal point is stored as the selected value plus one, and readers subtract
                 // one before formatting. Example: value 2 gives CurrentDecimalPoint 3, and presets
@@ -1412,7 +1412,7 @@ namespace CybeLio.Views
                 vMessage.chkDontShow.Visibility = System.Windows.Visibility.Collapsed;
                 vMessage.ShowView();
             }
-            else if (currentFunction == "F1" && MelvadexConstants.CurrentCounter == 2)
+            else if (currentFunction == "F1" && MelvadexConstants.CurrentCounter == (int)MelvadexConstants.Counter.Timer)
             {
                 // The time unit is also stored as the selected value plus one; TimeUnitHIndex is
                 // compared against this stored form.
@@ -1426,8 +1426,8 @@ namespace CybeLio.Views
 
             // After any change the decimal point is read back from the current value of F2 or F13.
             // This keeps it in step even when some other function was changed. First throws if
-            // that function is absent, and SetValuetoFunction logs the exception.
-            if (MelvadexConstants.CurrentCounter == 2)
+            // that function is absent, and SetValueToFunction logs the exception.
+            if (MelvadexConstants.CurrentCounter == (int)MelvadexConstants.Counter.Timer)
             {
                 IEnumerable<XElement> foundModes = from decimalPoint in functions where decimalPoint.Attribute("Code").Value == "F2" select decimalPoint;
                 MelvadexConstants.CurrentDecimalPoint = Convert.ToInt32(foundModes.Attributes("CurrentValue").First().Value, CultureInfo.InvariantCulture) + 1;
@@ -1550,7 +1550,7 @@ namespace CybeLio.Views
                 XElement currentFunction = (XElement)functionvalues.DataContext;
                 IEnumerable<XElement> rules = currentFunction.Elements("Rules");
                 ListViewItem listviewItem = null;
-                string functionCode = currentFunction.Attribute("Code").Value.ToString();
+                string functionCode = currentFunction.Attribute("Code").Value;
                 if (rules.Count() != 0)
                 {
                     // Value row containers are reused between openings, so error texts and
@@ -1561,29 +1561,29 @@ namespace CybeLio.Views
                     // (RuleID) and the row of this popup it affects (ID). The join pairs each
                     // referenced code with that function's current value.
                     IEnumerable<string> functionDependency = rules.Elements("Value").Attributes("Code").Select(t => t.Value).Distinct();
-                    var functionDependecyValue = functions.Join(functionDependency, function => function.Attribute("Code").Value.ToString(), dependentFunction => dependentFunction.ToString(), (function, dependentFunction) => new { Code = function.Attribute("Code").Value.ToString(), CurrentValue = function.Attribute("CurrentValue").Value });
+                    var functionDependencyValues = functions.Join(functionDependency, function => function.Attribute("Code").Value, dependentFunction => dependentFunction.ToString(), (function, dependentFunction) => new { Code = function.Attribute("Code").Value, CurrentValue = function.Attribute("CurrentValue").Value });
 
                     StringBuilder popupText = new StringBuilder();
                     int errorPrinted = 0;
                     #region Validation of the errors of flags
 
-                    foreach (var functionDependencyValue in functionDependecyValue)
+                    foreach (var functionDependencyValue in functionDependencyValues)
                     {
                         // A rule fires when the referenced function currently holds the rule's
                         // RuleID.
-                        var errorDescriptionID = rules.Elements("Value").Where(rule => rule.Attribute("Code").Value.ToString() == functionDependencyValue.Code && rule.Attribute("RuleID").Value.ToString() == functionDependencyValue.CurrentValue).Select(rule => new { ID = rule.Attribute("ID").Value.ToString(), IsMandatory = rule.Attribute("Mandatory").Value.ToString() });
+                        var errorDescriptionID = rules.Elements("Value").Where(rule => rule.Attribute("Code").Value == functionDependencyValue.Code && rule.Attribute("RuleID").Value == functionDependencyValue.CurrentValue).Select(rule => new { ID = rule.Attribute("ID").Value, IsMandatory = rule.Attribute("Mandatory").Value });
                         if (errorDescriptionID != null && errorDescriptionID.Count() != 0)
                         {
                             displayError = true;
-                            foreach (var erroID in errorDescriptionID)
+                            foreach (var firedRule in errorDescriptionID)
                             {
                                 // A rule's ID is used directly as a row index in the value list.
                                 // Value elements must therefore be ordered so that the value with
                                 // Id n sits at position n.
-                                listviewItem = (ListViewItem)functionvalues.ItemContainerGenerator.ContainerFromIndex(Convert.ToInt32(erroID.ID.ToString(), CultureInfo.InvariantCulture));
+                                listviewItem = (ListViewItem)functionvalues.ItemContainerGenerator.ContainerFromIndex(Convert.ToInt32(firedRule.ID.ToString(), CultureInfo.InvariantCulture));
                                 GridViewRowPresenter presenter = FindVisualChild<GridViewRowPresenter>(listviewItem);
                                 TextBlock textBlock = GetFrameworkElementByName<TextBlock>(presenter, "txtError");
-                                IEnumerable<string> errorName = rules.Elements("Value").Where(errorrule => errorrule.Attribute("RuleID").Value == functionDependencyValue.CurrentValue && errorrule.Attribute("Code").Value.ToString() == functionDependencyValue.Code.ToString() && errorrule.Attribute("ID").Value.ToString() == erroID.ID.ToString()).Select(errorrule => errorrule.Attribute("ErrorDescription").Value.ToString());
+                                IEnumerable<string> errorName = rules.Elements("Value").Where(errorrule => errorrule.Attribute("RuleID").Value == functionDependencyValue.CurrentValue && errorrule.Attribute("Code").Value == functionDependencyValue.Code.ToString() && errorrule.Attribute("ID").Value == firedRule.ID.ToString()).Select(errorrule => errorrule.Attribute("ErrorDescription").Value);
                                 StringBuilder error = new StringBuilder();
                                 if (listviewItem != null)
                                 {
@@ -1591,10 +1591,10 @@ namespace CybeLio.Views
                                     // settings, and the row is disabled below so it cannot be
                                     // chosen. All other levels only add text and leave the row
                                     // enabled.
-                                    if (erroID.IsMandatory == "1")
+                                    if (firedRule.IsMandatory == "1")
                                     {
                                         error.Append(LocalizedStrings.GetResourceValues("IDS_Melvadex_LBL126"));
-                                        error.Append(functionCode.ToString() + "=" + erroID.ID.ToString());
+                                        error.Append(functionCode.ToString() + "=" + firedRule.ID.ToString());
                                         error.Append(LocalizedStrings.GetResourceValues("IDS_Melvadex_LBL127"));
                                         error.Append(functionDependencyValue.Code + "=" + functionDependencyValue.CurrentValue);
                                         error.Append(LocalizedStrings.GetResourceValues("IDS_Melvadex_LBL140"));
@@ -1602,20 +1602,20 @@ namespace CybeLio.Views
                                         // line. ElementAt(0) throws if no matching rule is found.
                                         error.Append("\n" + LocalizedStrings.GetResourceValues(errorName.ElementAt(0).ToString()));
                                     }
-                                    else if (erroID.IsMandatory == "2")
+                                    else if (firedRule.IsMandatory == "2")
                                     {
                                         error.Append(LocalizedStrings.GetResourceValues("IDS_Melvadex_LBL128"));
                                         error.Append(functionDependencyValue.Code + "=" + functionDependencyValue.CurrentValue);
                                     }
-                                    else if (erroID.IsMandatory == "3")
+                                    else if (firedRule.IsMandatory == "3")
                                     {
                                         error.Append(LocalizedStrings.GetResourceValues("IDS_Melvadex_LBL177"));
                                     }
-                                    else if (erroID.IsMandatory == "4")
+                                    else if (firedRule.IsMandatory == "4")
                                     {
                                         error.Append(LocalizedStrings.GetResourceValues("IDS_Melvadex_LBL141"));
                                     }
-                                    else if (erroID.IsMandatory == "5")
+                                    else if (firedRule.IsMandatory == "5")
                                     {
                                         // errorPrinted counts level "5" rules across the whole
                                         // popup, and their texts collect in popupText. The second
@@ -1652,7 +1652,7 @@ namespace CybeLio.Views
                                         textBlock.Text = textBlock.Text + "\n" + error.ToString();
                                     }
 
-                                    if (erroID.IsMandatory == "1")
+                                    if (firedRule.IsMandatory == "1")
                                         listviewItem.IsEnabled = false;
                                     else
                                         listviewItem.IsEnabled = true;
@@ -1674,7 +1674,7 @@ namespace CybeLio.Views
                     gridView.Columns[3].Width = 0;
                 // CurrentValue is used as the row index, so the rule that Id equals position
                 // applies here too. Each time the popup opens, the stored value is selected again.
-                functionvalues.SelectedIndex = Convert.ToInt32(currentFunction.Attribute("CurrentValue").Value.ToString(), CultureInfo.CurrentCulture);
+                functionvalues.SelectedIndex = Convert.ToInt32(currentFunction.Attribute("CurrentValue").Value, CultureInfo.CurrentCulture);
                 Logging.EndMethod(this, MethodBase.GetCurrentMethod().Name);
             }
             catch (Exception exception)
@@ -1886,7 +1886,7 @@ namespace CybeLio.Views
             Logging.StartMethod(this, MethodBase.GetCurrentMethod().Name);
             try
             {
-                SetValuetoFunction(sender); Logging.EndMethod(this, MethodBase.GetCurrentMethod().Name);
+                SetValueToFunction(sender); Logging.EndMethod(this, MethodBase.GetCurrentMethod().Name);
             }
             catch (Exception exception)
             {
@@ -1908,7 +1908,7 @@ namespace CybeLio.Views
                 // Return opens the popup again.
                 if (e.Key == Key.Return)
                 {
-                    SetValuetoFunction(sender);
+                    SetValueToFunction(sender);
                     e.Handled = true;
                 }
 
@@ -2163,7 +2163,7 @@ namespace CybeLio.Views
             {
                 // The field starts with an empty delegate that outside code cannot remove, so it
                 // is invoked without a null check.
-                checkDevicesConneceted(this, new EventArgs());
+                checkDevicesConnected(this, new EventArgs());
                 Logging.EndMethod(this, MethodBase.GetCurrentMethod().Name);
             }
             catch (MelvadexException melvadexException)
@@ -2227,7 +2227,7 @@ namespace CybeLio.Views
             // Four digits go after the point, matching the four decimals used for the prescaler in
             // UpdateConfiguration. Example: "12345" becomes "1.2345". The converted string needs
             // at least four characters, or Insert throws.
-            txtPrescaler.Text = convertedPrescaleValue.Insert(convertedPrescaleValue.Length - 4, ".");
+            txtPrescaler.Text = convertedPrescaleValue.Insert(convertedPrescaleValue.Length - MelvadexConstants.DefaultPrescalerDecimalPosition, ".");
         }
 
         /// <summary>

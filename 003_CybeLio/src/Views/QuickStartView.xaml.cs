@@ -40,7 +40,7 @@ namespace CybeLio.Views
 
         #endregion
 
-        #region MyRegion
+        #region Methods
 
         /// <summary>
         /// This method sets the localization resources of various controls

@@ -93,9 +93,9 @@ namespace CybeLio.Views
         /// </summary>
         private void SetEventHandlers()
         {
-            View.TransferConfigurationExecuted += (sender, e) => { TranferConfiguration(); };
+            View.TransferConfigurationExecuted += (sender, e) => { TransferConfiguration(); };
             View.ReadConfigurationExecuted += (sender, e) => { ReadConfiguration(); };
-            View.TransferLogExecuted += (sender, e) => { LoadTranferLog(); };
+            View.TransferLogExecuted += (sender, e) => { LoadTransferLog(); };
             View.CheckDeviceStatusExecuted += (sender, e) => { CheckDeviceStatus(e.Value); };
 
             // Progress and status raised by the configuration service are passed straight to the
@@ -163,7 +163,7 @@ namespace CybeLio.Views
             }
         }
 
-        private void LoadTranferLog()
+        private void LoadTransferLog()
         {
             Logging.StartMethod(this, MethodBase.GetCurrentMethod().Name);
             try
@@ -184,7 +184,7 @@ namespace CybeLio.Views
             }
         }
 
-        private void TranferConfiguration()
+        private void TransferConfiguration()
         {
             Logging.StartMethod(this, MethodBase.GetCurrentMethod().Name);
             try

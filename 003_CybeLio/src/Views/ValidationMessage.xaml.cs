@@ -19,7 +19,7 @@ namespace CybeLio.Views
             Skins.LoadSkin(this);
         }
 
-        #region Pulbic Methods
+        #region Public Methods
 
         /// <summary>
         /// This Method Shows View
