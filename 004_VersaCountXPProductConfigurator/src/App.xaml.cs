@@ -105,11 +105,11 @@ namespace VersaCountXPProductConfigurator
                 string[] args = Environment.GetCommandLineArgs();
                 foreach (string s in args)
                 {
-                    string[] args1 = s.Split('=');
+                    string[] argumentParts = s.Split('=');
                     // Only the text before the first '=' is compared, ignoring case.
-                    if ((args1[0].ToLower(CultureInfo.InvariantCulture) == "/u"))
+                    if ((argumentParts[0].ToLower(CultureInfo.InvariantCulture) == "/u"))
                     {
-                        string productID = args1[1];
+                        string productID = argumentParts[1];
                         string systemDir = Environment.GetFolderPath(Environment.SpecialFolder.System);
                         Process processUninstall = new Process();
                         processUninstall.StartInfo.FileName = systemDir + @"\msiexec.exe";

@@ -35,101 +35,22 @@ namespace VersaCountXPProductConfigurator
             #region Application Icon            
             System.Drawing.Icon ico = Properties.Resources.Melvadex7Segment;
             // The icon is saved to a stream so it can be converted to a WPF image.
-            MemoryStream memoryMageStream = new MemoryStream();
-            ico.Save(memoryMageStream);
+            MemoryStream memoryImageStream = new MemoryStream();
+            ico.Save(memoryImageStream);
             // The stream must be rewound to the start, or BitmapFrame would read from the end.
-            memoryMageStream.Seek(0, SeekOrigin.Begin);
-            Icon = BitmapFrame.Create(memoryMageStream);
+            memoryImageStream.Seek(0, SeekOrigin.Begin);
+            Icon = BitmapFrame.Create(memoryImageStream);
             #endregion
             Show();
         }
 
         #region IShellView Members
          /// <summary>
-         /// Each backing delegate starts as an empty delegate, so it can be raised without a null
-         /// check.
+         /// Each event starts as an empty delegate, so it can be raised without a null check.
          /// </summary>
-         EventHandler<DataEventArgs<string>> SaveConfigExecuted = delegate { };
-         public event EventHandler<DataEventArgs<string>> SaveConfigurationExecuted
-         {
-             add
-             {
-                 // Lock-free add: the combined delegate is written only if the field still holds
-                 // the value just read; otherwise the loop retries with the newer value.
-                 EventHandler<DataEventArgs<string>> handler = SaveConfigExecuted;
-                 EventHandler<DataEventArgs<string>> wrappedHandler;
-                 do
-                 {
-                     wrappedHandler = handler;
-                     handler = System.Threading.Interlocked.CompareExchange(ref SaveConfigExecuted, wrappedHandler + value, handler);
-                 } while (handler != wrappedHandler);
-             }
-             remove
-             {
-                 // Same retry loop as add, removing the handler instead.
-                 EventHandler<DataEventArgs<string>> handler = SaveConfigExecuted;
-                 EventHandler<DataEventArgs<string>> wrappedHandler;
-                 do
-                 {
-                     wrappedHandler = handler;
-                     handler = System.Threading.Interlocked.CompareExchange(ref SaveConfigExecuted, wrappedHandler - value, handler);
-                 } while (handler != wrappedHandler);
-             }
-         }
-         /// <summary>
-         /// Backing field for CheckConfigurationSaved; the field and event names differ.
-         /// </summary>
-         EventHandler<EventArgs> ValidateProductConfiguration = delegate { };
-         public event EventHandler<EventArgs> CheckConfigurationSaved
-         {
-             add
-             {
-                 EventHandler<EventArgs> handler = ValidateProductConfiguration;
-                 EventHandler<EventArgs> wrappedHandler;
-                 do
-                 {
-                     wrappedHandler = handler;
-                     handler = System.Threading.Interlocked.CompareExchange(ref ValidateProductConfiguration, wrappedHandler + value, handler);
-                 } while (handler != wrappedHandler);
-             }
-             remove
-             {
-                 EventHandler<EventArgs> handler = ValidateProductConfiguration;
-                 EventHandler<EventArgs> wrappedHandler;
-                 do
-                 {
-                     wrappedHandler = handler;
-                     handler = System.Threading.Interlocked.CompareExchange(ref ValidateProductConfiguration, wrappedHandler - value, handler);
-                 } while (handler != wrappedHandler);
-             }
-         }
-         /// <summary>
-         /// Backing field for ValidatePresetPrescalerUserTimes.
-         /// </summary>
-         EventHandler<EventArgs> ValidatePresetAndPrescaler = delegate { };
-         public event EventHandler<EventArgs> ValidatePresetPrescalerUserTimes
-         {
-             add
-             {
-                 EventHandler<EventArgs> handler = ValidatePresetAndPrescaler;
-                 EventHandler<EventArgs> wrappedHandler;
-                 do
-                 {
-                     wrappedHandler = handler;
-                     handler = System.Threading.Interlocked.CompareExchange(ref ValidatePresetAndPrescaler, wrappedHandler + value, handler);
-                 } while (handler != wrappedHandler);
-             }
-             remove
-             {
-                 EventHandler<EventArgs> handler = ValidatePresetAndPrescaler;
-                 EventHandler<EventArgs> wrappedHandler;
-                 do
-                 {
-                     wrappedHandler = handler;
-                     handler = System.Threading.Interlocked.CompareExchange(ref ValidatePresetAndPrescaler, wrappedHandler - value, handler);
-                 } while (handler != wrappedHandler);
-             }
-         }
+         public event EventHandler<DataEventArgs<string>> SaveConfigurationExecuted = delegate { };
+         public event EventHandler<EventArgs> CheckConfigurationSaved = delegate { };
+         public event EventHandler<EventArgs> ValidatePresetPrescalerUserTimes = delegate { };
         #endregion
 
         #region Events
@@ -139,7 +60,7 @@ namespace VersaCountXPProductConfigurator
              try
              {
                  // Raised before the flags are read, so handlers can update them first.
-                 ValidateProductConfiguration(this, new EventArgs());
+                 CheckConfigurationSaved(this, new EventArgs());
                  // The save prompt appears only when both flags are set; otherwise the window
                  // closes without asking.
                  if (MelvadexConstants.IsProgramming)
@@ -154,11 +75,11 @@ namespace VersaCountXPProductConfigurator
                          // the window open.
                          if (result == MessageBoxResult.Yes)
                          {
-                             if (ValidatePresetAndPrescaler != null)
+                             if (ValidatePresetPrescalerUserTimes != null)
                              {
                                  // A MelvadexException from validation or saving reaches the first
                                  // catch below, which cancels the close and shows the message.
-                                 ValidatePresetAndPrescaler(this, new EventArgs());
+                                 ValidatePresetPrescalerUserTimes(this, new EventArgs());
                              }
                              if (!MelvadexConstants.IsFileOpened)
                              {
@@ -168,7 +89,7 @@ namespace VersaCountXPProductConfigurator
                              }
                              else
                              {
-                                 SaveConfigExecuted(this, new DataEventArgs<string>(MelvadexConstants.CurrentConfigurationPath));
+                                 SaveConfigurationExecuted(this, new DataEventArgs<string>(MelvadexConstants.CurrentConfigurationPath));
                              }
                          }
                          else if (result == MessageBoxResult.Cancel)
@@ -179,13 +100,13 @@ namespace VersaCountXPProductConfigurator
                  }
                  Logging.EndMethod(this, System.Reflection.MethodBase.GetCurrentMethod().Name);
              }
-             catch (MelvadexException tExp)
+             catch (MelvadexException melvadexExp)
              {
                  // Only a MelvadexException cancels the close; any other exception is logged and the
                  // window still closes.
                  e.Cancel = true;
-                 Logging.LogMessages(this, tExp.Melvadex772ErrorMessage, Logging.MelvadexMessageType.Error);
-                 MessageBox.Show(tExp.Melvadex772ErrorMessage, LocalizedStrings.GetResourceValues(
+                 Logging.LogMessages(this, melvadexExp.Melvadex772ErrorMessage, Logging.MelvadexMessageType.Error);
+                 MessageBox.Show(melvadexExp.Melvadex772ErrorMessage, LocalizedStrings.GetResourceValues(
                                          "IDS_Melvadex_LBL59"), MessageBoxButton.OK, MessageBoxImage.Error);
              }
              catch (Exception ex)
@@ -208,7 +129,7 @@ namespace VersaCountXPProductConfigurator
                     sfd.Filter = "VR Project files (*.tprj)|*.tprj";
                     if (sfd.ShowDialog() == Winforms.DialogResult.OK)
                     {
-                        SaveConfigExecuted(this, new DataEventArgs<string>(sfd.FileName));
+                        SaveConfigurationExecuted(this, new DataEventArgs<string>(sfd.FileName));
                     }
                     Logging.EndMethod(this, System.Reflection.MethodBase.GetCurrentMethod().Name);
                 }
