@@ -23,13 +23,6 @@ namespace VersaCountXPProgramming.Services
     public class ConfigurationService : IConfigurationService, IDisposable
     {
         private SerialPort serialPort;
-        /// <summary>
-        /// Both event fields start as an empty delegate, and the removers can take out only
-        /// handlers that were added. The fields are therefore never null and are raised without a
-        /// null check.
-        /// </summary>
-        private EventHandler<DataEventArgs<int>> updateProgressExecuted = delegate { };
-        private EventHandler<DataEventArgs<string>> updateStatusExecuted = delegate { };
         private float totalCommands;
         private int executedCommands;
         private int retryCount;
@@ -49,73 +42,13 @@ namespace VersaCountXPProgramming.Services
         private static Stream baseStream;
         private StreamWriter sw;
 
-        private object objLockTranferToDevice = new object();
+        private object transferToDeviceLock = new object();
 
         /// <summary>
-        /// This event will raise when the progress change
+        /// Initialised with empty handlers so the events can be raised without a null check.
         /// </summary>
-        public event EventHandler<DataEventArgs<int>> UpdateProgressExecuted
-        {
-            add
-            {
-                EventHandler<DataEventArgs<int>> handler = this.updateProgressExecuted;
-                EventHandler<DataEventArgs<int>> newHandler;
-                do
-                {
-                    newHandler = handler;
-                    EventHandler<DataEventArgs<int>> updated = (EventHandler<DataEventArgs<int>>)Delegate.Combine(newHandler, value);
-                    // The combine is retried until no other thread has replaced the field in
-                    // between, so concurrent subscriptions never overwrite each other.
-                    handler = System.Threading.Interlocked.CompareExchange(
-                        ref this.updateProgressExecuted, updated, newHandler);
-                } while (handler != newHandler);
-            }
-            remove
-            {
-                EventHandler<DataEventArgs<int>> handler = this.updateProgressExecuted;
-                EventHandler<DataEventArgs<int>> newHandler;
-                do
-                {
-                    newHandler = handler;
-                    EventHandler<DataEventArgs<int>> updated = (EventHandler<DataEventArgs<int>>)Delegate.Remove(newHandler, value);
-                    // Same compare-and-swap retry as add, applied to removal.
-                    handler = System.Threading.Interlocked.CompareExchange(
-                        ref this.updateProgressExecuted, updated, newHandler);
-                } while (handler != newHandler);
-            }
-        }
-
-        /// <summary>
-        /// This event will raise when the Status change
-        /// </summary>
-        public event EventHandler<DataEventArgs<string>> UpdateStatusExecuted
-        {
-            add
-            {
-                EventHandler<DataEventArgs<string>> handler = this.updateStatusExecuted;
-                EventHandler<DataEventArgs<string>> newHandler;
-                do
-                {
-                    newHandler = handler;
-                    EventHandler<DataEventArgs<string>> updated = (EventHandler<DataEventArgs<string>>)Delegate.Combine(newHandler, value);
-                    // Same compare-and-swap retry as the progress event.
-                    handler = System.Threading.Interlocked.CompareExchange(
-                        ref this.updateStatusExecuted, updated, newHandler);
-                } while (handler != newHandler);
-            }
-            remove
-            {
-                EventHandler<DataEventArgs<string>> handler = this.updateStatusExecuted;
-                EventHandler<DataEventArgs<string>> newHandler;
-                do
-                {
-                    newHandler = handler;
-                    EventHandler<DataEventArgs<string>> updated = (EventHandler<DataEventArgs<string>>)Delegate.Remove(newHandler, value);
-                    handler = System.Threading.Interlocked.CompareExchange(
-                        ref this.updateStatusExecuted, updated, newHandler);
-                } while (handler != newHandler);
-            }
-        }
+        public event EventHandler<DataEventArgs<int>> UpdateProgressExecuted = (e, i) => { };
+        public event EventHandler<DataEventArgs<string>> UpdateStatusExecuted = (e, i) => { };
 
         /// <summary>
         /// This method uses to open a Configuration file
@@ -130,7 +63,7 @@ namespace VersaCountXPProgramming.Services
             // change only after all checks have passed.
             Logging.StartMethod(this, MethodBase.GetCurrentMethod().Name);
             Dictionary<string, XElement> melvadex900Settings = null;
-            XElement functionsToItrate = null;
+            XElement functionsToIterate = null;
             try
             {
                 if (string.IsNullOrEmpty(fileName))
@@ -169,7 +102,7 @@ namespace VersaCountXPProgramming.Services
                 IEnumerable<XElement> functionElement = functionsFromMelvadexFile.Element("Functions").Elements("Function");
 
                 // Create functions Elements
-                functionsToItrate = new XElement("Functions", functionsToItrate);
+                functionsToIterate = new XElement("Functions", functionsToIterate);
 
                 // Check whether the function count is matching
                 if (functionElement.Count() != functionDataFromXmlFile.Count())
@@ -207,7 +140,7 @@ namespace VersaCountXPProgramming.Services
                                     Attributes("Value").First().Value);
                             // The element already has a parent, so LINQ to XML adds a copy. The
                             // definition tree is left unchanged apart from CurrentValue.
-                            functionsToItrate.Add(function);
+                            functionsToIterate.Add(function);
                         }
                         else
                         {
@@ -221,13 +154,13 @@ namespace VersaCountXPProgramming.Services
                 }
 
                 // Check whether the function count is matching with Original count
-                if (functionsToItrate.Elements().Count() != functionElement.Count())
+                if (functionsToIterate.Elements().Count() != functionElement.Count())
                 {
                     throw new MelvadexException("IDS_Melvadex_MSG5");
                 }
 
                 // Check for Dependency Rules
-                this.CheckFunctionDependencyRules(functionsToItrate);
+                this.CheckFunctionDependencyRules(functionsToIterate);
                 //Set the current count, time unit and decimal value
                 MelvadexConstants.CurrentCounter =
                     Convert.ToInt32(loadConfig.Element("CounterMode").Attribute("ID").Value, CultureInfo.InvariantCulture);
@@ -236,7 +169,7 @@ namespace VersaCountXPProgramming.Services
                 //// For Counter Mode Prescale, the Time Unit will be Hex i.e "HH:MM:SS.cc"
                 ////                                   Else            Dec  
 
-                if (MelvadexConstants.CurrentCounter == 2)
+                if (MelvadexConstants.CurrentCounter == (int)MelvadexConstants.Counter.Timer)
                 {
                     var currentTimeUnit = functionElement.Where(t => t.Attribute("Code").Value == "F1");
                     // CurrentTimeUnit is F1's stored value plus one, e.g. CurrentValue 0 gives 1.
@@ -246,10 +179,10 @@ namespace VersaCountXPProgramming.Services
                 }
                 else
                 {
-                    MelvadexConstants.CurrentTimeUnit = 1;
+                    MelvadexConstants.CurrentTimeUnit = MelvadexConstants.DefaultTimeUnit;
                 }
 
-                if (MelvadexConstants.CurrentCounter == 2)
+                if (MelvadexConstants.CurrentCounter == (int)MelvadexConstants.Counter.Timer)
                 {
                     var decimalPoint = functionElement.Where(t => t.Attribute("Code").Value == "F2");
                     // The decimal point is likewise the stored value plus one, e.g. CurrentValue 2
@@ -267,7 +200,7 @@ namespace VersaCountXPProgramming.Services
                 //// For Counter Mode Prescale, the Decimal Point will be F2
                 ////                                  Else            F13
 
-                melvadex900Settings.Add("Functions", functionsToItrate);
+                melvadex900Settings.Add("Functions", functionsToIterate);
                 melvadex900Settings.Add("UserTimes", userTimesValues);
                 melvadex900Settings.Add("PresetPrescaler", presetValues);
                 melvadex900Settings.Add("FreeTextField", freeTextValues);
@@ -379,7 +312,7 @@ namespace VersaCountXPProgramming.Services
                 int err;
                 // The result of this call does not change the flow. A failure only records the
                 // Win32 error code in a local.
-                if (!NativeMethods.EscapeCommFunction(handle, 6))
+                if (!NativeMethods.EscapeCommFunction(handle, NativeMethods.CLRDTR))
                 {
                     err = Marshal.GetLastWin32Error();
                 }
@@ -474,7 +407,7 @@ namespace VersaCountXPProgramming.Services
             // the log may omit it otherwise, and the result has no FreeTextField entry.
             Logging.StartMethod(this, MethodBase.GetCurrentMethod().Name);
             Dictionary<string, XElement> melvadex900Settings = null;
-            XElement functionsToItrate = null;
+            XElement functionsToIterate = null;
             try
             {
                 if (string.IsNullOrEmpty(counterId.ToString(CultureInfo.InvariantCulture)))
@@ -503,14 +436,14 @@ namespace VersaCountXPProgramming.Services
                 // Get the function from the configuration file in Melvadex900 supported format
                 var functionsFromMelvadexFile =
                     functionService.LoadFunctionsAndValues(
-                        Convert.ToInt32(MelvadexConstants.CurrentCounter, CultureInfo.InvariantCulture));
+                        MelvadexConstants.CurrentCounter);
 
                 // The definitions are loaded for the CurrentCounter already in place, not for
                 // counterId. counterId becomes CurrentCounter only after validation passes.
                 IEnumerable<XElement> functionElement = functionsFromMelvadexFile.Element("Functions").Elements("Function");
 
                 // Create functions Elements
-                functionsToItrate = new XElement("Functions", functionsToItrate);
+                functionsToIterate = new XElement("Functions", functionsToIterate);
 
                 // Check whether the function count is matching
                 if (functionElement.Count() != functionDataFromXmlFile.Count())
@@ -538,7 +471,7 @@ namespace VersaCountXPProgramming.Services
                                 functionDataFromXmlFile.Where(
                                     t => t.Attribute("Code").ToString() == function.Attribute("Code").ToString()).
                                     Attributes("Value").First().Value);
-                            functionsToItrate.Add(function);
+                            functionsToIterate.Add(function);
                         }
                         else
                         {
@@ -553,13 +486,13 @@ namespace VersaCountXPProgramming.Services
                 }
 
                 // Check whether the function count is matching with Original count
-                if (functionsToItrate.Elements().Count() != functionElement.Count())
+                if (functionsToIterate.Elements().Count() != functionElement.Count())
                 {
                     throw new MelvadexException("IDS_Melvadex_MSG5");
                 }
 
                 // Check for Dependency Rules
-                this.CheckFunctionDependencyRules(functionsToItrate);
+                this.CheckFunctionDependencyRules(functionsToIterate);
                 //Set the current count, time unit and decimal value
                 MelvadexConstants.CurrentCounter =
                     counterId;
@@ -568,7 +501,7 @@ namespace VersaCountXPProgramming.Services
                 //// For Counter Mode Prescale, the Time Unit will be Hex i.e "HH:MM:SS.cc"
                 ////                                   Else            Dec  
 
-                if (MelvadexConstants.CurrentCounter == 2)
+                if (MelvadexConstants.CurrentCounter == (int)MelvadexConstants.Counter.Timer)
                 {
                     var currentTimeUnit = functionElement.Where(t => t.Attribute("Code").Value == "F1");
                     MelvadexConstants.CurrentTimeUnit =
@@ -576,10 +509,10 @@ namespace VersaCountXPProgramming.Services
                 }
                 else
                 {
-                    MelvadexConstants.CurrentTimeUnit = 1;
+                    MelvadexConstants.CurrentTimeUnit = MelvadexConstants.DefaultTimeUnit;
                 }
 
-                if (MelvadexConstants.CurrentCounter == 2)
+                if (MelvadexConstants.CurrentCounter == (int)MelvadexConstants.Counter.Timer)
                 {
                     var decimalPoint = functionElement.Where(t => t.Attribute("Code").Value == "F2");
                     MelvadexConstants.CurrentDecimalPoint =
@@ -594,7 +527,7 @@ namespace VersaCountXPProgramming.Services
                 //// For Counter Mode Prescale, the Decimal Point will be F2
                 ////                                  Else            F13
 
-                melvadex900Settings.Add("Functions", functionsToItrate);
+                melvadex900Settings.Add("Functions", functionsToIterate);
 
                 if (MelvadexConstants.ConfigureUserTimes)
                 {
@@ -648,7 +581,7 @@ namespace VersaCountXPProgramming.Services
                                                   select dependent.Value).Distinct();
                         //Function from dependency is intersected with entire function
                         var functionDependencyValues =
-                                from dependent in ModifiedElement.Elements("Function").Join(functionDependency, currentFunction => currentFunction.Attribute("Code").Value.ToString(), dependentFunction => dependentFunction.ToString(), (dependent, dependentFunction) => new { Code = dependent.Attribute("Code").Value.ToString(), CurrentValue = dependent.Attribute("CurrentValue").Value })
+                                from dependent in ModifiedElement.Elements("Function").Join(functionDependency, currentFunction => currentFunction.Attribute("Code").Value, dependentFunction => dependentFunction.ToString(), (dependent, dependentFunction) => new { Code = dependent.Attribute("Code").Value, CurrentValue = dependent.Attribute("CurrentValue").Value })
                                 select dependent;
 
                         // Codes are made distinct first, so each referenced function is joined
@@ -657,8 +590,8 @@ namespace VersaCountXPProgramming.Services
                         foreach (var functionDependencyValue in functionDependencyValues)
                         {
                             if ((from rule in rulesFromFunction.Elements("Value").Where(
-                                rule => rule.Attribute("Code").Value.ToString() == functionDependencyValue.Code && rule.Attribute("RuleID").Value.ToString() == functionDependencyValue.CurrentValue && rule.Attribute("Mandatory").Value.ToString() == "1" && rule.Attribute("ID").Value.ToString() == function.Attribute("CurrentValue").Value.ToString())
-                                 select rule.Attribute("ID").Value.ToString()).Count() != 0)
+                                rule => rule.Attribute("Code").Value == functionDependencyValue.Code && rule.Attribute("RuleID").Value == functionDependencyValue.CurrentValue && rule.Attribute("Mandatory").Value == "1" && rule.Attribute("ID").Value == function.Attribute("CurrentValue").Value)
+                                 select rule.Attribute("ID").Value).Count() != 0)
                             {
                                 throw new MelvadexException("IDS_Melvadex_MSG5");
                             }
@@ -916,7 +849,7 @@ namespace VersaCountXPProgramming.Services
                     totalCommands = (allSettings.Descendants("PresetPrescaler").Elements().Count()) + (allSettings.Descendants("Functions").Elements().Count()) + 6 + (allSettings.Descendants("UserTimes").Elements().Count());
                 }
 
-                this.updateStatusExecuted(this, new DataEventArgs<string>("IDS_Melvadex_MSG41"));
+                this.UpdateStatusExecuted(this, new DataEventArgs<string>("IDS_Melvadex_MSG41"));
 
                 // Transfer the counter modes to the device
                 this.TransferToDevice(
@@ -1003,7 +936,7 @@ namespace VersaCountXPProgramming.Services
                 bool noPresPresc = true;
 
                 // Skip the first preset/prescaler entry when the prescaler is not configured
-                if (MelvadexConstants.CurrentCounter == 2)
+                if (MelvadexConstants.CurrentCounter == (int)MelvadexConstants.Counter.Timer)
                 {
                     if (MelvadexConstants.configurePrescaler == false)
                     {
@@ -1114,7 +1047,7 @@ namespace VersaCountXPProgramming.Services
 
                 // Status switches to the read-back phase. CheckDeviceValues resets the progress
                 // counters for it.
-                this.updateStatusExecuted(this, new DataEventArgs<string>("IDS_Melvadex_MSG40"));
+                this.UpdateStatusExecuted(this, new DataEventArgs<string>("IDS_Melvadex_MSG40"));
 
                 // Verify the device values against the transferred configuration
                 if (this.CheckDeviceValues(allSettings, carriageReturn, numberOfRetry) == false)
@@ -1240,7 +1173,7 @@ namespace VersaCountXPProgramming.Services
                 retryCount = 0;
                 this.executedCommands = this.executedCommands + 1;
                 // change the progress bar step
-                this.updateProgressExecuted(this, new DataEventArgs<int>(Convert.ToInt32((this.executedCommands / this.totalCommands) * 100, CultureInfo.InvariantCulture)));
+                this.UpdateProgressExecuted(this, new DataEventArgs<int>(Convert.ToInt32((this.executedCommands / this.totalCommands) * 100, CultureInfo.InvariantCulture)));
             }
             catch (MelvadexException melvadexException)
             {
@@ -1370,7 +1303,7 @@ namespace VersaCountXPProgramming.Services
                 int decimalPoint = Convert.ToInt32(decimalPlaceFunctionObject.Attributes("CurrentValue").First().Value, CultureInfo.InvariantCulture);
                 var noPresPresc = true;
 
-                if (MelvadexConstants.CurrentCounter == 2)
+                if (MelvadexConstants.CurrentCounter == (int)MelvadexConstants.Counter.Timer)
                 {
                     if (MelvadexConstants.configurePrescaler == false)
                     {
@@ -1414,15 +1347,15 @@ namespace VersaCountXPProgramming.Services
                         }
                         else
                         {
-                            this.readCommandResult = DecimalPointConverter.ConvertReadDataToDecimal(this.readCommandResult, 4);
+                            this.readCommandResult = DecimalPointConverter.ConvertReadDataToDecimal(this.readCommandResult, MelvadexConstants.DefaultPrescalerDecimalPosition);
                             //// Static cast : Prescal value will be 5600 for 5.60, but due to hardware, the Prescale value must always end with 00
-                            string prescalVal = presetFunction.Attribute("Value").Value.ToString();
+                            string prescalVal = presetFunction.Attribute("Value").Value;
                             // The configured prescaler goes through the same conversion as the
                             // transfer, then gets a dot four characters from the end, e.g. "12345"
                             // becomes "1.2345". A converted value shorter than four characters
                             // makes Insert throw.
                             prescalVal = DecimalPointConverter.PrescalerConversion(prescalVal); 
-                            prescalVal = prescalVal.Insert(prescalVal.Length - 4, ".");
+                            prescalVal = prescalVal.Insert(prescalVal.Length - MelvadexConstants.DefaultPrescalerDecimalPosition, ".");
                             // Written back into allSettings, so after verification the caller's
                             // element holds the dotted form.
                             presetFunction.Attribute("Value").Value = prescalVal;
@@ -1436,13 +1369,13 @@ namespace VersaCountXPProgramming.Services
                             new XAttribute("Result", string.Empty));
 
                         //// Load run time data from preset prescaler configuration
-                        string presetSettingsValue = presetFunction.Attribute("Value").Value.ToString().Replace(",", ".");
+                        string presetSettingsValue = presetFunction.Attribute("Value").Value.Replace(",", ".");
 
                         //// If time unit is Hex then value has to be converted
                         
                         //// For Counter Mode Prescale, the Time Unit will be Hex i.e "HH:MM:SS.cc"
                         ////                                   Else            Dec  
-                        if (MelvadexConstants.CurrentCounter == 2 && MelvadexConstants.CurrentTimeUnit == MelvadexConstants.TimeUnitHIndex)
+                        if (MelvadexConstants.CurrentCounter == (int)MelvadexConstants.Counter.Timer && MelvadexConstants.CurrentTimeUnit == MelvadexConstants.TimeUnitHIndex)
                         {
                             // In mode 2 with the hex time unit, values are compared as exact text.
                             if (presetSettingsValue != this.readCommandResult)
@@ -1487,14 +1420,14 @@ namespace VersaCountXPProgramming.Services
                         // The configured value gets the same conversion. Both sides then end with
                         // a dot two characters from the end, e.g. "1234" becomes "12.34", before
                         // they are compared as text.
-                        this.readCommandResult = DecimalPointConverter.ConvertReadDataToDecimal(this.readCommandResult, 2);
+                        this.readCommandResult = DecimalPointConverter.ConvertReadDataToDecimal(this.readCommandResult, MelvadexConstants.DefaultUserTimesDecimalPosition);
 
                         //// Load run time data from User Time configuration
                         this.readCommandResult = DecimalPointConverter.UserTimesConversion(this.readCommandResult);
-                        this.readCommandResult = readCommandResult.Insert(this.readCommandResult.Length - 2, ".");
-                        string userTimesSettingsValue = userTimes.Attribute("Value").Value.ToString();
+                        this.readCommandResult = readCommandResult.Insert(this.readCommandResult.Length - MelvadexConstants.DefaultUserTimesDecimalPosition, ".");
+                        string userTimesSettingsValue = userTimes.Attribute("Value").Value;
                         userTimesSettingsValue = DecimalPointConverter.UserTimesConversion(userTimesSettingsValue);
-                        userTimesSettingsValue = userTimesSettingsValue.Insert(userTimesSettingsValue.Length - 2, ".");
+                        userTimesSettingsValue = userTimesSettingsValue.Insert(userTimesSettingsValue.Length - MelvadexConstants.DefaultUserTimesDecimalPosition, ".");
                         // The normalized form is written back into allSettings, which the caller
                         // sees afterwards.
                         userTimes.Attribute("Value").Value = userTimesSettingsValue;
@@ -1624,7 +1557,7 @@ namespace VersaCountXPProgramming.Services
                     this.totalCommands = (allSettings.Descendants("PresetPrescaler").Elements().Count()) + (allSettings.Descendants("Functions").Elements().Count()) + 1 + (allSettings.Descendants("UserTimes").Elements().Count());
                 }
 
-                this.updateStatusExecuted(this, new DataEventArgs<string>("IDS_Melvadex_MSG40"));
+                this.UpdateStatusExecuted(this, new DataEventArgs<string>("IDS_Melvadex_MSG40"));
 
                 // Iterate through all functions and read their value from device
                 XElement functionValues;
@@ -1659,7 +1592,7 @@ namespace VersaCountXPProgramming.Services
                 // Functions are read before presets because the device's F20 value decides the
                 // skip: 0 skips the first preset/prescaler entry, and 1 or any other value reads
                 // them all. A missing F20 row makes First throw.
-                if (MelvadexConstants.CurrentCounter == 2)
+                if (MelvadexConstants.CurrentCounter == (int)MelvadexConstants.Counter.Timer)
                 {
                     //// When function F20 is 0, the first preset/prescaler entry is skipped
                     var prescalCounter = new XElement("prescaler");
@@ -1816,7 +1749,7 @@ namespace VersaCountXPProgramming.Services
                     retryCount = 0;
                     // A single read, so a total of 1 takes progress to 100% on success.
                     totalCommands = 1;
-                    updateStatusExecuted(this, new DataEventArgs<string>("IDS_Melvadex_MSG40"));
+                    UpdateStatusExecuted(this, new DataEventArgs<string>("IDS_Melvadex_MSG40"));
                     // Read the counter mode from the device
                     // A failed read is discarded here. The field is cleared first, so a failed
                     // read leaves CurrentCounter unchanged instead of parsing an earlier reply.
@@ -1930,7 +1863,7 @@ namespace VersaCountXPProgramming.Services
                 this.executedCommands = 0;
                 this.retryCount = 0;
                 totalCommands = 1;
-                this.updateStatusExecuted(this, new DataEventArgs<string>("IDS_Melvadex_MSG40"));
+                this.UpdateStatusExecuted(this, new DataEventArgs<string>("IDS_Melvadex_MSG40"));
                 // Read the device serial number
                 this.ReadFromDevice(
                     loadConfig.Descendants("SerialPort").ElementAt(0).Attribute("ReadDSN").Value,
@@ -2051,7 +1984,7 @@ namespace VersaCountXPProgramming.Services
                 command = string.Empty;
                 readCommandResult = string.Empty;
                 // change the progress bar step
-                this.updateProgressExecuted(this, new DataEventArgs<int>(Convert.ToInt32((this.executedCommands / this.totalCommands) * 100, CultureInfo.InvariantCulture)));
+                this.UpdateProgressExecuted(this, new DataEventArgs<int>(Convert.ToInt32((this.executedCommands / this.totalCommands) * 100, CultureInfo.InvariantCulture)));
             }
             catch (MelvadexException melvadexException)
             {
@@ -2127,7 +2060,7 @@ namespace VersaCountXPProgramming.Services
                 this.executedCommands = this.executedCommands + 1;
                 command = string.Empty;
                 // change the progress bar step
-                this.updateProgressExecuted(this, new DataEventArgs<int>(Convert.ToInt32((this.executedCommands / this.totalCommands) * 100, CultureInfo.InvariantCulture)));
+                this.UpdateProgressExecuted(this, new DataEventArgs<int>(Convert.ToInt32((this.executedCommands / this.totalCommands) * 100, CultureInfo.InvariantCulture)));
             }
             catch (MelvadexException melvadexException)
             {
@@ -2233,7 +2166,7 @@ namespace VersaCountXPProgramming.Services
                 // Same first-entry skip as in the serial transfer.
                 bool noPresPresc = true;
                 // Skip the first preset/prescaler entry when the prescaler is not configured
-                if (MelvadexConstants.CurrentCounter == 2)
+                if (MelvadexConstants.CurrentCounter == (int)MelvadexConstants.Counter.Timer)
                 {
                     if (MelvadexConstants.configurePrescaler == false)
                     {

@@ -6,7 +6,7 @@ using System.Reflection;
 using Infrastructure.Constants;
 using Infrastructure.Services;
 using VersaCountXPProgramming.Services;
-using MelvadexXML = System.Xml.Linq.XElement;
+using System.Xml.Linq;
 
 namespace VersaCountXPProgramming.Services
 {
@@ -20,16 +20,16 @@ namespace VersaCountXPProgramming.Services
         /// </summary>
         /// <param name="counterId">current conter id</param>
         /// <returns>function xelement</returns>
-        public MelvadexXML LoadFunctionsAndValues(int counterId)
+        public XElement LoadFunctionsAndValues(int counterId)
         {
             // Start is logged on every call, but the end is logged only on success; the catches
             // log the error instead.
             Logging.StartMethod(this, MethodBase.GetCurrentMethod().Name);
 
-            MelvadexXML functionCode = null;            
+            XElement functionCode = null;            
             try
             {
-                MelvadexXML xmlReader = XmlHandler.LoadXmlData("Data\\FunctionCodes.xml");
+                XElement xmlReader = XmlHandler.LoadXmlData("Data\\FunctionCodes.xml");
                 int totalCounters = Enum.GetValues(typeof(MelvadexConstants.Counter)).Length;
                 // Valid ids run from 0 to one less than the number of Counter enum members. With
                 // three members, ids 0 to 2 pass and 3 is rejected.
@@ -43,7 +43,7 @@ namespace VersaCountXPProgramming.Services
                 // Ids are compared as text, so the Id attribute must hold plain digits: "2"
                 // matches counter 2, but "02" does not. A CounterMode without an Id attribute
                 // throws here, and the method returns null.
-                IEnumerable<MelvadexXML> counterModes = from function in xmlReader.Elements("Device").Elements("CounterTypes").Elements("CounterMode")
+                IEnumerable<XElement> counterModes = from function in xmlReader.Elements("Device").Elements("CounterTypes").Elements("CounterMode")
                                                     where function.Attribute("Id").Value == counterId.ToString(CultureInfo.InvariantCulture)
                                                     select function;
                 // When several CounterMode elements share the id, only the first in document order
@@ -72,18 +72,18 @@ namespace VersaCountXPProgramming.Services
         /// loads presetPrescale xml node
         /// </summary>
         /// <returns>preset prescaler xml structure</returns>
-        public MelvadexXML LoadPresetPrescaler()
+        public XElement LoadPresetPrescaler()
         {
             Logging.StartMethod(this, MethodBase.GetCurrentMethod().Name);
 
-            MelvadexXML presetPrescaler = null;
+            XElement presetPrescaler = null;
             try
             {
-                MelvadexXML xmlReader = XmlHandler.LoadXmlData("Data\\FunctionCodes.xml");
+                XElement xmlReader = XmlHandler.LoadXmlData("Data\\FunctionCodes.xml");
 
                 // Only the first PresetPrescaler under any Device element is used. Null is
                 // returned when there is none or when loading fails.
-                IEnumerable<MelvadexXML> presetPrescalerNode = from presetPrescaleValue in xmlReader.Elements("Device").Elements("PresetPrescaler")
+                IEnumerable<XElement> presetPrescalerNode = from presetPrescaleValue in xmlReader.Elements("Device").Elements("PresetPrescaler")
                                                            select presetPrescaleValue;
 
                 if (presetPrescalerNode != null && presetPrescalerNode.Count() !=0)
@@ -110,18 +110,18 @@ namespace VersaCountXPProgramming.Services
         /// loads user times xml node
         /// </summary>
         /// <returns>user times xml structure</returns>
-        public MelvadexXML LoadUserTimes()
+        public XElement LoadUserTimes()
         {
             Logging.StartMethod(this, MethodBase.GetCurrentMethod().Name);
 
-            MelvadexXML usertimes = null;
+            XElement usertimes = null;
             try
             {
-                MelvadexXML xmlReader = XmlHandler.LoadXmlData("Data\\FunctionCodes.xml");
+                XElement xmlReader = XmlHandler.LoadXmlData("Data\\FunctionCodes.xml");
 
                 // Only the first UserTimes under any Device element is used. Null is returned when
                 // there is none or when loading fails.
-                IEnumerable<MelvadexXML> usertimesNode = from userTimes in xmlReader.Elements("Device").Elements("UserTimes")
+                IEnumerable<XElement> usertimesNode = from userTimes in xmlReader.Elements("Device").Elements("UserTimes")
                                                      select userTimes;
 
                 if (usertimesNode != null && usertimesNode.Count() != 0)
@@ -149,7 +149,7 @@ namespace VersaCountXPProgramming.Services
         /// </summary>
         /// <param name="fileName">temp file path</param>
         /// <param name="selectionFunctionCodes">current functions xml node</param>
-        public void SaveConfiguration(string fileName, MelvadexXML selectionFunctionCodes)
+        public void SaveConfiguration(string fileName, XElement selectionFunctionCodes)
         {
             Logging.StartMethod(this, MethodBase.GetCurrentMethod().Name);
 
