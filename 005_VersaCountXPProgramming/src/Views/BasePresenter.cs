@@ -57,7 +57,7 @@ namespace VersaCountXPProgramming.Views
 			View.OpenConfigurationExecuted += (sender, e) => OpenConfiguration(e.Value);
 			View.SaveConfigurationExecuted += (sender, e) => SaveConfiguration(e.Value);
 			View.ValidatePresetPrescalerUserTimes += (sender, e) => ValidatePresetPrescalerUserTimes(e);
-			View.SaveUsbFileExecuted += (sender, e) => SaveUSBFilelExecuted(e);
+			View.SaveUsbFileExecuted += (sender, e) => SaveUsbFile(e);
 			View.CheckMultipleDevicesConnected += (sender, e) => CheckMultipleDevicesConnected(e);
 			View.UserManualExecuted += (sender, e) => LoadUserManual();
 			View.SupplementaryUserManualExecuted += (sender, e) => LoadSupplementaryUserManual();
@@ -104,7 +104,7 @@ namespace VersaCountXPProgramming.Views
 		}
 
 
-		private void SaveUSBFilelExecuted(EventArgs e)
+		private void SaveUsbFile(EventArgs e)
 		{
 			Logging.StartMethod(this, MethodBase.GetCurrentMethod().Name);
 			try

@@ -614,14 +614,14 @@ namespace VersaCountXPProgramming.Views
             {
                 var functions = FunctionCodes.Element("Functions").Elements("Function");
 
-                if (MelvadexConstants.CurrentCounter == 2)
+                if (MelvadexConstants.CurrentCounter == (int)MelvadexConstants.Counter.Timer)
                 {
                     foreach (XElement function in functions)
                     {
                         if (function.Attribute("Code").Value == "F1")
                         {
                             MelvadexConstants.CurrentTimeUnit =
-                                Convert.ToInt32(function.Attribute("CurrentValue").Value.ToString(), System.Globalization.CultureInfo.InvariantCulture) + 1;
+                                Convert.ToInt32(function.Attribute("CurrentValue").Value, System.Globalization.CultureInfo.InvariantCulture) + 1;
                             // Counter 2 scans every function, so a repeated F1 or F2 means the
                             // last one wins.
                             continue;
@@ -630,7 +630,7 @@ namespace VersaCountXPProgramming.Views
                         if (function.Attribute("Code").Value == "F2")
                         {
                             MelvadexConstants.CurrentDecimalPoint =
-                                Convert.ToInt32(function.Attribute("CurrentValue").Value.ToString(), System.Globalization.CultureInfo.InvariantCulture) + 1;
+                                Convert.ToInt32(function.Attribute("CurrentValue").Value, System.Globalization.CultureInfo.InvariantCulture) + 1;
                         }
                     }
                 }
@@ -641,14 +641,14 @@ namespace VersaCountXPProgramming.Views
                         if (function.Attribute("Code").Value == "F13")
                         {
                             MelvadexConstants.CurrentDecimalPoint =
-                                Convert.ToInt32(function.Attribute("CurrentValue").Value.ToString(), System.Globalization.CultureInfo.InvariantCulture) + 1;
+                                Convert.ToInt32(function.Attribute("CurrentValue").Value, System.Globalization.CultureInfo.InvariantCulture) + 1;
                             // For other counters the first F13 wins.
                             break;
                         }
                     }
 
                     // The time unit is set to 1 even when F13 is absent.
-                    MelvadexConstants.CurrentTimeUnit = 1;
+                    MelvadexConstants.CurrentTimeUnit = MelvadexConstants.DefaultTimeUnit;
                 }
             }
             catch (Exception exception)

@@ -234,18 +234,18 @@ namespace VersaCountXPProgramming.Views
                 lstFunctions.ItemsSource = functions.Elements("Function");
 
                 XElement presetprescaler = configurationElement["PresetPrescaler"];
-                txtPreset1.Text = presetprescaler.Element("Preset1").Value.ToString();
-                txtPreset2.Text = presetprescaler.Element("Preset2").Value.ToString();
-                txtPreset3.Text = presetprescaler.Element("Preset3").Value.ToString();
-                txtPrescaler.Text = presetprescaler.Element("Prescaler").Value.ToString();
+                txtPreset1.Text = presetprescaler.Element("Preset1").Value;
+                txtPreset2.Text = presetprescaler.Element("Preset2").Value;
+                txtPreset3.Text = presetprescaler.Element("Preset3").Value;
+                txtPrescaler.Text = presetprescaler.Element("Prescaler").Value;
 
                 XElement usertimes = configurationElement["UserTimes"];
-                txtUserTime1.Text = usertimes.Element("UserTimes1").Value.ToString();
-                txtUserTime2.Text = usertimes.Element("UserTimes2").Value.ToString();
-                txtUserTime3.Text = usertimes.Element("UserTimes3").Value.ToString();
+                txtUserTime1.Text = usertimes.Element("UserTimes1").Value;
+                txtUserTime2.Text = usertimes.Element("UserTimes2").Value;
+                txtUserTime3.Text = usertimes.Element("UserTimes3").Value;
 
                 XElement freeTextField = configurationElement["FreeTextField"];
-                txtFreetxtfield1.Text = freeTextField.Element("Text").Value.ToString();
+                txtFreetxtfield1.Text = freeTextField.Element("Text").Value;
 
                 // Set only after every field was assigned.
                 MelvadexConstants.IsFileOpened = true;
@@ -288,22 +288,22 @@ namespace VersaCountXPProgramming.Views
                 // converter.
                 if (MelvadexConstants.CurrentTimeUnit == MelvadexConstants.TimeUnitHIndex)
                 {
-                    txtPreset1.Text = DecimalPointConverter.ConvertReadDataToTimeUnit(presetprescaler.Element("Preset0").Value.ToString());
-                    txtPreset2.Text = DecimalPointConverter.ConvertReadDataToTimeUnit(presetprescaler.Element("Preset1").Value.ToString());
-                    txtPreset3.Text = DecimalPointConverter.ConvertReadDataToTimeUnit(presetprescaler.Element("Preset2").Value.ToString());
+                    txtPreset1.Text = DecimalPointConverter.ConvertReadDataToTimeUnit(presetprescaler.Element("Preset0").Value);
+                    txtPreset2.Text = DecimalPointConverter.ConvertReadDataToTimeUnit(presetprescaler.Element("Preset1").Value);
+                    txtPreset3.Text = DecimalPointConverter.ConvertReadDataToTimeUnit(presetprescaler.Element("Preset2").Value);
                 }
                 else
                 {
-                    txtPreset1.Text = DecimalPointConverter.ConvertReadDataToDecimal(presetprescaler.Element("Preset0").Value.ToString(), MelvadexConstants.CurrentDecimalPoint-1);
-                    txtPreset2.Text = DecimalPointConverter.ConvertReadDataToDecimal(presetprescaler.Element("Preset1").Value.ToString(), MelvadexConstants.CurrentDecimalPoint-1);
-                    txtPreset3.Text = DecimalPointConverter.ConvertReadDataToDecimal(presetprescaler.Element("Preset2").Value.ToString(), MelvadexConstants.CurrentDecimalPoint-1);
+                    txtPreset1.Text = DecimalPointConverter.ConvertReadDataToDecimal(presetprescaler.Element("Preset0").Value, MelvadexConstants.CurrentDecimalPoint-1);
+                    txtPreset2.Text = DecimalPointConverter.ConvertReadDataToDecimal(presetprescaler.Element("Preset1").Value, MelvadexConstants.CurrentDecimalPoint-1);
+                    txtPreset3.Text = DecimalPointConverter.ConvertReadDataToDecimal(presetprescaler.Element("Preset2").Value, MelvadexConstants.CurrentDecimalPoint-1);
                 }
                 // The prescaler is filled when the device sent it; with F20 at 0 it does not.
                 if (presetprescaler.Element("Prescaler") != null)
                 {
                     // The prescaler is always converted with 4 decimals, matching the four digits
                     // txtPrescaler_LostFocus keeps after the point.
-                    txtPrescaler.Text = DecimalPointConverter.ConvertReadDataToDecimal(presetprescaler.Element("Prescaler").Value.ToString(), 4);
+                    txtPrescaler.Text = DecimalPointConverter.ConvertReadDataToDecimal(presetprescaler.Element("Prescaler").Value, MelvadexConstants.DefaultPrescalerDecimalPosition);
                 }
 
                 // ConfigureUserTimes was set by the last SaveConfiguration. For counter 1 the user
@@ -311,9 +311,9 @@ namespace VersaCountXPProgramming.Views
                 if (MelvadexConstants.ConfigureUserTimes == true)
                 {
                     XElement usertimes = configurationElement["UserTimes"];
-                    txtUserTime1.Text = DecimalPointConverter.ConvertReadDataToDecimal(usertimes.Element("UserTime1").Value.ToString(), 2);
-                    txtUserTime2.Text = DecimalPointConverter.ConvertReadDataToDecimal(usertimes.Element("UserTime2").Value.ToString(), 2);
-                    txtUserTime3.Text = DecimalPointConverter.ConvertReadDataToDecimal(usertimes.Element("UserTime3").Value.ToString(), 2);
+                    txtUserTime1.Text = DecimalPointConverter.ConvertReadDataToDecimal(usertimes.Element("UserTime1").Value, MelvadexConstants.DefaultUserTimesDecimalPosition);
+                    txtUserTime2.Text = DecimalPointConverter.ConvertReadDataToDecimal(usertimes.Element("UserTime2").Value, MelvadexConstants.DefaultUserTimesDecimalPosition);
+                    txtUserTime3.Text = DecimalPointConverter.ConvertReadDataToDecimal(usertimes.Element("UserTime3").Value, MelvadexConstants.DefaultUserTimesDecimalPosition);
                 }
                 OpenedConfiguration = SaveConfiguration();
                 Logging.EndMethod(this, MethodBase.GetCurrentMethod().Name);
@@ -341,10 +341,10 @@ namespace VersaCountXPProgramming.Views
                 // Every row must carry Code, CurrentValue, ReadCommand and WriteCommand. If one is
                 // missing, the catch logs it and the caller receives the Device element built so
                 // far.
-                IEnumerable fnctions = lstFunctions.ItemsSource;
+                IEnumerable functionItems = lstFunctions.ItemsSource;
                 deviceElements = new XElement("Device", new XAttribute("Id", MelvadexConstants.CurrentDeviceID));
                 XElement UpdatedFunctionElements = new XElement("Functions");
-                foreach (XElement function in fnctions)
+                foreach (XElement function in functionItems)
                 {
                     XElement updatedFunction = new XElement("Function", new XAttribute("Code", function.Attribute("Code").Value), new XAttribute("Value", function.Attribute("CurrentValue").Value), new XAttribute("ReadCommand", function.Attribute("ReadCommand").Value), new XAttribute("WriteCommand", function.Attribute("WriteCommand").Value));
                     UpdatedFunctionElements.Add(updatedFunction);
@@ -366,8 +366,8 @@ namespace VersaCountXPProgramming.Views
                 // This query runs after RemoveNodes, so a PresetPrescaler that sat inside the
                 // cleared counter mode is no longer found. The first one left anywhere in the file
                 // is used, whatever counter mode it belongs to.
-                IEnumerable<XElement> FuctionCodePresetPrescaler = (from communicationMode in xElem.Descendants("PresetPrescaler") select communicationMode);
-                XElement PresetPrescalerElement = FuctionCodePresetPrescaler.ElementAt(0);
+                IEnumerable<XElement> FunctionCodePresetPrescaler = (from communicationMode in xElem.Descendants("PresetPrescaler") select communicationMode);
+                XElement PresetPrescalerElement = FunctionCodePresetPrescaler.ElementAt(0);
                 // Text is written as typed, only trimmed, with no decimal or time conversion.
                 // Preset0..Preset2 and UserTime1..UserTime3 are the names UpdateConfiguration
                 // reads, unlike the Preset1..Preset3 and UserTimes1..UserTimes3 written by
@@ -378,8 +378,8 @@ namespace VersaCountXPProgramming.Views
                 PresetPrescalerElement.Element("Prescaler").Attribute("Value").Value = txtPrescaler.Text.Trim();
 
 
-                IEnumerable<XElement> FuctionCodeUserTimes = (from communicationMode in xElem.Descendants("UserTimes") select communicationMode);
-                XElement UserTimesElement = FuctionCodeUserTimes.ElementAt(0);
+                IEnumerable<XElement> FunctionCodeUserTimes = (from communicationMode in xElem.Descendants("UserTimes") select communicationMode);
+                XElement UserTimesElement = FunctionCodeUserTimes.ElementAt(0);
                 UserTimesElement.Element("UserTime1").Attribute("Value").Value = txtUserTime1.Text.Trim();
                 UserTimesElement.Element("UserTime2").Attribute("Value").Value = txtUserTime2.Text.Trim();
                 UserTimesElement.Element("UserTime3").Attribute("Value").Value = txtUserTime3.Text.Trim();
@@ -516,7 +516,7 @@ namespace VersaCountXPProgramming.Views
             {
                 // Counter 1 has no user times. The grid is disabled and ConfigureUserTimes
                 // cleared, which also makes UpdateConfiguration skip reading them.
-                if (MelvadexConstants.CurrentCounter == 1)
+                if (MelvadexConstants.CurrentCounter == (int)MelvadexConstants.Counter.Tachometer)
                 {
                     grdusertimes.IsEnabled = false;
                     MelvadexConstants.ConfigureUserTimes = false;
@@ -527,7 +527,7 @@ namespace VersaCountXPProgramming.Views
                     MelvadexConstants.ConfigureUserTimes = true;
                 }
 
-                IEnumerable fnctions = lstFunctions.ItemsSource;
+                IEnumerable functionItems = lstFunctions.ItemsSource;
                 // Whitespace-only free text is saved as an empty element.
                 if (string.IsNullOrEmpty(txtFreetxtfield1.Text.Trim()))
                 {
@@ -537,13 +537,13 @@ namespace VersaCountXPProgramming.Views
                 // writes Id. Each format's reader must use its own spelling.
                 deviceElements = new XElement("Device", new XAttribute("ID", MelvadexConstants.CurrentDeviceID), new XElement("CounterMode", new XAttribute("ID", MelvadexConstants.CurrentCounter)));
                 XElement FunctionElements = new XElement("Functions");
-                foreach (XElement function in fnctions)
+                foreach (XElement function in functionItems)
                 {
                     XElement savedFunction = new XElement("Function", new XAttribute("Code", function.Attribute("Code").Value), new XAttribute("Value", function.Attribute("CurrentValue").Value));
                     FunctionElements.Add(savedFunction);
                 }
 
-                if (MelvadexConstants.CurrentCounter == 2)
+                if (MelvadexConstants.CurrentCounter == (int)MelvadexConstants.Counter.Timer)
                 {
                     // This temporary parent exists only to query F20. Once FunctionElements has a
                     // parent, the later Add into CounterMode stores a copy of it, as LINQ to XML
@@ -609,17 +609,17 @@ namespace VersaCountXPProgramming.Views
                 // Preset1..Preset3, Prescaler and UserTimes1..UserTimes3 are the names
                 // OpenConfiguration reads back.
                 XElement usertimes = new XElement("UserTimes", new XElement("UserTimes1", txtUserTime1.Text.Trim()), new XElement("UserTimes2", txtUserTime2.Text.Trim()), new XElement("UserTimes3", txtUserTime3.Text.Trim()));
-                XElement presetprescalartime = new XElement("PresetPrescaler", new XElement("Preset1", txtPreset1.Text.Trim()), new XElement("Preset2", txtPreset2.Text.Trim()), new XElement("Preset3", txtPreset3.Text.Trim()), new XElement("Prescaler", txtPrescaler.Text.Trim()));
+                XElement presetPrescaler = new XElement("PresetPrescaler", new XElement("Preset1", txtPreset1.Text.Trim()), new XElement("Preset2", txtPreset2.Text.Trim()), new XElement("Preset3", txtPreset3.Text.Trim()), new XElement("Prescaler", txtPrescaler.Text.Trim()));
                
                 if (string.IsNullOrEmpty(txtFreetxtfield1.Text.Trim()))
                 {
                     txtFreetxtfield1.Text = string.Empty;
                 }
-                XElement freeTex = new XElement("FreeTextField", new XElement("Text", txtFreetxtfield1.Text.Trim()));
+                XElement freeText = new XElement("FreeTextField", new XElement("Text", txtFreetxtfield1.Text.Trim()));
                 deviceElements.Element("CounterMode").Add(FunctionElements);
-                deviceElements.Element("CounterMode").Add(presetprescalartime);
+                deviceElements.Element("CounterMode").Add(presetPrescaler);
                 deviceElements.Element("CounterMode").Add(usertimes);
-                deviceElements.Element("CounterMode").Add(freeTex);
+                deviceElements.Element("CounterMode").Add(freeText);
 
                 HideCurrentPopup();
                 Logging.EndMethod(this, MethodBase.GetCurrentMethod().Name);
@@ -649,15 +649,15 @@ namespace VersaCountXPProgramming.Views
             {
                 // MaxLength limits only what the user types, not text set from code. It allows 9
                 // characters in the H time unit and 8 otherwise.
-                txtPreset1.MaxLength = 9;
-                txtPreset2.MaxLength = 9;
-                txtPreset3.MaxLength = 9;
+                txtPreset1.MaxLength = MelvadexConstants.CurrentTimeUnitMaxLength;
+                txtPreset2.MaxLength = MelvadexConstants.CurrentTimeUnitMaxLength;
+                txtPreset3.MaxLength = MelvadexConstants.CurrentTimeUnitMaxLength;
             }
             else
             {
-                txtPreset1.MaxLength = 8;
-                txtPreset2.MaxLength = 8;
-                txtPreset3.MaxLength = 8;
+                txtPreset1.MaxLength = MelvadexConstants.PresetMaxLength;
+                txtPreset2.MaxLength = MelvadexConstants.PresetMaxLength;
+                txtPreset3.MaxLength = MelvadexConstants.PresetMaxLength;
             }
             txtPreset1.Text = txtPreset1.Text;
             txtPreset2.Text = txtPreset2.Text;
@@ -773,7 +773,7 @@ namespace VersaCountXPProgramming.Views
             Logging.StartMethod(this, MethodBase.GetCurrentMethod().Name);
             try
             {
-                IEnumerable fnctions = lstFunctions.ItemsSource;
+                IEnumerable functionItems = lstFunctions.ItemsSource;
                 XElement documentElements = new XElement("ReportSource");
                 // Each function row gets 40 units: a list height of 756 gives 18 rows. Below 40
                 // the size is 0 or less, the first-page check never matches, and every function
@@ -782,7 +782,7 @@ namespace VersaCountXPProgramming.Views
                 int i = 0;
                 if (firstPage)
                 {
-                    foreach (XElement function in fnctions)
+                    foreach (XElement function in functionItems)
                     {
                         documentElements.Add(function);
                         i++;
@@ -793,7 +793,7 @@ namespace VersaCountXPProgramming.Views
                 else
                 {
                     int functionCount = 0;
-                    foreach (XElement function in fnctions)
+                    foreach (XElement function in functionItems)
                     {
                         // The first reportCount functions are skipped by counting them in i. From
                         // then on i stays above reportCount, and each function taken adds to
@@ -844,8 +844,8 @@ namespace VersaCountXPProgramming.Views
                     ut2value = !string.IsNullOrEmpty(txtUserTime2.Text.Trim()) ? txtUserTime2.Text : "0";
                     ut3value = !string.IsNullOrEmpty(txtUserTime3.Text.Trim()) ? txtUserTime3.Text : "0";
                     presetprescaler = new XElement("Counter", new XElement("Settings", new XAttribute("Preset1", Preset1value), new XAttribute("Preset2", Preset2value), new XAttribute("Preset3", Preset3value), new XAttribute("Prescaler", Prescalervalue), new XAttribute("UserTime1", ut1value), new XAttribute("UserTime2", ut2value), new XAttribute("UserTime3", ut3value)));
-                    objSummaryMode.lstPresetPrescalar.ItemsSource = from settingss in presetprescaler.Elements("Settings")
-                                                                    select settingss;
+                    objSummaryMode.lstPresetPrescalar.ItemsSource = from setting in presetprescaler.Elements("Settings")
+                                                                    select setting;
                 }
                 else
                 {
@@ -961,7 +961,7 @@ namespace VersaCountXPProgramming.Views
                     // CurrentValue is used as the row index of the value list, so each function's
                     // Value elements must be ordered with Id 0, 1, 2 … matching their positions. A
                     // non-numeric CurrentValue throws and stops the pass for the remaining rows.
-                    lvvalues.SelectedIndex = Convert.ToInt32(selectedFunction.Attribute("CurrentValue").Value.ToString(), CultureInfo.InvariantCulture);
+                    lvvalues.SelectedIndex = Convert.ToInt32(selectedFunction.Attribute("CurrentValue").Value, CultureInfo.InvariantCulture);
 
                 }
                 Logging.EndMethod(this, MethodBase.GetCurrentMethod().Name);
@@ -1228,7 +1228,7 @@ namespace VersaCountXPProgramming.Views
         /// Method to set the value to function by double clicking or pressing Enter in list.
         /// </summary>
         /// <param name="sender">Parameter to hold the object</param>
-        private void SetValuetoFunction(object sender)
+        private void SetValueToFunction(object sender)
         {
             Logging.StartMethod(this, MethodBase.GetCurrentMethod().Name);
             try
@@ -1241,7 +1241,7 @@ namespace VersaCountXPProgramming.Views
                 if (lvit != null && lvit.IsEnabled)
                 {
                     XElement elementValue = (XElement)lvit.DataContext;
-                    string currentValue = elementValue.Attribute("Id").Value.ToString();
+                    string currentValue = elementValue.Attribute("Id").Value;
 
                     // Value, then Values, then Function: the chosen Id is written to the
                     // Function's CurrentValue before any prompt, so Cancel below has to write 0
@@ -1249,7 +1249,7 @@ namespace VersaCountXPProgramming.Views
                     elementValue.Parent.Parent.SetAttributeValue("CurrentValue", currentValue);
 
                     IEnumerable<XElement> functions = elementValue.Ancestors("Functions").Elements("Function");
-                    string currentFunction = elementValue.Parent.Parent.Attribute("Code").Value.ToString();
+                    string currentFunction = elementValue.Parent.Parent.Attribute("Code").Value;
 
                     // The list's parent is the popup, which closes before any message box appears.
                     Popup popup = (Popup)lvvalues.Parent;
@@ -1280,7 +1280,7 @@ namespace VersaCountXPProgramming.Views
                     // skipped.
                     UpdateCurrentDecimalPointAndTimeUnit(currentValue, functions, currentFunction);
 
-                    updateprescalertxtbox(currentValue, functions, currentFunction);
+                    UpdatePrescalerTextBox(currentValue, functions, currentFunction);
 
                     // Returns focus to the function row so keyboard navigation continues there.
                     Keyboard.Focus((ListViewItem)lstFunctions.ItemContainerGenerator.ContainerFromItem(lstFunctions.SelectedItem));
@@ -1299,10 +1299,10 @@ namespace VersaCountXPProgramming.Views
         /// other value leaves it unchanged. Choices for other functions on counter 2 leave it
         /// alone; on other counters it is always unlocked.
         /// </summary>
-        private void updateprescalertxtbox(string currentValue, IEnumerable<XElement> functions, string currentFunction)
+        private void UpdatePrescalerTextBox(string currentValue, IEnumerable<XElement> functions, string currentFunction)
         {
 
-            if(MelvadexConstants.CurrentCounter ==2)
+            if(MelvadexConstants.CurrentCounter == (int)MelvadexConstants.Counter.Timer)
             {
                  if(currentFunction == "F20")
                 {
@@ -1333,7 +1333,7 @@ namespace VersaCountXPProgramming.Views
         /// </summary>
         private void UpdateCurrentDecimalPointAndTimeUnit(string currentValue, IEnumerable<XElement> functions, string currentFunction)
         {
-            if ((currentFunction == "F2" && MelvadexConstants.CurrentCounter == 2) || (currentFunction == "F13" && MelvadexConstants.CurrentCounter != 2))
+            if ((currentFunction == "F2" && MelvadexConstants.CurrentCounter == (int)MelvadexConstants.Counter.Timer) || (currentFunction == "F13" && MelvadexConstants.CurrentCounter != (int)MelvadexConstants.Counter.Timer))
             {
                 MelvadexConstants.CurrentDecimalPoint = Convert.ToInt32(currentValue, CultureInfo.InvariantCulture) + 1;
                 // Reapplies MaxLength and default texts for the new format, then shows the
@@ -1344,7 +1344,7 @@ namespace VersaCountXPProgramming.Views
                 validationview.chkDontShow.Visibility=Visibility.Collapsed;
                 validationview.ShowView();
             }
-            else if (currentFunction == "F1" && MelvadexConstants.CurrentCounter == 2)
+            else if (currentFunction == "F1" && MelvadexConstants.CurrentCounter == (int)MelvadexConstants.Counter.Timer)
             {
                 MelvadexConstants.CurrentTimeUnit = Convert.ToInt32(currentValue, CultureInfo.InvariantCulture) + 1;
                 AssignPresetPrescalerValues();
@@ -1355,7 +1355,7 @@ namespace VersaCountXPProgramming.Views
             }
             // Always recomputed from the current F2 or F13, so it also follows a reset to
             // defaults. First throws if that function is missing from the list.
-            if (MelvadexConstants.CurrentCounter == 2)
+            if (MelvadexConstants.CurrentCounter == (int)MelvadexConstants.Counter.Timer)
             {
                 var decimalPointTimeUnit = functions.Where(decimalPoint => decimalPoint.Attribute("Code").Value == "F2");
                 MelvadexConstants.CurrentDecimalPoint = Convert.ToInt32(decimalPointTimeUnit.Attributes("CurrentValue").First().Value, CultureInfo.InvariantCulture) + 1;
@@ -1479,8 +1479,8 @@ namespace VersaCountXPProgramming.Views
                 // Ancestors("Functions") therefore reaches every function of the same tree.
                 XElement currentFunction = (XElement)lvvalues.DataContext;
                 IEnumerable<XElement> functionDependencies = currentFunction.Elements("Rules");
-                ListViewItem erroID = null;
-                string _currentFunctionCode = currentFunction.Attribute("Code").Value.ToString();
+                ListViewItem errorRow = null;
+                string _currentFunctionCode = currentFunction.Attribute("Code").Value;
                 // Rules are evaluated again on every opening against the current values of the
                 // other functions, so the remarks reflect the latest choices.
                 if (functionDependencies.Count() != 0)
@@ -1492,8 +1492,8 @@ namespace VersaCountXPProgramming.Views
                     // per function even when several rules point at it.
                     IEnumerable<string> functionDependenciesCodes = (from rule in functionDependencies.Elements("Value").Attributes("Code") select rule.Value).Distinct();
                     var joinedFunctions = from function in functions
-                                          join dependentFunction in functionDependenciesCodes on function.Attribute("Code").Value.ToString() equals dependentFunction.ToString()
-                                          select new { Code = function.Attribute("Code").Value.ToString(), CurrentValue = function.Attribute("CurrentValue").Value };
+                                          join dependentFunction in functionDependenciesCodes on function.Attribute("Code").Value equals dependentFunction.ToString()
+                                          select new { Code = function.Attribute("Code").Value, CurrentValue = function.Attribute("CurrentValue").Value };
                     StringBuilder sbError = new StringBuilder();
                     int errorCount = 0;
                     foreach (var joinedFunction in joinedFunctions)
@@ -1503,8 +1503,8 @@ namespace VersaCountXPProgramming.Views
                         // in this list, and Mandatory selects the kind of message. Example:
                         // Code="F2" RuleID="1" ID="3" Mandatory="1" marks row 3 while F2 is set to
                         // 1.
-                        var joinedErrorIDs = from rule in functionDependencies.Elements("Value").Where(valueRule => valueRule.Attribute("Code").Value.ToString() == joinedFunction.Code && valueRule.Attribute("RuleID").Value.ToString() == joinedFunction.CurrentValue)
-                                             select new { ID = rule.Attribute("ID").Value.ToString(), IsMandatory = rule.Attribute("Mandatory").Value.ToString() };
+                        var joinedErrorIDs = from rule in functionDependencies.Elements("Value").Where(valueRule => valueRule.Attribute("Code").Value == joinedFunction.Code && valueRule.Attribute("RuleID").Value == joinedFunction.CurrentValue)
+                                             select new { ID = rule.Attribute("ID").Value, IsMandatory = rule.Attribute("Mandatory").Value };
                         if (joinedErrorIDs != null && joinedErrorIDs.Count() != 0)
                         {
                             isErrorDisplay = true;
@@ -1513,12 +1513,12 @@ namespace VersaCountXPProgramming.Views
                                 // The rule's ID is used directly as a row index in this function's
                                 // value list, so value rows must sit at positions equal to their
                                 // numbers.
-                                erroID = (ListViewItem)lvvalues.ItemContainerGenerator.ContainerFromIndex(Convert.ToInt32(joinedErrorID.ID.ToString(), CultureInfo.InvariantCulture));
-                                GridViewRowPresenter presenter = this.FindVisualChild<GridViewRowPresenter>(erroID);
+                                errorRow = (ListViewItem)lvvalues.ItemContainerGenerator.ContainerFromIndex(Convert.ToInt32(joinedErrorID.ID.ToString(), CultureInfo.InvariantCulture));
+                                GridViewRowPresenter presenter = this.FindVisualChild<GridViewRowPresenter>(errorRow);
                                 TextBlock txterrorMsg = GetFrameworkElementByName<TextBlock>(presenter, "txtError");
-                                IEnumerable<string> errors = from errorrule in functionDependencies.Elements("Value").Where(descriptionRule => descriptionRule.Attribute("RuleID").Value == joinedFunction.CurrentValue && descriptionRule.Attribute("Code").Value.ToString() == joinedFunction.Code.ToString() && descriptionRule.Attribute("ID").Value.ToString() == joinedErrorID.ID.ToString()) select errorrule.Attribute("ErrorDescription").Value.ToString();
+                                IEnumerable<string> errors = from errorrule in functionDependencies.Elements("Value").Where(descriptionRule => descriptionRule.Attribute("RuleID").Value == joinedFunction.CurrentValue && descriptionRule.Attribute("Code").Value == joinedFunction.Code.ToString() && descriptionRule.Attribute("ID").Value == joinedErrorID.ID.ToString()) select errorrule.Attribute("ErrorDescription").Value;
                                 StringBuilder sberrorMsg = new StringBuilder();
-                                if (erroID != null)
+                                if (errorRow != null)
                                 {
                                     // Mandatory 1 builds the full conflict text naming both
                                     // settings, for example this function=3 against F2=1. It is
@@ -1593,11 +1593,11 @@ namespace VersaCountXPProgramming.Views
                                     }
                                     if (joinedErrorID.IsMandatory == "1")
                                     {
-                                        erroID.IsEnabled = false;
+                                        errorRow.IsEnabled = false;
                                     }
                                     else
                                     {
-                                        erroID.IsEnabled = true;
+                                        errorRow.IsEnabled = true;
                                     }
                                 }
                             }
@@ -1617,8 +1617,8 @@ namespace VersaCountXPProgramming.Views
                 }
                 // Selects the row at the position given by CurrentValue, relying on the same
                 // Id-equals-position ordering. It runs on every opening, so the highlight follows
-                // choices made in SetValuetoFunction and resets to defaults.
-                lvvalues.SelectedIndex = Convert.ToInt32(currentFunction.Attribute("CurrentValue").Value.ToString(), CultureInfo.CurrentCulture);
+                // choices made in SetValueToFunction and resets to defaults.
+                lvvalues.SelectedIndex = Convert.ToInt32(currentFunction.Attribute("CurrentValue").Value, CultureInfo.CurrentCulture);
                 Logging.EndMethod(this, MethodBase.GetCurrentMethod().Name);
             }
             catch (Exception ex)
@@ -1828,7 +1828,7 @@ namespace VersaCountXPProgramming.Views
             Logging.StartMethod(this, MethodBase.GetCurrentMethod().Name);
             try
             {
-                SetValuetoFunction(sender);
+                SetValueToFunction(sender);
                 Logging.EndMethod(this, MethodBase.GetCurrentMethod().Name);
             }
             catch (Exception ex)
@@ -1849,7 +1849,7 @@ namespace VersaCountXPProgramming.Views
             {
                 if (e.Key == Key.Enter)
                 {
-                    SetValuetoFunction(sender);
+                    SetValueToFunction(sender);
                     // Marking Enter handled keeps it from bubbling through the popup to
                     // lstFunctions_KeyDown, where Enter would open the popup again.
                     e.Handled = true;
@@ -2173,7 +2173,7 @@ namespace VersaCountXPProgramming.Views
             // from its end, so '10000' would read '1.0000'. A result shorter than four characters
             // makes Insert throw, and nothing here catches it.
             string presVal = DecimalPointConverter.PrescalerConversion(txtPrescaler.Text);
-            txtPrescaler.Text = presVal.Insert(presVal.Length - 4, ".");
+            txtPrescaler.Text = presVal.Insert(presVal.Length - MelvadexConstants.DefaultPrescalerDecimalPosition, ".");
 
         }
 
@@ -2188,7 +2188,7 @@ namespace VersaCountXPProgramming.Views
             {
                 if (MelvadexConstants.CurrentTimeUnit != MelvadexConstants.TimeUnitHIndex)
                 {
-                    double prescalar = txtPrescaler.Text.Contains(',') ? double.Parse(txtPrescaler.Text.Replace(",", "."), CultureInfo.InvariantCulture) : double.Parse(txtPrescaler.Text, CultureInfo.InvariantCulture);
+                    double prescaler = txtPrescaler.Text.Contains(',') ? double.Parse(txtPrescaler.Text.Replace(",", "."), CultureInfo.InvariantCulture) : double.Parse(txtPrescaler.Text, CultureInfo.InvariantCulture);
                     // The prescaler keeps its fraction, with a comma read as a point. Presets lose
                     // their separator altogether, so '12.5' counts as 125 and '1,50' as 150.
                     double preset1 = txtPreset1.Text.Contains(',') ? double.Parse(txtPreset1.Text.Replace(",", ""), CultureInfo.InvariantCulture) : double.Parse(txtPreset1.Text.Replace(".", ""), CultureInfo.InvariantCulture);
@@ -2196,18 +2196,18 @@ namespace VersaCountXPProgramming.Views
                     double preset3 = txtPreset3.Text.Contains(',') ? double.Parse(txtPreset3.Text.Replace(",", ""), CultureInfo.InvariantCulture) : double.Parse(txtPreset3.Text.Replace(".", ""), CultureInfo.InvariantCulture);
                     // Only a prescaler above 1 can force presets onto its multiples. With 1 or
                     // less, or in the H time unit, the values are accepted as they are.
-                    if (prescalar > 1)
+                    if (prescaler > 1)
                     {
                         // IsUpdatedPresetPrescalerValues ends false only when the user declines. A
                         // parse error leaves it at its previous value, because the catch sets
                         // nothing.
-                        if (Math.Round(preset1 % prescalar, MelvadexConstants.CurrentDecimalPoint - 1) != Convert.ToDouble(DecimalPointConverter.ConvertToDecimal("0", MelvadexConstants.CurrentDecimalPoint - 1), CultureInfo.InvariantCulture) && (int)((int)(preset1 / prescalar + 1) * prescalar) != preset1 || Math.Round(preset2 % prescalar, MelvadexConstants.CurrentDecimalPoint - 1) != Convert.ToDouble(DecimalPointConverter.ConvertToDecimal("0", MelvadexConstants.CurrentDecimalPoint - 1), CultureInfo.InvariantCulture) && (int)((int)(preset2 / prescalar + 1) * prescalar) != preset2 || Math.Round(preset3 % prescalar, MelvadexConstants.CurrentDecimalPoint - 1) != Convert.ToDouble(DecimalPointConverter.ConvertToDecimal("0", MelvadexConstants.CurrentDecimalPoint - 1), CultureInfo.InvariantCulture) && (int)((int)(preset3 / prescalar + 1) * prescalar) != preset3)
+                        if (Math.Round(preset1 % prescaler, MelvadexConstants.CurrentDecimalPoint - 1) != Convert.ToDouble(DecimalPointConverter.ConvertToDecimal("0", MelvadexConstants.CurrentDecimalPoint - 1), CultureInfo.InvariantCulture) && (int)((int)(preset1 / prescaler + 1) * prescaler) != preset1 || Math.Round(preset2 % prescaler, MelvadexConstants.CurrentDecimalPoint - 1) != Convert.ToDouble(DecimalPointConverter.ConvertToDecimal("0", MelvadexConstants.CurrentDecimalPoint - 1), CultureInfo.InvariantCulture) && (int)((int)(preset2 / prescaler + 1) * prescaler) != preset2 || Math.Round(preset3 % prescaler, MelvadexConstants.CurrentDecimalPoint - 1) != Convert.ToDouble(DecimalPointConverter.ConvertToDecimal("0", MelvadexConstants.CurrentDecimalPoint - 1), CultureInfo.InvariantCulture) && (int)((int)(preset3 / prescaler + 1) * prescaler) != preset3)
                         {
                             // All three go through CalculatePresetValue, which returns any preset
                             // that already passes the check unchanged.
-                            preset1 = CalculatePresetValue(prescalar, preset1);
-                            preset2 = CalculatePresetValue(prescalar, preset2);
-                            preset3 = CalculatePresetValue(prescalar, preset3);
+                            preset1 = CalculatePresetValue(prescaler, preset1);
+                            preset2 = CalculatePresetValue(prescaler, preset2);
+                            preset3 = CalculatePresetValue(prescaler, preset3);
                             String messageContent = LocalizedStrings.GetResourceValues("IDS_Melvadex_MSG56");
 
                             if (txtPreset1.Text.Contains(','))

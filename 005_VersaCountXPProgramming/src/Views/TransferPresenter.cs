@@ -61,11 +61,11 @@ namespace VersaCountXPProgramming.Views
         {
 
             //Transfer the Ranges from Device
-            this.View.TransferConfigurationExecuted += (sender, e) => TranferConfiguration();
+            this.View.TransferConfigurationExecuted += (sender, e) => TransferConfiguration();
             // Handlers are wired once per presenter. Each new presenter over the same view adds
             // another set of subscriptions.
             this.View.ReadConfigurationExecuted += (sender, e) => ReadConfiguration();
-            this.View.TransferLogExecuted += (sender, e) => LoadTranferLog();
+            this.View.TransferLogExecuted += (sender, e) => LoadTransferLog();
 
 			//Check Device Status
 			this.View.CheckDeviceStatusExecuted += (sender, e) => CheckDeviceStatus(e.Value);
@@ -160,7 +160,7 @@ namespace VersaCountXPProgramming.Views
 		/// <summary>
         /// This Method Triggers the Load Transfer Log
         /// </summary>
-        private void LoadTranferLog()
+        private void LoadTransferLog()
         {
 
             Logging.StartMethod(this, MethodBase.GetCurrentMethod().Name);
@@ -188,7 +188,7 @@ namespace VersaCountXPProgramming.Views
         /// <summary>
         /// This method tranfer the Configrations into Device
         /// </summary>
-        private void TranferConfiguration()
+        private void TransferConfiguration()
         {
             Logging.StartMethod(this, MethodBase.GetCurrentMethod().Name);
 
