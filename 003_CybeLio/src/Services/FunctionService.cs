@@ -36,7 +36,7 @@ namespace CybeLio.Services
             {
                 XElement xmlFunctionCodes = XmlHandler.LoadXmlData(@"Data\FunctionCodes.xml");
                 // Valid ids run from zero to the number of Counter enum values minus one; with
-                // four values, 0 to 3 pass and 4 throws.
+                // five values, 0 to 4 pass and 5 throws.
                 enumLength = Enum.GetValues(typeof(MelvadexConstants.Counter)).Length;
 
                 if (counterId < 0 || counterId >= enumLength)
