@@ -711,7 +711,7 @@ namespace CybeLio.Services
                 string decimalValue = string.Empty;
                 bool checkConfigurePrescaler = true;          
               
-                // On counter 2 with configurePrescaler false, only the first PresetPrescaler
+                // On the timer with configurePrescaler false, only the first PresetPrescaler
                 // element is skipped, because the loop sets the flag back to true after skipping
                 // it. The element to leave out must therefore come first in document order.
                 if (MelvadexConstants.CurrentCounter == (int)MelvadexConstants.Counter.Timer)
@@ -1189,7 +1189,7 @@ namespace CybeLio.Services
                 }
                 
                 bool configurePresetTimeUnit = true;
-                // On counter 2, the F20 value just read decides whether the first PresetPrescaler
+                // On the timer, the F20 value just read decides whether the first PresetPrescaler
                 // element is read: 0 skips it, and 1 or any other value reads all. F20 must be in
                 // the list, or First() throws.
                 if (MelvadexConstants.CurrentCounter == (int)MelvadexConstants.Counter.Timer)

@@ -574,7 +574,7 @@ namespace CybeLio.Views
                     functionsElement.Add(function);
                 }
 
-                // In counter mode 2, F20 = 0 forces the prescaler to 1 and locks the box; any
+                // On the timer, F20 = 0 forces the prescaler to 1 and locks the box; any
                 // other value unlocks it. If F20 is missing, First throws and the element is
                 // returned without its preset, user time and free text parts.
                 if (MelvadexConstants.CurrentCounter == (int)MelvadexConstants.Counter.Timer)
@@ -1360,7 +1360,7 @@ namespace CybeLio.Views
         /// <param name="currentFunction">Function Code</param>
         private void UpdatePrescalerTextBox(string currentValue, IEnumerable<XElement> functions, string currentFunction)
         {
-            // Outside counter mode 2 the prescaler is always editable.
+            // Outside the timer the prescaler is always editable.
             if (MelvadexConstants.CurrentCounter == (int)MelvadexConstants.Counter.Timer)
             {
                 if (currentFunction == "F20")
@@ -1395,7 +1395,7 @@ namespace CybeLio.Views
         /// <param name="currentFunction">Function Code</param>
         private void UpdateCurrentDecimalPointAndTimeUnit(string currentValue, IEnumerable<XElement> functions, string currentFunction)
         {
-            // && binds tighter than ||. This reads as (F2 in counter mode 2) or (F13 in any other
+            // && binds tighter than ||. This reads as (F2 on the timer) or (F13 in any other
             // mode), because the decimal-point function depends on the counter mode.
             if (currentFunction == "F2" && MelvadexConstants.CurrentCounter == (int)MelvadexConstants.Counter.Timer || currentFunction == "F13" && MelvadexConstants.CurrentCounter != (int)MelvadexConstants.Counter.Timer)
             {

@@ -930,7 +930,7 @@ namespace VersaCountXPProgramming.Services
                 }
 
                 string preSetVal = string.Empty;
-                // True means the entry is sent. In mode 2 without a configured prescaler the flag
+                // True means the entry is sent. On the timer without a configured prescaler the flag
                 // starts false. Only the first PresetPrescaler element in document order is then
                 // skipped, and the flag turns true again for the rest.
                 bool noPresPresc = true;
@@ -1377,7 +1377,7 @@ namespace VersaCountXPProgramming.Services
                         ////                                   Else            Dec  
                         if (MelvadexConstants.CurrentCounter == (int)MelvadexConstants.Counter.Timer && MelvadexConstants.CurrentTimeUnit == MelvadexConstants.TimeUnitHIndex)
                         {
-                            // In mode 2 with the hex time unit, values are compared as exact text.
+                            // On the timer with the hex time unit, values are compared as exact text.
                             if (presetSettingsValue != this.readCommandResult)
                             {
                                 readSettings.SetAttributeValue("Result", false);

@@ -1295,8 +1295,8 @@ namespace VersaCountXPProgramming.Views
         }
 
         /// <summary>
-        /// Only F20 on counter 2 controls the prescaler: 0 locks it at 1, 1 unlocks it, and any
-        /// other value leaves it unchanged. Choices for other functions on counter 2 leave it
+        /// Only F20 on the timer controls the prescaler: 0 locks it at 1, 1 unlocks it, and any
+        /// other value leaves it unchanged. Choices for other functions on the timer leave it
         /// alone; on other counters it is always unlocked.
         /// </summary>
         private void UpdatePrescalerTextBox(string currentValue, IEnumerable<XElement> functions, string currentFunction)
